@@ -1,0 +1,7 @@
+namespace CrossPromo
+{
+    /// <summary>
+    /// Takes no arguments.
+    /// </summary>
+    public delegate void ReleaseFocusDelegate();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Callback with no arguments and no return value.
+/// </summary>
+public interface IEarlyUIUpdate
+{
+    void EarlyUIUpdate();
+}

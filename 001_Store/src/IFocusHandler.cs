@@ -1,0 +1,7 @@
+/// <summary>
+/// One callback with no arguments.
+/// </summary>
+public interface IFocusHandler {
+	
+	void OnGetFocus();
+}

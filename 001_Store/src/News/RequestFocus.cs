@@ -1,0 +1,7 @@
+namespace News
+{
+    /// <summary>
+    /// Takes no arguments.
+    /// </summary>
+    public delegate void RequestFocus();
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives the new online state as a bool.
+/// </summary>
+public delegate void OnlineStateChangeDelegate(bool _online);

@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using System.Xml.Serialization;
+using System.Xml;
+using UnityEngine;
+
+public class SaveGameManager
+{
+	public static void WriteSaveGame( ISaveGame _data, string _fileName )
+	{
+		// The old file is deleted first. FileMode.Create then writes a fresh file, so a failed
+		// write leaves no old save behind.
+		string path = GetPath( _fileName );
+		
+		try
+		{
+			FileWrapper.Delete( path );
+		}
+		catch ( System.IO.IOException e )
+		{
+			Debug.LogError("error deleting savegame file: " + e );
+		}
+		
+		FileStream stream = null;
+		
+		try
+		{
+			stream = new FileStream( path, FileMode.Create );
+		}
+		catch ( System.Exception e ) 
+		{
+			Debug.LogWarning("count not create savegame filestream: " + path + "  exception: " + e );
+		}
+		
+		try
+		{						
+			XmlSerializer serializer = new XmlSerializer( _data.GetType() );
+			XmlWriterSettings xmlSettings = new XmlWriterSettings();
+			
+			// CloseOutput makes disposing the XmlWriter also close the stream, so the later Close
+			// is a second close.
+			xmlSettings.CloseOutput = true;
+			xmlSettings.Indent = true;
+			xmlSettings.IndentChars = "\t";
+			// UTF8Encoding(false) writes no byte order mark at the start of the file.
+			xmlSettings.Encoding = new System.Text.UTF8Encoding( false );			
+						
+			using ( XmlWriter xmlWriter = XmlWriter.Create( stream, xmlSettings ) )
+			{
+				serializer.Serialize( xmlWriter, _data );
+			}
+		}
+		catch ( System.Exception e )
+		{
+			Debug.LogWarning("savegame saving error: " + path + " exception: " + e );
+		}
+		
+		try
+		{
+			stream.Close();
+		}
+		catch ( System.Exception e ) 
+		{
+			Debug.LogWarning("could not close filestream: " + path + "  exception: " + e );
+		}
+	}
+
+	/// <summary>
+	/// This returns null when the file is missing or any read or parse error occurs. The error is
+	/// only logged.
+	/// </summary>
+	public static ISaveGame LoadSaveGame( string fileName, Type type )
+	{
+		ISaveGame data = null;
+
+		try
+		{
+			string path = GetPath( fileName );
+			
+			if ( !FileWrapper.Exists( path ) )
+			{
+				Debug.LogWarning("savegame file does not exist: " + path );
+				return null;
+			}
+
+			XmlSerializer serializer = new XmlSerializer( type );
+
+			using ( FileStream stream = new FileStream( path, FileMode.Open ) )
+			{
+					data = (ISaveGame)serializer.Deserialize( stream );
+			}
+		}
+		catch ( System.Exception e ) 
+		{
+			Debug.LogWarning("savegame loading error: " + GetPath( fileName ) + "  exception: " + e );
+		}
+		
+		return data;
+	}
+
+	public static bool DoesFileExist( string fileName )
+	{
+		return FileWrapper.Exists( GetPath( fileName ) );
+	}
+	
+	public static void DeleteSaveGame( string fileName )
+	{
+		FileWrapper.Delete( GetPath( fileName ) );
+	}
+	
+	private static string GetPath( string fileName )
+	{
+		string basePath;
+		if (Application.isEditor)
+		{
+		    // In the editor, saves go to a Savegames folder beside Assets, outside the build data.
+		    basePath = Application.dataPath + "/../Savegames";
+		}
+		else
+		{
+		    basePath = Application.persistentDataPath;
+		}
+		
+		string path = basePath + "/" + fileName;
+				
+		Debug.Log("SavegameManager: filePath: " + path );
+		
+		return path;
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// None keeps the scaled layout x in UITexture.
+/// </summary>
+public enum UIAlignX
+{
+    None,
+    Left,
+    Right
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// None makes UITexture flip the layout y instead of pinning.
+/// </summary>
+public enum UIAlignY
+{
+    None,
+    Top,
+    Bottom
+}
