@@ -1,0 +1,2 @@
+// Stand-in for the game engine: marker.
+namespace UnityEngine { }
