@@ -1,5 +1,6 @@
 using UnityEngine;
 using CrossPromo;
+using PlatformID = CrossPromo.PlatformID;
 using System;
 using UnityEngine.EventSystems;
 using System.IO;
@@ -59,7 +60,7 @@ public class CrossPromoWrapper : MonoBehaviour {
 		m_ButtonVisible = false;
 		m_CrossPromoOpen = false;
 
-		Options options = new Options ();
+		CrossPromo.Options options = new CrossPromo.Options ();
 		options.platform = PlatformID.google;
 
 		// The first google entry not marked full wins; with none, CrossPromo is never initialised.

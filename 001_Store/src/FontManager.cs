@@ -37,11 +37,11 @@ public class FontManager:MonoBehaviour
     {
 
         // Opensans returns the bold font; every other name returns the normal font.
-        if (_fontName == FontName.Opensans)
+        if (_fontName == FontName.Georgia)
         {
             return GetFont(FontType.bold);	
         }
-        int i = _fontName == FontName.Opensans ? 1 : 0;
+        int i = _fontName == FontName.Georgia ? 1 : 0;
 	return GetFont((FontType)i);
     }
 		
@@ -79,7 +79,7 @@ public class FontManager:MonoBehaviour
         // Compared exactly against the language codes, so "de-at" gets the unicode fonts.
         string locale = LocaManager.GetLocale();
         bool b = false;
-        fonts[(int)FontType.unicode] = instance.fontUnicode;
+        fonts[(int)FontType.universal] = instance.fontUnicode;
 		fonts[(int)FontType.counter] = instance.fontCounter;
 		fonts[(int)FontType.opensans] = instance.fontOpensans;
 	

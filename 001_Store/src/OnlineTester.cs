@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-public delegate void OnlineStateChangeDelegate(bool _online);
 public class OnlineTester : MonoBehaviour
 {
 	public static bool online { get; protected set; }

@@ -48,7 +48,7 @@ public class UITest : MonoBehaviour
 
         if (show4to3ScreenRect)
         {
-            Vector2 target = UIScaleTest.GetTargetScreenSize();
+            Vector2 target = UIScaleManager.GetTargetScreenSize();
             // The box is drawn under the scaled matrix, so dividing by scaling leaves it target
             // size times the min scale on screen.
             GUI.Box(new Rect(0f, 0f, target.x / scaling, target.y / scaling), string.Empty);
@@ -67,7 +67,7 @@ public class UITest : MonoBehaviour
         // Only x and y are divided by scaling, so the matrix cancels it for position, while width
         // and height still grow with scaling.
         Rect apply = new Rect(dimension.x / scaling, dimension.y / scaling, dimension.width, dimension.height);
-        Vector2 target = UIScaleTest.GetTargetScreenSize();
+        Vector2 target = UIScaleManager.GetTargetScreenSize();
         float scale = GetMinScale() * scaling;
         // Screen size in matrix units divided by target. This is 1 on the axis that limits the
         // scale and above 1 on the other, so Center and Right reach the real screen edge.
@@ -119,7 +119,7 @@ public class UITest : MonoBehaviour
 
     private float GetMinScale()
     {
-        Vector2 target = UIScaleTest.GetTargetScreenSize();
+        Vector2 target = UIScaleManager.GetTargetScreenSize();
         float yscale = (float)Screen.height / target.y;
         float xscale = (float)Screen.width / target.x;
         float scale = Mathf.Min(xscale, yscale);

@@ -80,7 +80,7 @@ public class ChallengeOverviewPopup : ScrollableList
     private bool IsChallengePack(GateChallenge _challenge)
     {
         return
-            ridingHall.challengeGroup == ChallengeGroup.Normal &&
+            ridingHall.challengeGroup == ChallengeGroup.Ridinghall &&
             _challenge.challengeGroup == ChallengeGroup.ChallengePack &&
             Game.IsProductAvailable(InAppType.ChallangePack);
     }

@@ -164,7 +164,7 @@ public class ChallengeSlot : ScrollableListElement
                 starTrans.gameObject.SetActive(true);
                 if (_delay > 0)
                 {
-                    SoundPlayer.Instance.Play(ESound.ChallengeOverviewStarClick);
+                    SoundPlayer.Instance.Play(ESound.RidingGotStar);
                 }
             }
         }
@@ -179,7 +179,7 @@ public class ChallengeSlot : ScrollableListElement
         {
             medal.gameObject.SetActive(true);
             if (_delay > 0)
-                SoundPlayer.Instance.Play(ESound.ChallengeOverviewMedalClick);
+                SoundPlayer.Instance.Play(ESound.RidingGotMedal);
         }
     }
 }

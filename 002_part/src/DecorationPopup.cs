@@ -83,7 +83,7 @@ public class DecorationPopup : AdScrollableList, IPurchasableListPopup {
 		save.AddMoney(-_item.price);
 		save.hasPurchasedDecoItem = true;
 		Game.Save();
-		SoundPlayer.Instance.Play(ESound.Menu_Coins);
+		SoundPlayer.Instance.Play(ESound.ButtonClick);
 		// Rebuilds the list so the bought item shows as owned.
 		SetTab(tab);
 	}

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Facebook.Unity;
 using UnityEngine;
 
 public class Game : MonoBehaviour

@@ -426,7 +426,7 @@ public class GateChallenge : MonoBehaviour
     private System.Collections.IEnumerator CollectCoin(Transform _coin)
     {
         // Play sound
-        SoundPlayer.Instance.Play(ESound.ChallengeOverviewStarClick);
+        SoundPlayer.Instance.Play(ESound.RidingGotStar);
 
         // Start particles
         Transform coinInstance = _coin.GetChild(0);

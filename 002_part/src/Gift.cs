@@ -59,7 +59,7 @@ public class Gift : MonoBehaviour, IFocusHandler {
 	}
 	
 	public void OnUserClick() {
-		FocusManager.RequestFocus(this, FocusPriority.GIFT);
+		FocusManager.RequestFocus(this, FocusPriority.InteractiveObject);
 	}
 	
 	public void OnGetFocus() {
@@ -81,7 +81,7 @@ public class Gift : MonoBehaviour, IFocusHandler {
 
 		SetGiftCollected(this, true);
 
-		SoundPlayer.Instance.Play(ESound.ITEM_PICKUP);
+		SoundPlayer.Instance.Play(ESound.RidingGotStar);
 		if(!Game.isSoundMuted()) {
 			AudioSource audio = gameObject.GetComponent<AudioSource>();
 			if(audio != null) {

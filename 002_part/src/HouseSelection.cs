@@ -149,11 +149,11 @@ public class HouseSelection : Level {
 
 		// Restoring house clicks waits 2 seconds while the store is visible. Hiding them again is
 		// immediate.
-		if(m_HouseClicksHidden && Store.IngameStoreUI.state != Store.IngameStoreUI.StoreState.Hidden)
+		if(m_HouseClicksHidden && Store.IngameStoreUI.state != Store.IngameStoreUI.StoreState.off)
 		{
 			StartCoroutine(HideHousesClick(false, 2.0f));
 		}
-		else if(!m_HouseClicksHidden && Store.IngameStoreUI.state == Store.IngameStoreUI.StoreState.Hidden)
+		else if(!m_HouseClicksHidden && Store.IngameStoreUI.state == Store.IngameStoreUI.StoreState.off)
 		{
 			StartCoroutine(((HouseSelection)Game.level).HideHousesClick(true, 0.0f));
 		}

@@ -183,7 +183,7 @@ public class IngameUI : MonoBehaviour {
 			energyParticle.Emit(1);
 			Game.pendingEnergyParticle = false;
 
-			SoundPlayer.Instance.Play(ESound.energy);
+			SoundPlayer.Instance.Play(ESound.GainEnergy);
 
 			energyBarAni.startScale = new Vector2(0, 1);
 			energyBarAni.endScale = new Vector2(energyBar.fill, 1);
@@ -194,7 +194,7 @@ public class IngameUI : MonoBehaviour {
 			xpParticle.Emit(1);
 			Game.pendingXPParticle = false;
 
-			SoundPlayer.Instance.Play(ESound.levelUp);
+			SoundPlayer.Instance.Play(ESound.GainXp);
 
 			xpBarAni.startScale = new Vector2(0, 1);
 			xpBarAni.endScale = new Vector2(xpBar.fill, 1);
@@ -206,7 +206,7 @@ public class IngameUI : MonoBehaviour {
 			if(lvl > lastLevel){
 				StartCoroutine(BlinkLevelIcon());
 
-				SoundPlayer.Instance.Play(ESound.levelUp2);
+				SoundPlayer.Instance.Play(ESound.LevelUp);
 
 				xpParticle.Emit(10);
 			}

@@ -42,7 +42,7 @@ public class MenuController : MonoBehaviour {
 	/// </summary>
 	public void OnUpdateMenu(EventInfo _info) {
 		
-		if(Game.CheckPermissionsWarning()) {
+		if(Game.CheckPermissionsWarning_1()) {
 			
 			GameObject go = _info.caller.gameObject;
 			switch(go.name) {
@@ -144,7 +144,7 @@ public class MenuController : MonoBehaviour {
 	}
 
 	public void ShowMainMenu() {
-		Game.CheckPermissionsWarning();
+		Game.CheckPermissionsWarning_1();
 		isIngame = false;
 		BrinozaUtils.SetActiveRecursively(uiMenu, true);
 		BrinozaUtils.SetActiveRecursively(uiIngame, false);
@@ -329,16 +329,16 @@ public class MenuController : MonoBehaviour {
 			FlurryHandler.LogEvent("AndroidBackButton");
 			
 			//hide parental popup 
-			if(NewsGUI.state == News.GuiState.PARENTALCONTROL) {
+			if(NewsGUI.state == News.GuiState.popup) {
 				Debug.Log("hide parental popup by back button");
-				NewsGUI.OnCloseParentalPopup(News.GuiState.MAINMENU);
+				NewsGUI.OnCloseParentalPopup(News.GuiState.start);
 				return;
 			}
 			
 			//hide news view
-			if(NewsGUI.state == News.GuiState.NEWS) {
+			if(NewsGUI.state == News.GuiState.news) {
 				Debug.Log("hide news by back button");
-				NewsGUI.SetState(News.GuiState.MAINMENU);
+				NewsGUI.SetState(News.GuiState.start);
 				return;
 			}
 			

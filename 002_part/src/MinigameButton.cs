@@ -48,7 +48,7 @@ public class MinigameButton : MonoBehaviour
 		{
 			if (uiButton.GetState() == ButtonState.Disabled)
 			{
-				uiButton.SetState(ButtonState.Normal);
+				uiButton.SetState(ButtonState.Idle);
 			}
 			if (bar != null)
 			{

@@ -123,7 +123,7 @@ public class RidingHall : HouseInside
                 {
                     Game.ShowOutdoorSelection();
                 }
-                else if (challengeGroup == ChallengeGroup.Indoor)
+                else if (challengeGroup == ChallengeGroup.Ridinghall)
                 {
                     Game.ShowRidinghallSelection();
                 }

@@ -245,7 +245,7 @@ public class RidingHorse : MonoBehaviour
         }
         else if (Input.GetKeyDown(KeyCode.Space) == true)
         {
-            if (jumpButton.GetState() == ButtonState.Up)
+            if (jumpButton.GetState() == ButtonState.Idle)
             {
                 OnJump(null);
             }
@@ -371,7 +371,7 @@ public class RidingHorse : MonoBehaviour
         anim.Play(jumpAnimName);
         pimpAnim.Play(jumpAnimName);
 
-        SoundPlayer.Instance.Play(ESound.gateJump);
+        SoundPlayer.Instance.Play(ESound.RidingJump);
     }
 
     void OnJumpLanded()

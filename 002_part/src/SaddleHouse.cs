@@ -148,7 +148,7 @@ public class SaddleHouse : HouseInside
 		for (int i = 0; i < num; i++)
 		{
 			UIButton tabButton = GetTabButton(i);
-			tabButton.SetState(ButtonState.Normal);
+			tabButton.SetState(ButtonState.Idle);
 		}
 	}
 
@@ -284,7 +284,7 @@ public class SaddleHouse : HouseInside
 		{
 			m_EquipButton.gameObject.SetActive(false);
 			m_EquipPriceTag.gameObject.SetActive(false);
-			m_EquipButton.SetState(ButtonState.Normal);
+			m_EquipButton.SetState(ButtonState.Idle);
 			// Owned items hide the button; the textures still mark whether this item is the one
 			// equipped.
 			if (activeItem == equippedIndices[activeTab])

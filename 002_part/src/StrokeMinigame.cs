@@ -246,7 +246,7 @@ public class StrokeMinigame :MonoBehaviour, IFocusHandler {
         Debug.Log("requesting stroke focus");
         // The game only becomes active once the focus manager grants focus (OnGetFocus); drags
         // that start without focus don't advance progress.
-        FocusManager.RequestFocus(this, FocusPriority.High);
+        FocusManager.RequestFocus(this, FocusPriority.InteractiveObject);
     }
 
     public void OnGetFocus() {

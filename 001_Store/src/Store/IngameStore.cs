@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using UnityStore;
 using UnityEngine.Purchasing;
 
 namespace Store
@@ -489,7 +488,7 @@ namespace Store
 			for( int i=0; i<items.Length; i++ )
 			{
 				// skip limited time offers
-				if( items[i].type != IapType.normal )
+				if( items[i].type != IapType.standard )
 					continue;
 				//---------
 				// bought items
@@ -503,7 +502,7 @@ namespace Store
 			for( int i=0; i<instance.items.Length; i++ )
 			{
 				// skip always available
-				if( items[i].type == IapType.normal )
+				if( items[i].type == IapType.standard )
 					continue;
 				//---------
 				// bought items
@@ -520,7 +519,7 @@ namespace Store
 				for( int o=0; o<items.Length; o++ )
 				{
 					// skip limited time offers
-					if( items[o].type != IapType.normal )
+					if( items[o].type != IapType.standard )
 						continue;
 					if( instance.items[o].state == IapState.purchased && items[i].Contains(instance.items[o].id) )
 					{

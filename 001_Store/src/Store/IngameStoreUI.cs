@@ -5,7 +5,6 @@ using UnityEngine.EventSystems;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using RhinoCommons;
 
 
 namespace Store

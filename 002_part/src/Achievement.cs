@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// One achievement of the scene, a component below the AchievementSystem. id is set in the scene
+/// and must be unique; Init fills the loca ids before the first check.
+/// </summary>
+public abstract class Achievement : MonoBehaviour {
+
+	public int id;
+
+	[HideInInspector] public string nameLocaId;
+	[HideInInspector] public string descriptionLocaId;
+
+	public abstract void Init();
+
+	public abstract bool IsFulfilled();
+
+	public virtual string GetDescription() {
+		return LocaManager.GetString(descriptionLocaId);
+	}
+}

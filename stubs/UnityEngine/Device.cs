@@ -1,0 +1,48 @@
+// Stand-in for the game engine: device info, quality levels, activity indicator, lightmaps and gizmos.
+namespace UnityEngine
+{
+    public static class SystemInfo
+    {
+        public static int systemMemorySize => 2048;
+    }
+
+    public static class QualitySettings
+    {
+        public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+        static int level = 3;
+        public static int GetQualityLevel() => level;
+        public static void SetQualityLevel(int index) => level = Mathf.Clamp(index, 0, names.Length - 1);
+    }
+
+    public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
+
+    public static class Handheld
+    {
+        internal static bool indicatorShown;
+        internal static AndroidActivityIndicatorStyle indicatorStyle = AndroidActivityIndicatorStyle.DontShow;
+        public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) => indicatorStyle = style;
+        public static void StartActivityIndicator() => indicatorShown = indicatorStyle != AndroidActivityIndicatorStyle.DontShow;
+        public static void StopActivityIndicator() => indicatorShown = false;
+    }
+
+    public sealed class LightmapData
+    {
+        public Texture2D lightmapColor { get; set; }
+        public Texture2D lightmapDir { get; set; }
+    }
+
+    public sealed class LightProbes : Object { }
+
+    public static class LightmapSettings
+    {
+        public static LightmapData[] lightmaps { get; set; } = new LightmapData[0];
+        public static LightProbes lightProbes { get; set; }
+    }
+
+    public static class Gizmos
+    {
+        public static Color color { get; set; } = Color.white;
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+    }
+}

@@ -1,0 +1,120 @@
+// Stand-in for the game engine: colliders, ray casts and the character controller.
+namespace UnityEngine
+{
+    public partial struct RaycastHit
+    {
+        public Collider collider { get; set; }
+        public Transform transform => collider != null ? collider.transform : null;
+    }
+
+    public abstract class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+        public abstract Bounds bounds { get; }
+        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
+
+        // A ray starting inside the collider does not hit it, as in the engine.
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = new RaycastHit();
+            if (!enabled || !gameObject.activeInHierarchy || !RaycastShape(ray, out float d, out Vector3 n) || d > maxDistance) return false;
+            hitInfo = new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d, collider = this };
+            return true;
+        }
+
+        internal virtual bool RaycastShape(Ray ray, out float distance, out Vector3 normal) { distance = 0f; normal = Vector3.zero; return false; }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center = Vector3.zero;
+        public Vector3 size = Vector3.one;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                var b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                    b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+                return b;
+            }
+        }
+
+        // Slab test in the box's own space; the local ray parameter equals the world distance.
+        internal override bool RaycastShape(Ray ray, out float distance, out Vector3 normal)
+        {
+            distance = 0f; normal = Vector3.zero;
+            Vector3 o = transform.InverseTransformPoint(ray.origin) - center;
+            Vector3 dir = transform.InverseTransformPoint(ray.origin + ray.direction) - center - o;
+            float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity; int axis = -1;
+            for (int i = 0; i < 3; i++)
+            {
+                float h = Mathf.Abs(size[i]) * 0.5f;
+                if (Mathf.Abs(dir[i]) < 1e-9f) { if (o[i] < -h || o[i] > h) return false; continue; }
+                float t1 = (-h - o[i]) / dir[i], t2 = (h - o[i]) / dir[i];
+                if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+                if (t1 > tMin) { tMin = t1; axis = i; }
+                tMax = Mathf.Min(tMax, t2);
+            }
+            if (axis < 0 || tMin > tMax || tMin < 0f) return false;
+            Vector3 ln = Vector3.zero; ln[axis] = dir[axis] > 0 ? -1f : 1f;
+            distance = tMin; normal = transform.TransformDirection(ln).normalized;
+            return true;
+        }
+    }
+
+    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+
+    // The controller is a point at transform.position + center that slides along the
+    // non-trigger colliders outside its own hierarchy.
+    public class CharacterController : Collider
+    {
+        public Vector3 center = Vector3.zero;
+        public float height = 2f, radius = 0.5f, skinWidth = 0.08f;
+        public bool isGrounded { get; private set; }
+        public Vector3 velocity { get; private set; }
+        public CollisionFlags collisionFlags { get; private set; }
+        public override Bounds bounds => new Bounds(transform.TransformPoint(center), new Vector3(radius * 2f, height, radius * 2f));
+
+        public CollisionFlags Move(Vector3 motion)
+        {
+            Vector3 start = transform.position + center, pos = start;
+            var flags = CollisionFlags.None;
+            for (int i = 0; i < 3 && motion.sqrMagnitude > 1e-12f; i++)
+            {
+                float len = motion.magnitude; Vector3 dir = motion / len;
+                if (!Physics.Cast(new Ray(pos, dir), len + skinWidth, c => !c.isTrigger && c != this && !c.transform.IsChildOf(transform), out RaycastHit hit))
+                { pos += motion; break; }
+                float moved = Mathf.Max(0f, hit.distance - skinWidth);
+                pos += dir * moved;
+                flags |= hit.normal.y > 0.7f ? CollisionFlags.Below : hit.normal.y < -0.7f ? CollisionFlags.Above : CollisionFlags.Sides;
+                motion = Vector3.ProjectOnPlane(dir * (len - moved), hit.normal);
+            }
+            collisionFlags = flags;
+            isGrounded = (flags & CollisionFlags.Below) != 0;
+            velocity = Time.deltaTime > 0f ? (pos - start) / Time.deltaTime : Vector3.zero;
+            transform.position = pos - center;
+            return flags;
+        }
+    }
+
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = ~4;
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
+            Cast(ray, maxDistance, c => (layerMask & (1 << c.gameObject.layer)) != 0, out hitInfo);
+
+        // Nearest hit over the colliders of the live scene objects.
+        internal static bool Cast(Ray ray, float maxDistance, System.Predicate<Collider> filter, out RaycastHit nearest)
+        {
+            nearest = new RaycastHit(); bool found = false;
+            foreach (GameObject go in EngineHost.SceneObjects)
+                foreach (Collider c in go.GetComponents<Collider>())
+                    if (filter(c) && c.Raycast(ray, out RaycastHit h, maxDistance) && (!found || h.distance < nearest.distance)) { nearest = h; found = true; }
+            return found;
+        }
+    }
+}

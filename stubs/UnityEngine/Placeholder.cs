@@ -1,2 +1,0 @@
-// Stand-in for the game engine: marker.
-namespace UnityEngine { }
