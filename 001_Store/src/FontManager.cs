@@ -36,7 +36,7 @@ public class FontManager:MonoBehaviour
     public static Font GetBestFont(FontName _fontName)
     {
 
-        // Opensans returns the bold font; every other name returns the normal font.
+        // Georgia returns the bold font; every other name returns the normal font.
         if (_fontName == FontName.Georgia)
         {
             return GetFont(FontType.bold);	

@@ -45,7 +45,7 @@ using UnityEngine.UI;
 				string locaText = LocaManager.GetString ("BUTTON_PRIVACY");
 				// Non-breaking spaces keep the privacy label from wrapping between words.
 				locaText = locaText.Replace (' ', '\u00A0');
-				m_Legal.GetComponentInChildren<Text> ().text = locaText;
+				m_Legal.GetComponentInChildren<Text> (true).text = locaText;
 
 				// Three buttons share the background width minus a border on each side. For
 				// example, width 600 with border 50 gives 500/3, about 166.7, per button.
@@ -61,7 +61,7 @@ using UnityEngine.UI;
 					r.anchoredPosition = anchors;
 					pos += buttonWidth;
 				}
-				m_Credits.GetComponentInChildren<Text>().text = LocaManager.GetString("BUTTON_CREDITS");
+				m_Credits.GetComponentInChildren<Text>(true).text = LocaManager.GetString("BUTTON_CREDITS");
 			} 
 			else
 			{

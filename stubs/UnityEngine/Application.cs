@@ -1,22 +1,15 @@
 // Stand-in for the game engine: application state, level loading, URLs and paths (settings through EngineHost).
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { English = 10, German = 15, Unknown = 42 }
 
     public static class Application
     {
         public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static string persistentDataPath { get { System.IO.Directory.CreateDirectory(EngineHost.DataPath); return EngineHost.DataPath; } }
         public static string dataPath => persistentDataPath;
         public static string version => EngineHost.Version;
-        public static string bundleIdentifier { get; set; } = "com.example.game";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability => EngineHost.InternetReachability;
         public static int loadedLevel => EngineHost.loadedLevel;
         public static string loadedLevelName => EngineHost.loadedLevelName;

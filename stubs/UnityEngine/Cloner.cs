@@ -11,7 +11,7 @@ namespace UnityEngine
         static readonly Dictionary<System.Type, FieldInfo[]> fieldCache = new Dictionary<System.Type, FieldInfo[]>();
         static readonly object Keep = new object();
 
-        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
+        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (!original) throw new System.ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -30,7 +30,6 @@ namespace UnityEngine
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
             root.name = source.name + "(Clone)";
             var rt = root.transform;
-            if (parent != null) rt.SetParent(parent, false);
             if (position.HasValue) rt.position = position.Value;
             if (rotation.HasValue) rt.rotation = rotation.Value;
             if (!EngineHost.InLoadScope && !root.isTemplate) EngineHost.Release(created);

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float seconds;
@@ -22,19 +21,14 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; } = true;
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-    }
+    // A finished background operation (assets unload at once here).
+    public class AsyncOperation : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
-        enum Wait { NextFrame, Seconds, EndOfFrame, Routine, Custom, Async }
+        enum Wait { NextFrame, Seconds, EndOfFrame, Routine, Custom }
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
-        internal string methodName;
         internal bool done;
         Wait wait;
         object on;
@@ -49,7 +43,7 @@ namespace UnityEngine
             wait == Wait.Routine ? ((Coroutine)on).done :
             wait == Wait.EndOfFrame ? false :
             Time.frameCount > frame && (wait == Wait.NextFrame || (wait == Wait.Seconds && Time.time >= until) ||
-                (wait == Wait.Custom && !((CustomYieldInstruction)on).keepWaiting) || (wait == Wait.Async && ((AsyncOperation)on).isDone));
+                (wait == Wait.Custom && !((CustomYieldInstruction)on).keepWaiting));
 
         internal void Stop() { done = true; owner.coroutines.Remove(this); }
 
@@ -74,7 +68,6 @@ namespace UnityEngine
                 if (y is WaitForSeconds ws) { wait = Wait.Seconds; until = Time.time + ws.seconds; }
                 else if (y is WaitForEndOfFrame) wait = Wait.EndOfFrame;
                 else if (y is CustomYieldInstruction) wait = Wait.Custom;
-                else if (y is AsyncOperation) wait = Wait.Async;
                 else if (y is Coroutine || y is IEnumerator)
                 {
                     var c = y as Coroutine ?? owner.StartCoroutine((IEnumerator)y);

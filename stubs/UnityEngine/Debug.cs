@@ -1,19 +1,16 @@
 // Stand-in for the game engine: log output, one line per message on standard output.
+using System.Linq;
+
 namespace UnityEngine
 {
     public static class Debug
     {
         static void Write(string kind, object message) => System.Console.Out.WriteLine("[" + kind + "] " + (message ?? "Null"));
         public static void Log(object message) => Write("Log", message);
-        public static void Log(object message, Object context) => Write("Log", message);
-        public static void LogFormat(string format, params object[] args) => Write("Log", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning", message);
-        public static void LogWarning(object message, Object context) => Write("Warning", message);
         public static void LogError(object message) => Write("Error", message);
-        public static void LogError(object message, Object context) => Write("Error", message);
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error", string.Format(format, args));
-        public static void LogException(System.Exception exception) => Write("Exception", exception);
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
+        // The stack trace without the reflection frames through which the engine called the script.
+        public static void LogException(System.Exception exception) =>
+            Write("Exception", string.Join("\n", exception.ToString().Split('\n').Where(l => !l.TrimStart().StartsWith("at System.Reflection.")).Select(l => l.TrimEnd('\r'))));
     }
 }

@@ -8,9 +8,9 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-        static int level = 3;
-        public static int GetQualityLevel() => level;
+        // The game's quality levels, which QualitySetter picks by name.
+        public static string[] names => new[] { "low", "medium", "high" };
+        internal static int level = 2;
         public static void SetQualityLevel(int index) => level = Mathf.Clamp(index, 0, names.Length - 1);
     }
 
@@ -41,7 +41,6 @@ namespace UnityEngine
 
     public static class Gizmos
     {
-        public static Color color { get; set; } = Color.white;
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
     }

@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         static readonly List<GameObject> scene = new List<GameObject>();
         static readonly List<GameObject> loading = new List<GameObject>();
-        static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
+        static readonly List<Object> destroyQueue = new List<Object>();
         static readonly Dictionary<int, (string name, System.Action build)> levels = new Dictionary<int, (string, System.Action)>();
         internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         static readonly Dictionary<System.Type, bool> ticking = new Dictionary<System.Type, bool>();
@@ -49,7 +49,6 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(asset.name)) asset.name = path.Substring(path.LastIndexOf('/') + 1);
             resources[path] = asset;
         }
-        internal static bool HasLevel(string name) => levels.Values.Any(l => l.name == name);
         internal static void RequestLevel(object nameOrIndex) => pendingLevel = nameOrIndex;
 
         public static System.IDisposable PrefabScope() { prefabDepth++; return new Scope(() => prefabDepth--); }
@@ -92,7 +91,6 @@ namespace UnityEngine
             foreach (var m in Scripts())
             {
                 if (m.destroyed || !m.gameObject.Live) continue;
-                m.RunInvokes();
                 foreach (var c in m.coroutines.ToArray()) if (!c.done && c.Ready) c.Step();
             }
             foreach (var go in scene.ToArray())
@@ -103,6 +101,7 @@ namespace UnityEngine
             foreach (var m in Scripts()) if (Runs(m) && m.started) Messages.Call(m, "LateUpdate", null, false);
             var gui = Scripts().Where(m => Messages.Find(m.GetType(), "OnGUI", 0) != null).ToArray();
             GUI.DoOnGUI(() => { foreach (var m in gui) if (Runs(m) && m.started) Messages.Call(m, "OnGUI", null, false); });
+            ProcessDestroys(); // objects destroyed this frame are gone before WaitForEndOfFrame resumes
             foreach (var m in Scripts())
                 foreach (var c in m.coroutines.Where(c => c.WaitsForEndOfFrame).ToArray())
                     if (!c.done && m.gameObject.Live) c.Step();
@@ -129,7 +128,6 @@ namespace UnityEngine
                 if (!go.destroyed && go.transform.parent == null && !go.dontDestroy) DestroyNow(go);
             loadedLevel = match[0].Key;
             loadedLevelName = match[0].Value.name;
-            Time.LevelLoaded();
             using (LoadScope())
                 try { match[0].Value.build?.Invoke(); } catch (System.Exception e) { Debug.LogException(e); }
             foreach (var m in Scripts())
@@ -145,7 +143,6 @@ namespace UnityEngine
             if (loadDepth > 0) { go.held = true; loading.Add(go); }
         }
         internal static bool InLoadScope => loadDepth > 0;
-        internal static void Hold(GameObject go) { if (loadDepth > 0) loading.Add(go); }
 
         // Lets held objects run their lifecycle: Awake and OnEnable for every component on an active object, in order.
         internal static void Release(List<GameObject> objects)
@@ -192,16 +189,14 @@ namespace UnityEngine
             if (b.m_enabled) Wake(b); else Sleep(b, false);
         }
 
-        internal static void QueueDestroy(Object obj, float delay)
-        {
-            if (obj) destroyQueue.Add((obj, Time.time + delay));
-        }
+        // Destroy takes effect at the end of the frame.
+        internal static void QueueDestroy(Object obj) { if (obj) destroyQueue.Add(obj); }
 
         static void ProcessDestroys()
         {
-            var due = destroyQueue.Where(d => d.time <= Time.time).ToArray();
-            destroyQueue.RemoveAll(d => d.time <= Time.time);
-            foreach (var d in due) DestroyNow(d.obj);
+            var due = destroyQueue.ToArray();
+            destroyQueue.Clear();
+            foreach (var o in due) DestroyNow(o);
         }
 
         internal static void DestroyNow(Object obj)
@@ -234,7 +229,7 @@ namespace UnityEngine
             if (c.destroyed) return;
             if (c is MonoBehaviour m)
             {
-                m.StopAllCoroutines(); m.CancelInvoke();
+                m.StopAllCoroutines();
                 if (m.awoken) Messages.Call(m, "OnDestroy", null, false);
             }
             c.destroyed = true;

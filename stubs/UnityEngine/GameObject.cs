@@ -13,14 +13,12 @@ namespace UnityEngine
         bool m_active = true;
         Transform m_transform;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new System.Type[0]) { }
         public GameObject(string name, params System.Type[] types)
         {
             this.name = name;
             EngineHost.Register(this);
-            bool rect = types.Contains(typeof(RectTransform));
-            m_transform = rect ? new RectTransform() : new Transform();
+            m_transform = types.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
             m_transform.gameObject = this;
             components.Add(m_transform);
             foreach (var t in types) if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
@@ -34,7 +32,6 @@ namespace UnityEngine
 
         public bool activeSelf => m_active;
         public bool activeInHierarchy => m_active && (m_transform.parent == null || m_transform.parent.gameObject.activeInHierarchy);
-        public bool active { get => activeInHierarchy; set => SetActive(value); }
         internal bool Live => !isTemplate && !held && !destroyed;
 
         public void SetActive(bool value)
@@ -70,33 +67,15 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(System.Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
-        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-        public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
-        public Component[] GetComponents(System.Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(System.Type type, bool includeInactive = false) => InChildren(type, includeInactive).FirstOrDefault();
+        public T[] GetComponents<T>() => Components(typeof(T)).Cast<T>().ToArray();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => InChildren(typeof(T), includeInactive).Cast<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => InChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-        public Component[] GetComponentsInChildren(System.Type type, bool includeInactive = false) => InChildren(type, includeInactive).ToArray();
-        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-        public Component GetComponentInParent(System.Type type)
-        {
-            for (var t = m_transform; t != null; t = t.parent)
-                if (t.gameObject.activeInHierarchy) { var c = t.gameObject.GetComponent(type); if (c != null) return c; }
-            return null;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (var t = m_transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
 
-        internal IEnumerable<Component> InChildren(System.Type type, bool includeInactive)
+        IEnumerable<Component> Components(System.Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+        IEnumerable<Component> InChildren(System.Type type, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy) yield break;
-            foreach (var c in GetComponents(type)) yield return c;
+            foreach (var c in Components(type)) yield return c;
             foreach (var child in m_transform.children.ToArray())
                 foreach (var c in child.gameObject.InChildren(type, includeInactive)) yield return c;
         }
@@ -109,6 +88,7 @@ namespace UnityEngine
                 foreach (var g in child.gameObject.Hierarchy()) yield return g;
         }
 
+        // An active scene object by name, or by a path of names separated by '/'.
         public static GameObject Find(string name)
         {
             string path = name.TrimStart('/');
@@ -123,21 +103,11 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => EngineHost.SceneObjects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
             Messages.SendTo(new[] { this }, methodName, value, options);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
             Messages.SendTo(Hierarchy().Where(g => g == this || g.activeInHierarchy), methodName, parameter, options);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            var list = new List<GameObject>();
-            for (var t = m_transform; t != null; t = t.parent) list.Add(t.gameObject);
-            Messages.SendTo(list, methodName, value, options);
-        }
     }
 }

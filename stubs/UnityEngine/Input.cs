@@ -10,8 +10,6 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -24,7 +22,6 @@ namespace UnityEngine
         static Vector2 pointer;
         static bool pointerDown;
 
-        public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 acceleration => EngineHost.Acceleration;
         public static Vector3 mousePosition => pointer;
         public static int touchCount => current.Length;
@@ -72,7 +69,7 @@ namespace UnityEngine
             else if (pointerDown) phase = TouchPhase.Stationary;
             else { current = new Touch[0]; return; }
             pointerDown = phase != TouchPhase.Ended;
-            current = new[] { new Touch { fingerId = 0, position = pointer, deltaPosition = pointer - last, deltaTime = Time.unscaledDeltaTime, tapCount = 1, phase = phase } };
+            current = new[] { new Touch { fingerId = 0, position = pointer, deltaPosition = pointer - last, phase = phase } };
         }
 
         internal static void Reset()

@@ -12,7 +12,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get => m_name; set => m_name = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public override int GetHashCode() => id;
         public override bool Equals(object o) => o is Object other ? this == other : o == null && destroyed;
@@ -22,15 +21,11 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
 
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, position, rotation, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, null, null, parent);
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, position, rotation, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, null, null, parent);
+        public static Object Instantiate(Object original) => Cloner.Clone(original, null, null);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null);
 
-        public static void Destroy(Object obj) => EngineHost.QueueDestroy(obj, 0f);
-        public static void Destroy(Object obj, float delay) => EngineHost.QueueDestroy(obj, delay);
+        public static void Destroy(Object obj) => EngineHost.QueueDestroy(obj);
         public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => EngineHost.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)

@@ -9,30 +9,28 @@ namespace UnityEngine
     {
         static readonly string[] textExtensions = { ".txt", ".xml", ".bytes", ".json", ".csv", ".html", ".htm", ".yaml" };
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path, System.Type type)
+        // A registered asset, else a TextAsset from <app>/Resources/<path>.<text extension>.
+        public static Object Load(string path)
         {
-            if (EngineHost.resources.TryGetValue(path, out var asset) && type.IsInstanceOfType(asset)) return asset;
-            if (!type.IsAssignableFrom(typeof(TextAsset))) return null;
+            if (EngineHost.resources.TryGetValue(path, out var asset)) return asset;
             string file = Files(Path.GetDirectoryName(path) ?? "").FirstOrDefault(f => Path.ChangeExtension(f.rel, null) == path).file;
             return file == null ? null : MakeText(file);
         }
 
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path, System.Type type)
+        // Every asset in the folder and its subfolders.
+        public static Object[] LoadAll(string path)
         {
             string prefix = path.TrimEnd('/');
-            var found = EngineHost.resources.Where(r => (prefix == "" || r.Key == prefix || r.Key.StartsWith(prefix + "/")) && type.IsInstanceOfType(r.Value))
-                .Select(r => r.Value).ToList();
-            if (type.IsAssignableFrom(typeof(TextAsset)))
-                found.AddRange(Files(prefix).Where(f => !EngineHost.resources.ContainsKey(Path.ChangeExtension(f.rel, null))).Select(f => MakeText(f.file)));
+            var found = EngineHost.resources.Where(r => prefix == "" || r.Key.StartsWith(prefix + "/")).Select(r => r.Value).ToList();
+            found.AddRange(Files(prefix).Where(f => !EngineHost.resources.ContainsKey(Path.ChangeExtension(f.rel, null))).Select(f => MakeText(f.file)));
             return found.ToArray();
         }
 
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-        public static void UnloadAsset(Object assetToUnload) { }
+
+        // Scene objects of the type, inactive ones included, and registered assets.
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object =>
+            EngineHost.SceneObjects.SelectMany(g => g.components.Where(c => !c.destroyed).Prepend<Object>(g)).Concat(EngineHost.resources.Values).OfType<T>().Distinct().ToArray();
 
         static TextAsset MakeText(string file) => new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
 

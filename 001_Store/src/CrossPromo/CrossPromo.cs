@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using News;
 
@@ -29,7 +28,7 @@ namespace CrossPromo
 
             NewsSystem.instance.appid = options.id;
             NewsSystem.instance.refreshInterval = options.refreshInterval;
-            NewsSystem.instance.saveFileName = Path.GetFileName(options.pathSaveFile);
+            // The save file stays NewsSystem's own (news.sv), which its Start has read already.
             NewsGUI.instance.urlFbBrowser = options.urlFacebookBrowser;
             NewsGUI.instance.urlFbApp = options.urlFacebookApp;
 
