@@ -147,13 +147,13 @@ public class HouseSelection : Level {
 	protected void Update() {
 		if(!fadeFromBlackComplete || cc == null) return;
 
-		// Restoring house clicks waits 2 seconds while the store is visible. Hiding them again is
+		// Restoring house clicks waits 2 seconds after the store closes. Hiding them again is
 		// immediate.
-		if(m_HouseClicksHidden && Store.IngameStoreUI.state != Store.IngameStoreUI.StoreState.off)
+		if(m_HouseClicksHidden && Store.IngameStoreUI.state != Store.IngameStoreUI.StoreState.store)
 		{
 			StartCoroutine(HideHousesClick(false, 2.0f));
 		}
-		else if(!m_HouseClicksHidden && Store.IngameStoreUI.state == Store.IngameStoreUI.StoreState.off)
+		else if(!m_HouseClicksHidden && Store.IngameStoreUI.state == Store.IngameStoreUI.StoreState.store)
 		{
 			StartCoroutine(((HouseSelection)Game.level).HideHousesClick(true, 0.0f));
 		}
