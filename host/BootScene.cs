@@ -180,7 +180,8 @@ namespace Host
 			GameObject go = Obj("News");
 			News.NewsSystem news = Add<News.NewsSystem>(go);
 			news.appid = "app_horseworld";
-			news.newsUrl = "file://" + EngineHost.DataPath + "/news.txt";
+			// The feed "server" is a folder of its own: banners fetched from it are stored in the data folder.
+			news.newsUrl = "file://" + EngineHost.DataPath + "/server/news.txt";
 			news.supportedLocales = new[] { "en", "de" };
 			NewsGUI gui = Add<NewsGUI>(go);
 			gui.styleBtnStart = Style(200, 60);
