@@ -50,7 +50,8 @@ namespace Host
 				House(root, "SaddleHouse", "_lvl_saddlehouse", 10, null),
 			};
 
-			Gift gift = Add<Gift>(Obj("Gift", root.transform));
+			// The gift's body makes a tap on its collider reach the gift.
+			Gift gift = Add<Gift>(Obj("Gift", root.transform, typeof(Rigidbody)));
 			gift.transform.position = new Vector3(3, 0.5f, -4);
 			gift.id = 1;
 			gift.modelNormal = Obj("Normal", gift.transform).transform;
@@ -158,6 +159,7 @@ namespace Host
 			foreach (var hall in halls)
 			{
 				UIButton icon = Btn("Icon" + hall.level.Substring(4), root.transform, 80 + 300 * (i % 3), 450 - 150 * (i / 3), root, "OnIconClicked", 0, 30);
+				icon.textureDisabled = Tex(120, 48);
 				Add<House>(icon.gameObject).levelName = hall.level;
 				InAppConnection c = Add<InAppConnection>(icon.gameObject);
 				c.inAppType = hall.inApp;

@@ -4,14 +4,19 @@ namespace UnityEngine
     public partial struct RaycastHit
     {
         public Collider collider { get; set; }
-        public Transform transform => collider != null ? collider.transform : null;
+        // As in the engine: the transform of the body the hit collider belongs to, else the collider's.
+        public Transform transform => collider == null ? null : collider.attachedRigidbody != null ? collider.attachedRigidbody.transform : collider.transform;
     }
+
+    // A body only so that ray hits on its child colliders report it; nothing is simulated.
+    public class Rigidbody : Component { }
 
     public abstract class Collider : Component
     {
         public bool enabled = true;
         public bool isTrigger;
         public abstract Bounds bounds { get; }
+        public Rigidbody attachedRigidbody { get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; } }
         public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
 
         // A ray starting inside the collider does not hit it, as in the engine.
