@@ -10,13 +10,13 @@ namespace Host
 {
 	public static partial class Scenes
 	{
-		// Store catalogue: id, in-app granted, coin price, tab (0 horses, 1 deco, 2 rides).
+		// Store catalogue: id, in-app granted, coin price (0: real money only), tab (0 horses, 1 deco, 2 rides).
 		static readonly (string id, InAppType type, int coins, int tab)[] Catalogue =
 		{
 			("Pony", InAppType.Pony, 30, 0), ("Appaloosa", InAppType.Appaloosa, 40, 0), ("ShireHorse", InAppType.ShireHorse, 40, 0),
 			("Clydesdale", InAppType.Clydesdale, 50, 0), ("Quarterhorse", InAppType.Quarterhorse, 50, 0), ("Mustang", InAppType.Mustang, 60, 0),
 			("Knabstrupper", InAppType.Knabstrupper, 60, 0), ("Unicorn", InAppType.Unicorn, 100, 0), ("Tinker", InAppType.Tinker, 70, 0),
-			("DecoShow", InAppType.DecoShow, 20, 1), ("DecoWestern", InAppType.DecoWestern, 20, 1), ("DecoDressage", InAppType.DecoDressage, 20, 1),
+			("DecoShow", InAppType.DecoShow, 0, 1), ("DecoWestern", InAppType.DecoWestern, 20, 1), ("DecoDressage", InAppType.DecoDressage, 20, 1),
 			("Freeride", InAppType.Freeride, 25, 2), ("MountainRide", InAppType.MountainRide, 35, 2), ("DesertRide", InAppType.DesertRide, 35, 2),
 			("Outdoor", InAppType.Outdoor, 25, 2), ("Outdoor2", InAppType.Outdoor2, 30, 2), ("Outdoor3", InAppType.Outdoor3, 30, 2),
 			("ChallengePack", InAppType.ChallangePack, 20, 2),
@@ -78,7 +78,7 @@ namespace Host
 			{
 				id = c.id, skuGoogle = c.id.ToLowerInvariant(), title = c.id, description = c.id, coins = c.coins, category = c.tab,
 				displayPriority = i, icon = BlankSprite(), screenshot = BlankSprite(),
-				type = c.coins == 0 ? IapType.bundle : IapType.standard, hideIfContentBought = true, includedInFullVersion = true,
+				type = c.id == "DiscountBundle" || c.id == "StarterPack" ? IapType.bundle : IapType.standard, hideIfContentBought = true, includedInFullVersion = true,
 				bundleContent = c.id == "DiscountBundle" ? new[] { "Pony", "Appaloosa", "ShireHorse" } : c.id == "StarterPack" ? new[] { "Freeride", "Outdoor" } : new string[0],
 				specialOfferTimes = c.id == "StarterPack" ? new[] { new SpecialOfferTime { hoursStart = 0, hoursEnd = 72 } } : new SpecialOfferTime[0],
 			}).ToArray();

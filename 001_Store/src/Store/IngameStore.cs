@@ -149,6 +149,7 @@ namespace Store
 			Debug.Log("IngameStore: OnInitialized - " + _controller.products.all.Length + " items found!");
 			storeController = _controller;
 			storeExtensionProvider = _extensions;
+			initialized = true;
 			//---------------------
 			SkuDetails[] products = new SkuDetails[storeController.products.all.Length];
 			for (int i=0; i<products.Length; i++) 
