@@ -55,7 +55,7 @@ namespace Host
 			Add<SavegameFixer>(game).savegames = new[] { "savegame1.xml", "savegame2.xml", "savegame3.xml" };
 			Add<FlurryHandler>(game);
 			Add<OnlineTester>(game);
-			Add<RateMyApp>(game);
+			Add<RateMyApp>(game).appIdFreeGoogle = "com.example.game";
 			Add<FingerGestures>(game);
 			Add<SoundPlayer>(game).sounds = Enumerable.Range(0, (int)ESound.COUNT)
 				.Select(i => new SoundPlayer.Sound { name = (ESound)i, clip = Sound(((ESound)i).ToString()), volume = 1 }).ToList();

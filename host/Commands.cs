@@ -33,10 +33,12 @@ namespace Host
 					case "gui": EngineHost.GuiClick(new Vector2(F(a[1]), F(a[2]))); Frames(1); break;
 					case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); Frames(1); break;
 					case "drag": Drag(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4]))); break;
+					case "hold": EngineHost.PointerDown(new Vector2(F(a[1]), F(a[2]))); Frames(Mathf.CeilToInt(F(a[3]) / FrameTime)); EngineHost.PointerUp(); Frames(1); break;
 					case "frames": Frames(int.Parse(a[1])); break;
 					case "wait": Frames(Mathf.CeilToInt(F(a[1]) / FrameTime)); break;
 					case "state": State(); break;
-					default: Console.WriteLine("unknown command: " + a[0] + " (click, gui, key, drag, frames, wait, state, quit)"); break;
+					case "texts": Texts(); break;
+					default: Console.WriteLine("unknown command: " + a[0] + " (click, gui, key, drag, hold, frames, wait, state, texts, quit)"); break;
 				}
 			}
 			catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
@@ -80,6 +82,16 @@ namespace Host
 			Frames(1);
 		}
 
+		// Nothing is drawn: the texts the visible text components hold stand for the screen.
+		static void Texts()
+		{
+			foreach (GameObject g in EngineHost.SceneObjects.Where(g => g.activeInHierarchy))
+			{
+				foreach (UITextField t in g.GetComponents<UITextField>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text))) Console.WriteLine(g.name + ": " + t.text);
+				foreach (UnityEngine.UI.Text t in g.GetComponents<UnityEngine.UI.Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text))) Console.WriteLine(g.name + ": " + t.text);
+			}
+		}
+
 		static PopupType OpenPopup()
 		{
 			MenuController menu = UnityEngine.Object.FindObjectOfType<MenuController>();
@@ -90,6 +102,7 @@ namespace Host
 		static void State()
 		{
 			Console.WriteLine("level: " + Application.loadedLevelName + "  popup: " + OpenPopup() + "  store: " + Store.IngameStoreUI.state);
+			Console.WriteLine("locale: " + LocaManager.GetLocale() + "  news: " + NewsGUI.state + ", " + News.NewsSystem.entries?.Count + " entries, " + News.NewsSystem.numNewNews + " new");
 			SaveData save = SaveGameHelper.GetSaveData();
 			if (save == null)
 			{

@@ -74,9 +74,10 @@ namespace Host
 
 				GameObject results = PopupObj(PopupType.ChallengeResults);
 				ChallengeResultsPopup result = Add<ChallengeResultsPopup>(results);
-				result.slotContainer = Ui("Slot", results.transform, 452, 420, 105).transform;
+				result.slotContainer = Ui("Slot", results.transform, 452, 620, 105).transform;
 				result.slotPrefab = ChallengeSlotPrefab();
-				PopupInfoText(Ui("Tip", results.transform, 0, -200, 105).gameObject);
+				// The tip is the popup's own InfoTextPopup, so an achievement notice after the ride shows in it.
+				PopupInfoText(results);
 				Btn("ContinueButton", results.transform, 452, 100, results, "BackToChallengeOverview", 0, 110);
 				Register(results);
 

@@ -421,6 +421,8 @@ public class NewsGUI : FingerHelper
 
 	public static void OnCloseParentalPopup( GuiState _state )
 	{
+		// Also when closed from outside (the back key), the popup slides out and switches off.
+		parentalPopup.Hide();
 		SetState( _state );
 	}
 }

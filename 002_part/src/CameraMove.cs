@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Drags the overview spot (CameraControl.moveTarget) across the ground with one finger while the
-/// camera is at the overview, keeping it inside cameraArea; after the finger lifts it glides out.
+/// camera is at the overview and no popup or store is up, keeping it inside cameraArea; after the
+/// finger lifts it glides out.
 /// </summary>
 public class CameraMove : MonoBehaviour {
 	public BoxCollider cameraArea;
@@ -31,7 +32,7 @@ public class CameraMove : MonoBehaviour {
 	}
 
 	private bool CanMove() {
-		return cameraArea != null && cc.IsAtTarget(cc.moveTarget) && Game.GetMenuController().GetPopup() == null;
+		return cameraArea != null && cc.IsAtTarget(cc.moveTarget) && Game.GetMenuController().GetPopup() == null && !FocusManager.locked;
 	}
 
 	private void OnDragBegin(Vector2 _fingerPos, Vector2 _startPos) {

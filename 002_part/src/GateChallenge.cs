@@ -240,7 +240,7 @@ public class GateChallenge : MonoBehaviour
                     horse.timeText.SetText(BrinozaUtils.GetFormattedTime(lapTime));
                     if (penaltyTime > 0)
                     {
-                        horse.penaltyText.SetText("+" + penaltyTime.ToString("{00.000}"));
+                        horse.penaltyText.SetText("+" + penaltyTime.ToString("00.000"));
                     }
                 }
             }

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// While the camera is at this object's CameraTarget, swiping left goes to the next object of its
-/// GameObjectLinkedList, right to the previous one, and up to overviewTarget.
+/// GameObjectLinkedList, right to the previous one, and up to overviewTarget (not while the store
+/// holds the focus).
 /// </summary>
 public class SwipeBehaviorZoomTo : MonoBehaviour {
 	public static bool isEnabled = true;
@@ -19,7 +20,7 @@ public class SwipeBehaviorZoomTo : MonoBehaviour {
 
 	private void OnSwipe(Vector2 _startPos, FingerGestures.SwipeDirection _direction, float _velocity) {
 		CameraControl cc = CameraControl.GetInstance();
-		if(!isEnabled || !cc.IsAtTarget(GetComponent<CameraTarget>())) {
+		if(!isEnabled || FocusManager.locked || !cc.IsAtTarget(GetComponent<CameraTarget>())) {
 			return;
 		}
 		GameObjectLinkedList list = GetComponent<GameObjectLinkedList>();

@@ -926,6 +926,7 @@ namespace News
 					{
 						return;
 					}
+					banner.langid = _langid;
 					banner.Update(_date, _picName, _position, _source);
 					return;
 				}

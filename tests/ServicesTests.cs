@@ -1,0 +1,296 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Host;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Sound (effects, music, ambience) and the smaller services: rate-my-app, online tester,
+/// quality setter, XML reader and the UI kit's buttons and focus.</summary>
+public class ServicesTests
+{
+	static string NewFolder()
+	{
+		string path = Path.Combine(Path.GetTempPath(), "services-" + System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(path);
+		return path;
+	}
+
+	/// <summary>A level holding one object with component T, set up before it wakes; the first
+	/// frame has run.</summary>
+	static T Level<T>(System.Action<T> setup = null, string data = null) where T : Component
+	{
+		EngineHost.Reset();
+		EngineHost.DataPath = data ?? NewFolder();
+		T result = null;
+		EngineHost.RegisterLevel(0, "test", () =>
+		{
+			GameObject cam = new GameObject("Main Camera");
+			cam.tag = "MainCamera";
+			cam.AddComponent<Camera>();
+			GameObject game = new GameObject("Game");
+			game.AddComponent<LocaManager>().supportedLocales = new[] { "en" };
+			game.AddComponent<FlurryHandler>();
+			result = new GameObject(typeof(T).Name).AddComponent<T>();
+			setup?.Invoke(result);
+		});
+		EngineHost.LoadLevel(0);
+		EngineHost.Frame();
+		return result;
+	}
+
+	static AudioClip Clip(string name, float seconds = 30f) { return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false); }
+
+	// --- sound ---
+
+	[Fact]
+	public void MusicFadesWithScaledTimeAndStopsWhenFadedOut()
+	{
+		MusicTheme music = Level<MusicTheme>(m => m.music = Clip("theme"));
+		AudioSource source = music.GetComponentInChildren<AudioSource>();
+
+		music.FadeIn();
+		EngineHost.RunFrames(39);
+		Assert.InRange(source.volume, 0.49f, 0.51f);
+		Time.timeScale = 0f;
+		EngineHost.RunFrames(30);
+		Assert.InRange(source.volume, 0.49f, 0.51f);
+		Time.timeScale = 1f;
+		EngineHost.RunFrames(60);
+		Assert.Equal(1f, source.volume);
+
+		music.FadeOut();
+		EngineHost.RunFrames(80);
+		Assert.Equal(0f, source.volume);
+		Assert.False(source.isPlaying);
+	}
+
+	[Theory]
+	[InlineData(7f, 7f, "first")]
+	[InlineData(12f, 12f, "second")]
+	[InlineData(50f, 50f, "default")]
+	public void AmbienceCrossFadesIntoTheFirstAreaHoldingTheCamera(float x, float z, string clip)
+	{
+		AtmoSoundPlayer atmo = Level<AtmoSoundPlayer>(a =>
+		{
+			a.defaultAtmo = Clip("default");
+			a.soundAreas.Add(new AtmoSoundArea { rects = new List<Rect> { new Rect(0, 0, 10, 10) }, clip = Clip("first") });
+			a.soundAreas.Add(new AtmoSoundArea { rects = new List<Rect> { new Rect(5, 5, 10, 10) }, clip = Clip("second") });
+		});
+		Camera.main.transform.position = new Vector3(x, 10f, z);
+
+		atmo.SetActive(true);
+		EngineHost.RunFrames(90);
+
+		AudioSource[] playing = atmo.GetComponentsInChildren<AudioSource>().Where(s => s.isPlaying).ToArray();
+		Assert.Equal(clip, playing.Single().clip.name);
+		Assert.Equal(1f, playing[0].volume);
+	}
+
+	// --- services ---
+
+	[Theory]
+	[InlineData(0, 0)]
+	[InlineData(1, 999)]
+	[InlineData(2, 999)]
+	public void RatePromptComesAfterNStartsAndTheAnswerSetsTheCounting(int button, int countAfter)
+	{
+		string data = NewFolder();
+		for (int start = 1; start <= 3; start++)
+		{
+			Level<RateMyApp>(r => { r.showRatePopupAfterNStarts = 3; r.name = "RateMyApp"; AndroidDevice.RateDialogButton = button; }, data);
+			Assert.Equal(start == 3, AndroidDevice.LastDialog == "Rate this game: Do you like the game? Please rate it!");
+		}
+
+		Assert.Equal(countAfter, PlayerPrefs.GetInt("RateMyAppStarts"));
+	}
+
+	[Fact]
+	public void RateTesterButtonAsksAndTakesTheAnswerItself()
+	{
+		Level<RateMyApp>(r => AndroidDevice.RateDialogButton = 2);
+		new GameObject("RateMyAppPluginTester").AddComponent<RateMyAppPluginTester>();
+		EngineHost.Frame();
+
+		EngineHost.GuiClick(new Vector2(300, 225));
+		EngineHost.Frame();
+		Assert.StartsWith("Rate this game", AndroidDevice.LastDialog);
+		Assert.Equal(1, PlayerPrefs.GetInt("RateMyAppStarts"));
+	}
+
+	[Theory]
+	[InlineData(28, true)]
+	[InlineData(29, false)]
+	public void EasterLastsThreeDaysFromItsStart(int day, bool easter)
+	{
+		Assert.Equal(easter, Game.EasterRange(26, 3, 2016, new System.DateTime(2016, 3, day)));
+	}
+
+	[Fact]
+	public void OnlineCallbacksAndConditionalObjectsFollowReachabilityChangesOnly()
+	{
+		GameObject shown = null;
+		Level<OnlineTester>(t =>
+		{
+			shown = new GameObject("OnlineOnly");
+			ConditionalActive conditional = t.gameObject.AddComponent<ConditionalActive>();
+			conditional.type = ConditionalActiveType.online;
+			conditional.objects = new[] { shown };
+		});
+		List<bool> calls = new List<bool>();
+		OnlineTester.AddCallback(online => calls.Add(online));
+
+		EngineHost.RunFrames(3);
+		Assert.True(shown.activeSelf);
+		EngineHost.InternetReachability = NetworkReachability.NotReachable;
+		EngineHost.RunFrames(3);
+		Assert.False(shown.activeSelf);
+		EngineHost.InternetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+		EngineHost.RunFrames(3);
+
+		Assert.Equal(new[] { false, true }, calls);
+	}
+
+	[Theory]
+	[InlineData(640, 480, "low")]
+	[InlineData(1024, 768, "medium")]
+	[InlineData(1280, 720, "high")]
+	public void QualityLevelFollowsTheScreenSize(int width, int height, string level)
+	{
+		EngineHost.Reset();
+		EngineHost.ScreenWidth = width;
+		EngineHost.ScreenHeight = height;
+		new GameObject("QualitySetter").AddComponent<QualitySetter>();
+
+		int index = (int)typeof(QualitySettings).GetField("level", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		Assert.Equal(level, QualitySettings.names[index]);
+	}
+
+	[Fact]
+	public void XmlReaderAnswersAttributeTextAndListPaths()
+	{
+		XMLFileReader reader = new GameObject("Reader").AddComponent<XMLFileReader>();
+		XMLNode node = reader.GetXMLFromTextAsset(new TextAsset("<root kind='horses'><item>Pony</item><item>Mustang</item></root>"));
+
+		Assert.Equal("horses", node.GetValue("root>0>@kind"));
+		Assert.Equal("Mustang", node.GetValue("root>0>item>1>_text"));
+		Assert.Equal(2, node.GetNodeList("root>0>item").Count);
+		Assert.Equal("en", reader.GetXMLFromFile("xml/loca_en").GetValue("language>0>@id"));
+	}
+
+	// --- UI kit ---
+
+	public class Receiver : MonoBehaviour
+	{
+		public EventInfo info;
+		public void OnClicked(EventInfo _info) { info = _info; }
+	}
+
+	[Fact]
+	public void ButtonClickReachesItsListenerUnlessDisabled()
+	{
+		Receiver receiver = Level<Receiver>();
+		GameObject go = new GameObject("Button");
+		go.AddComponent<UIElement>().position = new Vector2(100, 100);
+		UIButton button = go.AddComponent<UIButton>();
+		button.textureIdle = new Texture2D(200, 100);
+		EventListener listener = go.AddComponent<EventListener>();
+		listener.target = receiver.gameObject;
+		listener.callback = "OnClicked";
+		listener.userData.intData = 7;
+		EngineHost.Frame();
+
+		button.SetState(ButtonState.Disabled);
+		EngineHost.GuiClick(new Vector2(200, 618));
+		EngineHost.Frame();
+		Assert.Null(receiver.info);
+
+		button.SetState(ButtonState.Idle);
+		EngineHost.GuiClick(new Vector2(200, 618));
+		EngineHost.Frame();
+		Assert.Same(listener, receiver.info.caller);
+		Assert.Equal(7, receiver.info.userData.intData);
+	}
+
+	class Handler : IFocusHandler
+	{
+		public int focused;
+		public void OnGetFocus() { focused++; }
+	}
+
+	[Fact]
+	public void FocusGoesToEqualOrHigherPriorityAndNotWhileLocked()
+	{
+		Handler camera = new Handler(), popup = new Handler();
+		FocusManager.SetLocked(true);
+		FocusManager.RequestFocus(camera, FocusPriority.CameraMovement);
+		Assert.Equal(0, camera.focused);
+		FocusManager.SetLocked(false);
+
+		FocusManager.RequestFocus(camera, FocusPriority.CameraMovement);
+		FocusManager.RequestFocus(popup, FocusPriority.UIObject);
+		FocusManager.RequestFocus(camera, FocusPriority.InteractiveObject);
+		Assert.Equal(1, camera.focused);
+		Assert.Equal(1, popup.focused);
+
+		FocusManager.ReleaseFocus(popup);
+		Assert.True(FocusManager.IsFocusEmpty());
+		FocusManager.RequestFocus(camera, FocusPriority.CameraMovement);
+		Assert.Equal(2, camera.focused);
+		FocusManager.ReleaseFocus(camera);
+	}
+
+	// --- jobs from the start program ---
+
+	static AudioSource[] Playing(string root)
+	{
+		return EngineHost.SceneObjects.Where(g => g.name == root).SelectMany(g => g.GetComponentsInChildren<AudioSource>()).Where(s => s.isPlaying).ToArray();
+	}
+
+	static void Run(params string[] lines) { foreach (string l in lines) Commands.Run(l); }
+
+	[Fact]
+	public void JobSoundEffectsAmbienceAndMute()
+	{
+		Scenes.Boot(NewFolder());
+		Commands.RunUntilMainMenu();
+		Run("wait 2", "gui 512 738"); // the news button clicks
+		Assert.True(Camera.main.GetComponent<AudioSource>().isPlaying);
+		Run("key Escape", "click PlayButton", "click Slot1Button", "wait 3", "click ContinueButton");
+		Assert.Equal("FarmAtmo", Playing("Atmo").Single().clip.name);
+		Run("drag 300 400 900 400", "wait 2"); // the camera moves over the stable's sound area
+		Assert.Equal("StableAtmo", Playing("Atmo").Single().clip.name);
+
+		Run("click HomeButton", "wait 1", "click OptionsButton", "click MuteSoundButton", "click CloseOptionsButton", "wait 2", "gui 512 738");
+		Assert.False(Camera.main.GetComponent<AudioSource>().isPlaying);
+		Run("key Escape", "click PlayButton", "click Slot1Button", "wait 3");
+		Assert.Empty(Playing("Atmo"));
+	}
+
+	[Fact]
+	public void JobServicesCountStartsLogOnceAndFollowTheNetwork()
+	{
+		string data = NewFolder();
+		System.IO.TextWriter console = System.Console.Out;
+		for (int boot = 1; boot <= 2; boot++)
+		{
+			Scenes.Boot(data);
+			Commands.RunUntilMainMenu();
+			StringWriter log = new StringWriter();
+			System.Console.SetOut(log);
+			Run("click PlayButton");
+			System.Console.SetOut(console);
+			Assert.Equal(boot == 1, log.ToString().Contains("AdjustIo: custom event StartScreen_PlayButton"));
+		}
+
+		Assert.Equal(2, PlayerPrefs.GetInt("RateMyAppStarts"));
+		Assert.Contains(UnityEngine.Analytics.Analytics.Events, e => e.Key == "ratemyapp" && (string)e.Value["starts"] == "2");
+		int quality = (int)typeof(QualitySettings).GetField("level", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		Assert.Equal("medium", QualitySettings.names[quality]);
+		Assert.True(OnlineTester.online);
+		EngineHost.InternetReachability = NetworkReachability.NotReachable;
+		Run("frames 1");
+		Assert.False(OnlineTester.online);
+	}
+}
