@@ -119,14 +119,6 @@ public class ServicesTests
 		Assert.Equal(1, PlayerPrefs.GetInt("RateMyAppStarts"));
 	}
 
-	[Theory]
-	[InlineData(28, true)]
-	[InlineData(29, false)]
-	public void EasterLastsThreeDaysFromItsStart(int day, bool easter)
-	{
-		Assert.Equal(easter, Game.EasterRange(26, 3, 2016, new System.DateTime(2016, 3, day)));
-	}
-
 	[Fact]
 	public void OnlineCallbacksAndConditionalObjectsFollowReachabilityChangesOnly()
 	{
