@@ -33,12 +33,13 @@ namespace Host
 					case "gui": EngineHost.GuiClick(new Vector2(F(a[1]), F(a[2]))); Frames(1); break;
 					case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); Frames(1); break;
 					case "drag": Drag(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4]))); break;
+					case "tilt": EngineHost.Acceleration = new Vector3(F(a[1]), F(a[2]), F(a[3])); Frames(1); break;
 					case "hold": EngineHost.PointerDown(new Vector2(F(a[1]), F(a[2]))); Frames(Mathf.CeilToInt(F(a[3]) / FrameTime)); EngineHost.PointerUp(); Frames(1); break;
 					case "frames": Frames(int.Parse(a[1])); break;
 					case "wait": Frames(Mathf.CeilToInt(F(a[1]) / FrameTime)); break;
 					case "state": State(); break;
 					case "texts": Texts(); break;
-					default: Console.WriteLine("unknown command: " + a[0] + " (click, gui, key, drag, hold, frames, wait, state, texts, quit)"); break;
+					default: Console.WriteLine("unknown command: " + a[0] + " (click, gui, key, drag, hold, tilt, frames, wait, state, texts, quit)"); break;
 				}
 			}
 			catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)

@@ -105,7 +105,7 @@ namespace Host
 		{
 			return new RunMode
 			{
-				walkType = type, speed = speed, slowdownDistance = 3, texture = Blank, shakeInfo = new SinusShakeInfo(),
+				walkType = type, speed = speed, slowdownDistance = 3, texture = Blank, shakeInfo = new SinusShakeInfo { maxMovement = new Vector3(0, 0.001f * Mathf.Abs(speed), 0) },
 				animLeft = anim + "_l", animCenter = anim, animRight = anim + "_r", sound = Sound(anim + "Sound", 2),
 			};
 		}
@@ -180,6 +180,7 @@ namespace Host
 			jump.landingZone = Trigger("LandingZone", jump.transform, new Vector3(0, 1, 9), new Vector3(8, 4, 10));
 			jump.messageLocaId = "GATE_JUMP";
 			jump.tumbleSound = Add<AudioSource>(jump.gameObject);
+			jump.tumbleSound.clip = Sound("TumbleSound", 1);
 			jump.tumbleObjects = new[] { new TumbleAnimObject { animObject = Anim(Obj("Bar", jump.transform), 1, WrapMode.Once, "tumble"), animName = "tumble" } };
 			Gate(c, "gate04", 45);
 			c.coins = new[] { 8f, 22f, 40f }.Select((z, i) => { Transform t = Obj("coin" + i, c.transform).transform; t.localPosition = new Vector3(0, 0.5f, z); return t; }).ToArray();

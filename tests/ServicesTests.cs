@@ -285,4 +285,112 @@ public class ServicesTests
 		Run("frames 1");
 		Assert.False(OnlineTester.online);
 	}
+
+	// --- gestures, input axes, ads, riding effects ---
+
+	public class FingerCounter : FGComponent
+	{
+		public List<int> counts = new List<int>();
+		protected override void OnUpdate(FingerGestures.IFingerList touches) { counts.Add(touches.Count); }
+	}
+
+	public class TwoFingers : MultiFingerGestureRecognizer { protected override int GetRequiredFingerCount() { return 2; } }
+
+	[Fact]
+	public void GestureComponentsGetTheFingersAfterEachUpdateWhileEnabledAndRecognizersSizeTheirFingersAtStart()
+	{
+		FingerCounter counter = Level<FingerCounter>(c => c.gameObject.AddComponent<FingerGestures>());
+		TwoFingers pinch = counter.gameObject.AddComponent<TwoFingers>();
+		Assert.Throws<System.NullReferenceException>(() => pinch.GetPosition(0));
+		counter.counts.Clear();
+		EngineHost.PointerDown(new Vector2(100, 100));
+		EngineHost.Frame();
+		EngineHost.PointerUp();
+		EngineHost.Frame();
+		counter.enabled = false;
+		EngineHost.Frame();
+
+		Assert.Equal(new[] { 1, 0 }, counter.counts);
+		Assert.Equal(Vector2.zero, pinch.GetStartPosition(1));
+		Assert.Throws<System.IndexOutOfRangeException>(() => pinch.GetPosition(2));
+	}
+
+	static void Drag(params float[] xs)
+	{
+		EngineHost.PointerDown(new Vector2(xs[0], 384));
+		EngineHost.Frame();
+		foreach (float x in xs.Skip(1)) { EngineHost.PointerMove(new Vector2(x, 384)); EngineHost.Frame(); }
+	}
+
+	[Fact]
+	public void DragAndTiltAxesGiveSteeringDeltas()
+	{
+		VirtualAxis drag = Level<VirtualAxis>(v => { v.gameObject.AddComponent<FingerGestures>(); v.trackingArea = new Rect(0, 0, 0.5f, 1); });
+		AccelerometerAxis tilt = drag.gameObject.AddComponent<AccelerometerAxis>();
+		EngineHost.Acceleration = new Vector3(0.5f, 0, -1);
+
+		Drag(100, 200, 456);	// tracked from where it first moved
+		Assert.Equal(0.25f, drag.GetDelta().x, 4);
+		Drag(700);				// out of the area
+		Assert.Equal(Vector2.zero, drag.GetDelta());
+		EngineHost.PointerUp();
+		Drag(700, 800, 900);	// starts outside the area
+		Assert.Equal(Vector2.zero, drag.GetDelta());
+
+		Assert.Equal(0.045f, tilt.GetDelta().x, 4);	// tilt x sensitivity, damped
+		EngineHost.PressKey(KeyCode.LeftArrow);
+		EngineHost.Frame();
+		Assert.Equal(-0.1f, tilt.GetDelta().x);
+	}
+
+	[Fact]
+	public void AdmobShowsOnlyWhileActiveAndEveryShowGrantsTheRequestedReward()
+	{
+		AdmobWrapper admob = Level<AdmobWrapper>();
+		StringWriter log = new StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		AdmobWrapper.ShowIntertitial();
+		AdmobWrapper.DeactivateAdmob(true);
+		AdmobWrapper.ShowIntertitial();
+		System.Console.SetOut(console);
+		Assert.Equal(1, log.ToString().Split('\n').Count(l => l.Contains("ShowIntertitial() - inactive nr.1")));
+		Assert.DoesNotContain("nr.2", log.ToString());
+
+		List<string> calls = new List<string>();
+		AdmobWrapper.RewardBasedAdRequest(() => calls.Add("loaded"), (type, amount) => calls.Add(type + amount));
+		AdmobWrapper.ShowAdd();
+		AdmobWrapper.ShowAdd();
+		Assert.Equal(new[] { "loaded", "Energie25", "Energie25" }, calls);
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void JobRideSteersByTiltSwaysAndItsGaitAndTumbleSoundsFollowTheMute(bool mute)
+	{
+		Scenes.Boot(NewFolder());
+		Commands.RunUntilMainMenu();
+		if (mute) Run("click OptionsButton", "click MuteSoundButton", "click CloseOptionsButton");
+		Run("click PlayButton", "click Slot1Button", "wait 3", "click ContinueButton");
+		RidingTests.Tap("RidingHallBuilding");
+		Run("click ContinueButton", "wait 1", "click 0ChallengeSlot(Clone)", "wait 1", "click ContinueButton", "frames 2");
+		RidingHorse horse = Object.FindObjectOfType<RidingHorse>();
+		Transform camera = horse.transform.Find("HorseCamera");
+
+		Run("key UpArrow", "frames 1");
+		Assert.Equal(!mute, horse.audioSrc.isPlaying);
+		Run("tilt 1 0 -1", "wait 1");
+		Assert.InRange(horse.transform.eulerAngles.y, 20f, 180f);	// turned right
+		Assert.NotEqual(2.2f, camera.localPosition.y, 3);
+
+		JumpGate gate = Object.FindObjectOfType<JumpGate>();
+		foreach (float z in new[] { 15f, 31f, 36f })	// past the gate before, then into the landing zone without a jump
+		{
+			horse.transform.position = new Vector3(0, 0, z);
+			Run("frames 2");
+		}
+		Assert.True(gate.passedWrong);
+		Assert.Equal(!mute, gate.tumbleSound.isPlaying);
+	}
 }
