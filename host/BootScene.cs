@@ -294,8 +294,9 @@ namespace Host
 			GameObject go = Obj("AchievementSystem");
 			Add<AchievementSystem>(go);
 			Add<ClickScreenAchievement>("ClickAchievementButton", go.transform).numClicks = 1;
-			Add<MinigameCountAchievement>("Groom", go.transform).minigameTypes = new[] { MinigameType.Groom };
-			go.GetComponentInChildren<MinigameCountAchievement>().playCount = 3;
+			MinigameCountAchievement groom = Add<MinigameCountAchievement>("Groom", go.transform);
+			groom.minigameTypes = new[] { MinigameType.Groom };
+			groom.playCount = 3;
 			Add<RideCountAchievement>("Ride10", go.transform).rideCount = 10;
 			Add<RideStarsAchievement>("Stars3", go.transform).numStars = 3;
 			Add<RideCorrectGatesAchievement>("CorrectGates", go.transform).numGates = 20;

@@ -87,17 +87,14 @@ namespace Host
 		{
 			UIButton b = Add<UIButton>(Ui(name, parent, x, y, z).gameObject);
 			b.SetTextures(ButtonArt, ButtonArt, ButtonArt, ButtonArt);
-			if (target != null) Listen(b.gameObject, target, callback, data);
+			if (target != null)
+			{
+				EventListener l = Add<EventListener>(b.gameObject);
+				l.target = target;
+				l.callback = callback;
+				l.userData.intData = data;
+			}
 			return b;
-		}
-
-		static EventListener Listen(GameObject button, GameObject target, string callback, int data = 0)
-		{
-			EventListener l = Add<EventListener>(button);
-			l.target = target;
-			l.callback = callback;
-			l.userData.intData = data;
-			return l;
 		}
 
 		static UITextField Txt(string name, Transform parent, float x, float y, string locaId = "", int z = 20)
@@ -126,8 +123,7 @@ namespace Host
 
 		static UIProgressBar Bar(string name, Transform parent, float x, float y, int z = 15)
 		{
-			UIProgressBar bar = Add<UIProgressBar>(Pic(name, parent, x, y, Tex(200, 20), z).gameObject);
-			return bar;
+			return Add<UIProgressBar>(Pic(name, parent, x, y, Tex(200, 20), z).gameObject);
 		}
 
 		// uGUI: objects with a RectTransform; clicks reach methods through persistent calls.

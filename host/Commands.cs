@@ -38,7 +38,7 @@ namespace Host
 					case "frames": Frames(int.Parse(a[1])); break;
 					case "wait": Frames(Mathf.CeilToInt(F(a[1]) / FrameTime)); break;
 					case "state": State(); break;
-					case "texts": Texts(); break;
+					case "texts": foreach (string t in Texts()) Console.WriteLine(t); break;
 					default: Console.WriteLine("unknown command: " + a[0] + " (click, gui, key, drag, hold, tilt, frames, wait, state, texts, quit)"); break;
 				}
 			}
@@ -83,17 +83,17 @@ namespace Host
 			Frames(1);
 		}
 
-		// Nothing is drawn: the texts the visible text components hold stand for the screen.
-		static void Texts()
+		/// <summary>Nothing is drawn: the texts the visible text components hold stand for the
+		/// screen, as "object: text".</summary>
+		public static string[] Texts()
 		{
-			foreach (GameObject g in EngineHost.SceneObjects.Where(g => g.activeInHierarchy))
-			{
-				foreach (UITextField t in g.GetComponents<UITextField>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text))) Console.WriteLine(g.name + ": " + t.text);
-				foreach (UnityEngine.UI.Text t in g.GetComponents<UnityEngine.UI.Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text))) Console.WriteLine(g.name + ": " + t.text);
-			}
+			return EngineHost.SceneObjects.Where(g => g.activeInHierarchy).SelectMany(g =>
+				g.GetComponents<UITextField>().Where(t => t.enabled).Select(t => t.text)
+				.Concat(g.GetComponents<UnityEngine.UI.Text>().Where(t => t.enabled).Select(t => t.text))
+				.Where(t => !string.IsNullOrEmpty(t)).Select(t => g.name + ": " + t)).ToArray();
 		}
 
-		static PopupType OpenPopup()
+		public static PopupType OpenPopup()
 		{
 			MenuController menu = UnityEngine.Object.FindObjectOfType<MenuController>();
 			Popup popup = menu != null ? menu.GetPopup() : null;

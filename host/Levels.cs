@@ -45,8 +45,8 @@ namespace Host
 			{
 				House(root, "Stable", "_lvl_stable", -10, null),
 				House(root, "RidingHall", "_lvl_ridinghall", -5, null),
-				House(root, "RideSelection", "_lvl_rideselection", 0, Connection(InAppType.Pony, "Freeride", new[] { InAppType.Freeride, InAppType.MountainRide, InAppType.DesertRide })),
-				House(root, "Outdoor", "_lvl_outdoor_selection", 5, Connection(InAppType.Outdoor, "Outdoor", new[] { InAppType.Outdoor, InAppType.Outdoor2, InAppType.Outdoor3 })),
+				House(root, "RideSelection", "_lvl_rideselection", 0, (InAppType.Pony, "Freeride", new[] { InAppType.Freeride, InAppType.MountainRide, InAppType.DesertRide })),
+				House(root, "Outdoor", "_lvl_outdoor_selection", 5, (InAppType.Outdoor, "Outdoor", new[] { InAppType.Outdoor, InAppType.Outdoor2, InAppType.Outdoor3 })),
 				House(root, "SaddleHouse", "_lvl_saddlehouse", 10, null),
 			};
 
@@ -59,8 +59,6 @@ namespace Host
 			Add<BoxCollider>(Obj("Collider", gift.transform));
 			Add<ParticleSystem>(Obj("Sparkle", gift.transform));
 		}
-
-		static (InAppType type, string id, InAppType[] required)? Connection(InAppType type, string id, InAppType[] required) { return (type, id, required); }
 
 		/// <summary>A house: the building that is tapped (collider, zoom) and the House object the
 		/// camera flies to, which the farm checks and hides while the store is shown.</summary>
@@ -149,14 +147,13 @@ namespace Host
 			}
 		}
 
-		/// <summary>A ride selection: one icon per riding hall, each a House with the in-app it needs.</summary>
-		static void Selection<T>(string name, IEnumerable<(string level, ChallengeGroup group, string firstVisit, int selection, InAppType inApp, string inAppId)> halls) where T : HouseInside
+		/// <summary>A ride selection: one icon per riding hall it lists, each a House with the in-app it needs.</summary>
+		static void Selection<T>(string name, int buildIndex) where T : HouseInside
 		{
 			GameObject root = Obj(name);
-			T selection = Add<T>(root);
-			selection.showProgressBars = false;
+			Add<T>(root).showProgressBars = false;
 			int i = 0;
-			foreach (var hall in halls)
+			foreach (var hall in Halls.Where(h => h.selection == buildIndex))
 			{
 				UIButton icon = Btn("Icon" + hall.level.Substring(4), root.transform, 80 + 300 * (i % 3), 450 - 150 * (i / 3), root, "OnIconClicked", 0, 30);
 				icon.textureDisabled = Tex(120, 48);

@@ -32,7 +32,7 @@ namespace Host
 			while ((line = Console.ReadLine()) != null)
 			{
 				// Application.Quit (the back key on the main menu) ends the program.
-				if (!Commands.Run(line) || UnityEngine.EngineHost.QuitRequested) break;
+				if (!Commands.Run(line)) break;
 			}
 			return 0;
 		}

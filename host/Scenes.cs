@@ -28,9 +28,9 @@ namespace Host
 			EngineHost.RegisterLevel(3, "_lvl_farm", Farm);
 			EngineHost.RegisterLevel(4, "_lvl_stable", StableLevel);
 			EngineHost.RegisterLevel(5, "_lvl_saddlehouse", SaddleHouseLevel);
-			EngineHost.RegisterLevel(6, "_lvl_rideselection", () => Selection<RideSelection>("RideSelection", Halls.Where(h => h.selection == 6)));
-			EngineHost.RegisterLevel(7, "_lvl_outdoor_selection", () => Selection<OutdoorSelection>("OutdoorSelection", Halls.Where(h => h.selection == 7)));
-			EngineHost.RegisterLevel(8, "_lvl_ridinghallselection", () => Selection<RideSelection>("RidinghallSelection", Halls.Where(h => h.selection == 8)));
+			EngineHost.RegisterLevel(6, "_lvl_rideselection", () => Selection<RideSelection>("RideSelection", 6));
+			EngineHost.RegisterLevel(7, "_lvl_outdoor_selection", () => Selection<OutdoorSelection>("OutdoorSelection", 7));
+			EngineHost.RegisterLevel(8, "_lvl_ridinghallselection", () => Selection<RideSelection>("RidinghallSelection", 8));
 			for (int i = 0; i < Halls.Length; i++)
 			{
 				var hall = Halls[i];

@@ -1,7 +1,9 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using Host;
 using Xunit;
+using static TestHost;
 
 public class AchievementTests
 {
@@ -220,42 +222,42 @@ public class AchievementTests
 	[Fact]
 	public void TheAchievementButtonListsAchievementsAndAMetOneCompletesOnLoad()
 	{
-		RidingTests.NewGame();
-		RidingTests.Run("click AchievementButton", "wait 1");
-		Assert.Equal(PopupType.Achievements, RidingTests.OpenPopup());
+		NewGame();
+		Run("click AchievementButton", "wait 1");
+		Assert.Equal(PopupType.Achievements, Commands.OpenPopup());
 		Assert.Equal(AchievementSystem.GetInstance().GetAchievements().Length, Object.FindObjectsOfType<AchievementElement>().Length);
 		Assert.Equal("Open the achievements 1 times.", Element("Curious").descriptionText.text);
 		Assert.Equal(AchievementState.Fulfilled, Element("Curious").state);
 		Assert.Equal(AchievementState.Default, Element("Treasure hunter").state);
 
-		RidingTests.Run("click CloseButton", "frames 1", "click HomeButton", "wait 2", "click PlayButton", "wait 1", "click Slot1Button", "wait 3");
-		Assert.NotEqual(PopupType.InfoText, RidingTests.OpenPopup());	// no notice after loading
+		Run("click CloseButton", "frames 1", "click HomeButton", "wait 2", "click PlayButton", "wait 1", "click Slot1Button", "wait 3");
+		Assert.NotEqual(PopupType.InfoText, Commands.OpenPopup());	// no notice after loading
 		Assert.Empty(AchievementSystem.GetInstance().pendingIds);
-		RidingTests.Run("click AchievementButton", "wait 1");
+		Run("click AchievementButton", "wait 1");
 		Assert.Equal(AchievementState.Completed, Element("Curious").state);
 	}
 
 	[Fact]
 	public void TheFirstAchievementIsShownWithTheTutorialTextLaterOnesWithTheNotice()
 	{
-		RidingTests.NewGame();
+		NewGame();
 		SaveData data = Game.GetSaveData();
 		system = AchievementSystem.GetInstance();
 		InfoTextPopup.ShowAchievementsIfRequired();
-		Assert.Equal(PopupType.None, RidingTests.OpenPopup());
+		Assert.Equal(PopupType.None, Commands.OpenPopup());
 
 		data.achievementData.numClickedAchievementButton = 1;
 		system.UpdateAchievements();
 		InfoTextPopup.ShowAchievementsIfRequired();
-		RidingTests.Run("frames 2");
+		Run("frames 2");
 		Assert.Equal(LocaManager.GetString("ACHIEVEMENT_TUTORIAL"), Object.FindObjectOfType<InfoTextPopup>().text.text);
 		Assert.NotNull(Element("Curious"));
 
-		RidingTests.Run("click ContinueButton");
+		Run("click ContinueButton");
 		data.achievementData.numCollectedCoins = 5;
 		system.UpdateAchievements();
 		InfoTextPopup.ShowAchievementsIfRequired();
-		RidingTests.Run("frames 2");
+		Run("frames 2");
 		Assert.Equal(LocaManager.GetString("ACHIEVEMENT_NOTIFY"), Object.FindObjectOfType<InfoTextPopup>().text.text);
 		Assert.NotNull(Element("Treasure hunter"));
 		Assert.Equal(2, data.achievementData.completedAchievements.Length);

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static TestHost;
 
 public class DecoTests
 {
@@ -11,7 +12,7 @@ public class DecoTests
 	[Fact]
 	public void OwnershipFollowsTheDecoType()
 	{
-		StoreTests.Boot();
+		Boot();
 		Assert.True(DecoManager.OwnsDeco(First(DecoItem.DecoType.DefaultItem)));
 		Assert.True(DecoManager.OwnsDeco(First(DecoItem.DecoType.FreeItem)));
 
@@ -58,7 +59,7 @@ public class DecoTests
 	[InlineData(26, "0", false)]
 	public void NewItemCountIsTheIdsAboveTheHighestKnownLessDefaults(int known, string text, bool shown)
 	{
-		StoreTests.Boot();
+		Boot();
 		// Ids 1..30, five of them default items.
 		DecoManager.decoItems = Enumerable.Range(1, 30).Select(id => Deco(id, DecoTab.Fun, id <= 5 ? DecoItem.DecoType.DefaultItem : DecoItem.DecoType.NormalItem)).ToArray();
 		DecoReadCounter counter = Counter();
@@ -70,52 +71,52 @@ public class DecoTests
 
 	static DecoReadCounter Counter() { return EngineHost.SceneObjects.Select(g => g.GetComponent<DecoReadCounter>()).First(c => c != null); }
 
-	static bool Active(string name) { return EngineHost.SceneObjects.First(g => g.name == name).activeSelf; }
+	static bool Active(string name) { return Find<Transform>(name).gameObject.activeSelf; }
 
 	[Fact]
 	public void SaddleHouseJobFromTheStartProgram()
 	{
-		StoreTests.Boot();
-		StoreTests.NewGame(90);
+		NewGame();
+		Game.GetSaveData().SetMoney(90);
 		Assert.True(Counter().txt.enabled);
 
 		// The deco list: newest first after the news banner, bought on click when affordable;
 		// closing it marks every item seen, so the counter on the deco button hides.
-		StoreTests.Run("click ShopButton", "wait 1", "click DecoTab1", "frames 1", "click 4DecoElement(Clone)");
+		Run("click ShopButton", "wait 1", "click DecoTab1", "frames 1", "click 4DecoElement(Clone)");
 		DecoItem saddle = DecoManager.decoItems.Where(d => d.tab == DecoTab.Saddle).Reverse().ElementAt(3);
 		Assert.True(DecoManager.OwnsDeco(saddle));
 		int money = 90 - saddle.price;
 		Assert.Equal(money, Game.GetSaveData().GetMoney());
-		StoreTests.Run("click CloseButton", "wait 1");
+		Run("click CloseButton", "wait 1");
 		Assert.False(Counter().txt.enabled);
 
 		DecoItem[] fun = DecoManager.decoItems.Where(d => d.tab == DecoTab.Fun).ToArray();
 		DecoItem[] bandages = DecoManager.decoItems.Where(d => d.tab == DecoTab.Bandages).ToArray();
 		Horse horse = HorseManager.GetHorse();
-		StoreTests.Run("click ContinueButton", "click DecoShopButton", "wait 2");
+		Run("click ContinueButton", "click DecoShopButton", "wait 2");
 		Assert.Equal(PopupType.PimpMyHorse, Game.GetMenuController().GetPopup().type);
 		Assert.False(Active("button_prevItem"));
 
 		// Tab Fun: a swipe browses to a horseshoe item, which is bought and equipped.
-		StoreTests.Run("drag 800 400 200 400", "click button_equip");
+		Run("drag 800 400 200 400", "click button_equip");
 		money -= fun[1].price;
 		Assert.Equal(money, Game.GetSaveData().GetMoney());
 		Assert.Equal(fun[1].id, horse.equippedItems[(int)DecoTab.Fun]);
 		// The in-app item opens the store on its pack; bought there, it is equipped on Back.
-		StoreTests.Run("click button_nextItem", "click button_nextItem", "click button_equip", "wait 1");
+		Run("click button_nextItem", "click button_nextItem", "click button_equip", "wait 1");
 		Assert.False(Active("button_nextItem"));
 		Assert.Equal(Store.IngameStoreUI.StoreState.store, Store.IngameStoreUI.state);
-		StoreTests.Run("click BuyCoinsButton", "click StoreCloseButton", "wait 2");
+		Run("click BuyCoinsButton", "click StoreCloseButton", "wait 2");
 		Assert.Equal(fun[3].id, horse.equippedItems[(int)DecoTab.Fun]);
 
 		// Tab Bandages: an item dearer than what is left is not bought.
 		money = Game.GetSaveData().GetMoney();
-		StoreTests.Run("click TabBandages", "click button_nextItem", "click button_nextItem", "click button_equip");
+		Run("click TabBandages", "click button_nextItem", "click button_nextItem", "click button_equip");
 		Assert.True(bandages[2].price > money);
 		Assert.False(DecoManager.OwnsDeco(bandages[2]));
 		Assert.Equal(money, Game.GetSaveData().GetMoney());
 
-		StoreTests.Run("click ShittyHackCloseButton", "wait 2");
+		Run("click ShittyHackCloseButton", "wait 2");
 		Assert.Equal("_lvl_farm", Application.loadedLevelName);
 		Assert.Equal(DecoManager.GetMaxDecoId(), Game.GetSaveData().highestKnownDecoId);
 	}

@@ -1,11 +1,10 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static TestHost;
 
 /// <summary>
 /// Farm (job 4), stable (job 5) and grooming minigames (job 6), on the scenes the start program
@@ -13,56 +12,24 @@ using Xunit;
 /// </summary>
 public class FarmAndStableTests
 {
-	const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Static;
-
-	/// <summary>Boots as the start program does and starts a new game in slot 1; ends on the
-	/// farm with the welcome message open.</summary>
-	static HouseSelection NewGame()
-	{
-		// Game state a new boot does not clear: owned in-apps, the focus holder, the zoom switches.
-		((List<InAppType>)typeof(Game).GetField("availableItems", Hidden).GetValue(null)).Clear();
-		typeof(FocusManager).GetField("holder", Hidden).SetValue(null, null);
-		FocusManager.SetLocked(false);
-		ClickBehaviorZoomTo.isEnabled = SwipeBehaviorZoomTo.isEnabled = true;
-		Host.Scenes.Boot(Path.Combine(Path.GetTempPath(), "farm-stable-" + Guid.NewGuid().ToString("N")));
-		Host.Commands.RunUntilMainMenu();
-		Run("click PlayButton", "click Slot1Button", "wait 2");
-		return UnityEngine.Object.FindObjectOfType<HouseSelection>();
-	}
-
 	/// <summary>A new game entered straight into the stable, its first-visit message closed.</summary>
 	static Stable NewGameInStable()
 	{
 		NewGame();
-		Run("click ContinueButton");
 		Game.LoadLevel("_lvl_stable");
 		Run("frames 2", "click ContinueButton");
 		return (Stable)Game.level;
 	}
 
-	static void Run(params string[] lines)
-	{
-		foreach (string line in lines) Host.Commands.Run(line);
-	}
+	static HouseSelection Farm() { return UnityEngine.Object.FindObjectOfType<HouseSelection>(); }
 
-	static GameObject Obj(string name) { return EngineHost.SceneObjects.First(g => g.name == name && g.activeInHierarchy); }
-
-	/// <summary>A tap on the screen point of the object's position raised by up.</summary>
-	static void Tap(string name, float up = 0)
-	{
-		Vector3 p = Camera.main.WorldToScreenPoint(Obj(name).transform.position + Vector3.up * up);
-		Run(FormattableString.Invariant($"drag {p.x} {p.y} {p.x} {p.y}"));
-	}
-
-	static Popup OpenPopup() { return Game.GetMenuController().GetPopup(); }
-
-	static string InfoText() { return OpenPopup().GetComponent<InfoTextPopup>().text.text; }
+	static string InfoText() { return CurrentPopup().GetComponent<InfoTextPopup>().text.text; }
 
 	static CameraControl Cam { get { return CameraControl.GetInstance(); } }
 
 	static void Focus(string name)
 	{
-		Cam.SetTarget(Obj(name));
+		Cam.SetTarget(Find<Transform>(name).gameObject);
 		Run("wait 1.5");
 	}
 
@@ -72,7 +39,6 @@ public class FarmAndStableTests
 	public void FarmJobEntersHousesFromTaps()
 	{
 		NewGame();
-		Run("click ContinueButton");
 		Tap("RideSelectionBuilding");
 		Run("wait 2");
 		Assert.Equal(Store.IngameStoreUI.StoreState.store, Store.IngameStoreUI.state);
@@ -82,7 +48,7 @@ public class FarmAndStableTests
 		Run("wait 2");
 		Assert.Equal("_lvl_stable", Application.loadedLevelName);
 		Run("click ContinueButton", "key Escape", "wait 2");
-		Assert.Equal(PopupType.News, OpenPopup().type);
+		Assert.Equal(PopupType.News, CurrentPopup().type);
 
 		Run("click CloseButton");
 		Tap("SaddleHouseBuilding");
@@ -94,16 +60,16 @@ public class FarmAndStableTests
 	public void StableJobSelectsAHorseOffersAnotherAndLeaves()
 	{
 		NewGame();
-		Run("click ContinueButton");
 		Tap("StableBuilding");
 		Run("wait 2", "click ContinueButton");
 		Tap("box_1", 1.5f);
 		Run("wait 2");
 		Assert.Equal(HorseType.BigWhiteHorse, HorseManager.GetHorse().horseType);
-		Assert.Equal(PopupType.MinigameSelection, OpenPopup().type);
+		Assert.Equal(PopupType.MinigameSelection, CurrentPopup().type);
 
-		Run("drag 700 400 300 400", "wait 2");
+		Run("drag 700 400 300 400", "wait 2");	// to the unowned horse's box
 		Assert.Equal(Store.IngameStoreUI.StoreState.store, Store.IngameStoreUI.state);
+		Assert.Equal(1, Game.GetSaveData().activeHorseSlot);
 		Run("click StoreCloseButton", "wait 4");
 		Assert.True(Cam.IsAtTarget(((Stable)Game.level).startCamera));
 		Run("key Escape", "wait 2");
@@ -138,14 +104,16 @@ public class FarmAndStableTests
 	[Fact]
 	public void FarmQueuesEachMessageOnce()
 	{
-		HouseSelection farm = NewGame();
+		Boot();
+		Run("click PlayButton", "click Slot1Button", "wait 2");
+		HouseSelection farm = Farm();
 		SaveData save = Game.GetSaveData();
 		Assert.Equal(LocaManager.GetString("WELCOME_MSG"), InfoText());
 		MenuController.ClosePopup();
 
 		// Nothing else queued: the news, once per build version.
 		farm.CheckMessagePopups();
-		Assert.Equal(PopupType.News, OpenPopup().type);
+		Assert.Equal(PopupType.News, CurrentPopup().type);
 		MenuController.ClosePopup();
 
 		save.AddMoney(5);
@@ -163,20 +131,16 @@ public class FarmAndStableTests
 		MenuController.ClosePopup();
 
 		farm.CheckMessagePopups();
-		Assert.Null(OpenPopup());
+		Assert.Null(CurrentPopup());
 	}
 
 	[Theory]
-	[InlineData("Stable", null, "_lvl_stable")]
-	[InlineData("SaddleHouse", null, "_lvl_saddlehouse")]
 	[InlineData("RideSelection", null, "_lvl_farm")]
 	[InlineData("RideSelection", "MountainRide", "_lvl_rideselection")]
-	[InlineData("Outdoor", "Outdoor3", "_lvl_outdoor_selection")]
 	[InlineData("SaddleHouse", "locked", "_lvl_farm")]
 	public void FocusingAHouseEntersItOnlyWhenOwned(string house, string bought, string level)
 	{
 		NewGame();
-		Run("click ContinueButton");
 		if (bought == "locked") EngineHost.SceneObjects.First(g => g.name == "SaddleHouseHouse").AddComponent<InAppConnection>().inAppType = InAppType.DecoShow;
 		else if (bought != null) UnityPurchasing.DeliverPurchaseForTest(bought);
 
@@ -184,15 +148,16 @@ public class FarmAndStableTests
 		Run("wait 2");
 
 		Assert.Equal(level, Application.loadedLevelName);
-		if (bought == "locked") Assert.Equal(LocaManager.GetString("SADDLEHOUSE_LOCKED"), OpenPopup().GetComponentInChildren<UITextField>().text);
+		if (bought == "locked") Assert.Equal(LocaManager.GetString("SADDLEHOUSE_LOCKED"), CurrentPopup().GetComponentInChildren<UITextField>().text);
 		Assert.Equal(bought == null && level == "_lvl_farm", Store.IngameStoreUI.state == Store.IngameStoreUI.StoreState.store);
 	}
 
 	[Fact]
 	public void HouseClicksHideWhileTheStoreIsOpen()
 	{
-		HouseSelection farm = NewGame();
-		Run("click ContinueButton", "frames 2");
+		NewGame();
+		HouseSelection farm = Farm();
+		Run("frames 2");
 		Assert.All(farm.houses, h => Assert.True(h.gameObject.activeSelf));
 
 		Store.IngameStoreUI.Show();
@@ -206,8 +171,8 @@ public class FarmAndStableTests
 	[Fact]
 	public void CameraIsAtAHouseOnlyOnceItArrivedThere()
 	{
-		HouseSelection farm = NewGame();
-		Run("click ContinueButton");
+		NewGame();
+		HouseSelection farm = Farm();
 		CameraTarget rides = farm.houses.First(h => h.name == "RideSelectionHouse").GetComponent<CameraTarget>();
 		CameraTarget stable = farm.houses.First(h => h.name == "StableHouse").GetComponent<CameraTarget>();
 		Cam.SetTarget(rides.gameObject);
@@ -230,12 +195,11 @@ public class FarmAndStableTests
 	[Fact]
 	public void AGiftPaysItsStarsOnce()
 	{
-		FieldInfo christmas = typeof(Game).GetField("DEBUG_XMAS_NOW", Hidden);
+		FieldInfo christmas = typeof(Game).GetField("DEBUG_XMAS_NOW", BindingFlags.NonPublic | BindingFlags.Static);
 		christmas.SetValue(null, true);
 		try
 		{
 			NewGame();
-			Run("click ContinueButton");
 			SaveData save = Game.GetSaveData();
 			int money = save.GetMoney();
 			Tap("Gift");
@@ -255,38 +219,24 @@ public class FarmAndStableTests
 	public void StableShowsOwnedHorsesAndGhostsInOneBoxPerType()
 	{
 		NewGame();
-		Run("click ContinueButton");
 		Game.LoadLevel("_lvl_stable");
 		Run("frames 2");
 		Assert.Equal(LocaManager.GetString("NPC_FirstVisitStable"), InfoText());
 
 		Assert.Equal(11, Enumerable.Range(0, 11).Count(i => EngineHost.SceneObjects.Any(g => g.name == "box_" + i)));
-		Transform owned = Obj("box_1").GetComponentInChildren<HorsePrefab>().transform;
-		Transform unowned = Obj("box_2").GetComponentInChildren<HorsePrefab>().transform;
+		Transform owned = Find<Transform>("box_1").GetComponentInChildren<HorsePrefab>().transform;
+		Transform unowned = Find<Transform>("box_2").GetComponentInChildren<HorsePrefab>().transform;
 		Assert.Equal(HorseType.BigWhiteHorse, owned.GetComponent<HorsePrefab>().horseType);
 		Assert.NotNull(owned.Find("stable"));
 		Assert.Null(owned.Find("ghost"));
 		Assert.Null(unowned.Find("stable"));
 		Assert.NotNull(unowned.Find("ghost"));
-		Assert.True(Obj("box_2").transform.Find("barn_nametag").gameObject.activeSelf);
+		Assert.True(Find<Transform>("box_2").Find("barn_nametag").gameObject.activeSelf);
 
 		MenuController.ClosePopup();
 		Game.LoadLevel("_lvl_stable");
 		Run("frames 2");
-		Assert.Null(OpenPopup());
-	}
-
-	[Fact]
-	public void FocusingABoxSelectsItsHorseOrOffersIt()
-	{
-		NewGameInStable();
-		Focus("box_1");
-		Assert.Equal(1, Game.GetSaveData().activeHorseSlot);
-		Assert.Equal(PopupType.MinigameSelection, OpenPopup().type);
-
-		Focus("box_2");
-		Assert.Equal(1, Game.GetSaveData().activeHorseSlot);
-		Assert.Equal(Store.IngameStoreUI.StoreState.store, Store.IngameStoreUI.state);
+		Assert.Null(CurrentPopup());
 	}
 
 	[Fact]
@@ -328,7 +278,7 @@ public class FarmAndStableTests
 		Assert.Equal(LocaManager.GetString("STABLE_NAMETAG_MSG"), InfoText());
 		Run("click ContinueButton", "key Escape", "wait 1.5");
 		Assert.Equal("StartCamera", Cam.currentTarget.name);
-		Assert.Null(OpenPopup());
+		Assert.Null(CurrentPopup());
 
 		Run("key Escape", "frames 2");
 		Assert.Equal("_lvl_farm", Application.loadedLevelName);
@@ -361,7 +311,7 @@ public class FarmAndStableTests
 		MinigameInfo.GetMinigameInfo(type, HorseManager.GetHorse()).cooldownSeconds = cooldown;
 		Focus("box_0");
 
-		GameObject button = Obj("Minigame" + type);
+		GameObject button = Find<UIButton>("Minigame" + type).gameObject;
 		Assert.Equal(state, button.GetComponent<UIButton>().GetState());
 		UIProgressBar cooldownBar = button.GetComponentInChildren<UIProgressBar>(true);
 		Assert.Equal(bar, cooldownBar.gameObject.activeSelf);

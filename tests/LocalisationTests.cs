@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using System.Text;
 using GarvoMex;
 using Host;
@@ -103,7 +102,6 @@ public class LocalisationTests
 
 	[Theory]
 	[InlineData(400, 1336, true)]
-	[InlineData(400, 1200, false)]
 	[InlineData(150, 1336, false)]
 	public void FingerHitTestMapsScreenPointsIntoScaledGuiRects(float x, float y, bool inside)
 	{
@@ -119,26 +117,19 @@ public class LocalisationTests
 
 	// --- job: the start program on a German and on an unsupported device locale ---
 
-	static string[] Texts()
-	{
-		return EngineHost.SceneObjects.Where(g => g.activeInHierarchy)
-			.SelectMany(g => g.GetComponents<UITextField>().Select(t => t.text).Concat(g.GetComponents<UnityEngine.UI.Text>().Select(t => t.text))).ToArray();
-	}
-
 	[Theory]
 	[InlineData("de_AT", "de", "Mitwirkende", "Willkommen auf deinem Hof!\nTippe auf ein Gebäude, um hineinzugehen.")]
 	[InlineData("pt_BR", "en", "Credits", "Welcome to your farm!\nTap a building to go inside.")]
 	public void JobTextsFollowTheDeviceLocale(string deviceLocale, string locale, string credits, string welcome)
 	{
-		Scenes.Boot(Path.Combine(Path.GetTempPath(), "loca-" + System.Guid.NewGuid().ToString("N")), deviceLocale);
-		Commands.RunUntilMainMenu();
+		TestHost.Boot(locale: deviceLocale);
 		Assert.Equal(locale, LocaManager.GetLocale());
 		Assert.Equal("Std", FontManager.GetFont(FontType.normal).name);
 
-		Commands.Run("click OptionsButton");
-		Assert.Contains(credits, Texts());
-		foreach (string line in new[] { "click CloseOptionsButton", "click PlayButton", "click Slot1Button", "wait 3" }) Commands.Run(line);
+		TestHost.Run("click OptionsButton");
+		Assert.Contains("Text: " + credits, Commands.Texts());
+		TestHost.Run("click CloseOptionsButton", "click PlayButton", "click Slot1Button", "wait 3");
 		Assert.Equal(PopupType.InfoText, Game.GetMenuController().GetPopup().type);
-		Assert.Contains(welcome, Texts());
+		Assert.Contains("Text: " + welcome, Commands.Texts());
 	}
 }

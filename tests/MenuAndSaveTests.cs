@@ -1,47 +1,12 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using Host;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 /// <summary>Boot and main menu, options, the storage permission prompt and the save slots.</summary>
 public class MenuAndSaveTests
 {
-	static string NewFolder()
-	{
-		string path = Path.Combine(Path.GetTempPath(), "menusave-" + System.Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(path);
-		return path;
-	}
-
-	static void SetStatic(System.Type type, string field, object value)
-	{
-		type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
-	}
-
-	/// <summary>Starts the program as the host does (a fresh process: Game's statics cleared) and
-	/// runs it to the main menu.</summary>
-	static string Boot(string data = null)
-	{
-		data = data ?? NewFolder();
-		SetStatic(typeof(Game), "m_PermissionsGranted", false);
-		SetStatic(typeof(Game), "m_IsPremiumVersion", false);
-		SetStatic(typeof(Game), "availableItems", new System.Collections.Generic.List<InAppType>());
-		Scenes.Boot(data);
-		Commands.RunUntilMainMenu();
-		return data;
-	}
-
-	static void Run(params string[] lines) { foreach (string l in lines) Commands.Run(l); }
-
-	static Popup CurrentPopup() { return Game.GetMenuController().GetPopup(); }
-
-	static T Find<T>(string name) where T : Component
-	{
-		return EngineHost.SceneObjects.Where(g => g.name == name).Select(g => g.GetComponent<T>()).First(c => c != null);
-	}
-
 	static bool MusicPlaying() { return Find<AudioSource>("_MainMenuMusic").isPlaying; }
 
 	// --- rules ---
@@ -72,32 +37,17 @@ public class MenuAndSaveTests
 	}
 
 	[Fact]
-	public void MuteFlagsSurviveARestart()
-	{
-		string data = Boot();
-		Assert.False(Game.isMusicMuted());
-		Assert.False(Game.isSoundMuted());
-
-		Game.MuteMusic(true);
-		Game.MuteSound(true);
-		Boot(data);
-
-		Assert.True(Game.isMusicMuted());
-		Assert.True(Game.isSoundMuted());
-		Assert.True(SoundOptions.m_IsSoundMuted);
-		Assert.False(MusicPlaying());
-	}
-
-	[Fact]
 	public void BackKeyHandlesParentalPopupThenNewsThenPopupThenQuits()
 	{
 		Boot();
-		Game.GetMenuController().ShowPopup(PopupType.Notify);
-
-		NewsGUI.SetState(News.GuiState.popup);
-		Run("key Escape");
+		Run("wait 2", "gui 512 738"); // the news start button opens the parental gate
+		Run("key Escape", "wait 1");
 		Assert.Equal(News.GuiState.start, NewsGUI.state);
-		NewsGUI.SetState(News.GuiState.news);
+		Assert.False(NewsGUI.instance.GetComponent<ParentalPopup>().enabled);
+		Assert.False(CrossPromoWrapper.isCrossPromoOpen());
+
+		Game.GetMenuController().ShowPopup(PopupType.Notify);
+		News.NewsSystem.Activate(true);
 		Run("key Escape");
 		Assert.Equal(News.GuiState.start, NewsGUI.state);
 		Assert.Equal(PopupType.Notify, CurrentPopup().type);
@@ -116,7 +66,6 @@ public class MenuAndSaveTests
 	public void PermissionWarningAsksAndItsDialogRequestsOrOpensSettings(int warning)
 	{
 		Boot();
-		SetStatic(typeof(Game), "m_PermissionsGranted", false);
 		AndroidDevice.StoragePermissionGranted = false;
 
 		bool granted = warning == 1 ? Game.CheckPermissionsWarning_1() : Game.CheckPermissionsWarning_2();
@@ -252,6 +201,7 @@ public class MenuAndSaveTests
 		Assert.Equal(PopupType.MainMenu, CurrentPopup().type);
 		Assert.True(CrossPromoWrapper.isButtonVisible());
 		Assert.True(MusicPlaying());
+		Assert.False(Game.isMusicMuted() || Game.isSoundMuted());
 		Assert.Equal(Store.IngameStoreUI.StoreState.start, Store.IngameStoreUI.state);
 		Assert.Same(Object.FindObjectOfType<Game>(), Store.IngameStore.GetCoinsCallback.Target);
 		// The main menu asked for the storage permission; the first click finds it granted.
@@ -273,6 +223,7 @@ public class MenuAndSaveTests
 
 		Boot(data);
 		Assert.True(Game.isMusicMuted() && Game.isSoundMuted());
+		Assert.True(SoundOptions.m_IsSoundMuted);
 		Assert.False(MusicPlaying());
 		Run("key Escape");
 		Assert.True(EngineHost.QuitRequested);

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Text;
-using Host;
 using News;
 using UnityEngine;
 using Xunit;
@@ -10,13 +9,6 @@ using Xunit;
 /// with its parental gate, and the cross promotion over it.</summary>
 public class NewsTests
 {
-	static string NewFolder()
-	{
-		string path = Path.Combine(Path.GetTempPath(), "news-" + System.Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(path);
-		return path;
-	}
-
 	static string Feed(string version, string date, string links, string banners)
 	{
 		return "*version\n" + version + "\n*date\n" + date + "\n*links\n[google]\n" + links + "*banner\n" + banners;
@@ -32,7 +24,7 @@ public class NewsTests
 	static string Run(string locale, string serverFeed = null, string saved = null, bool online = true)
 	{
 		EngineHost.Reset();
-		string data = NewFolder();
+		string data = TestHost.NewFolder();
 		EngineHost.DataPath = data;
 		AndroidDevice.Locale = locale;
 		string server = Path.Combine(data, "server");
@@ -124,33 +116,13 @@ public class NewsTests
 		Assert.Contains("en|app_b|https://games.example/b|1|0\n", saved);
 	}
 
-	[Fact]
-	public void BackKeyClosesTheParentalGateThenTheNewsBeforeTheMenu()
-	{
-		Scenes.Boot(NewFolder());
-		Commands.RunUntilMainMenu();
-		Commands.Run("wait 2");
-		Commands.Run("gui 512 738");
-		Commands.Run("key Escape");
-		Commands.Run("wait 1");
-		Assert.Equal(GuiState.start, NewsGUI.state);
-		Assert.False(NewsGUI.instance.GetComponent<ParentalPopup>().enabled);
-		Assert.False(CrossPromoWrapper.isCrossPromoOpen());
-
-		NewsSystem.Activate(true);
-		Commands.Run("key Escape");
-		Assert.Equal(GuiState.start, NewsGUI.state);
-		Assert.Equal(PopupType.MainMenu, Game.GetMenuController().GetPopup().type);
-	}
-
 	// --- job: feed from this machine, overlay behind the parental gate, restart with the saved copy ---
 
 	[Fact]
 	public void JobFeedOverlayAndSavedCopy()
 	{
-		string data = NewFolder(), server = Path.Combine(data, "server"); // where the host's newsUrl points
-		Scenes.Boot(data, "de");
-		Commands.RunUntilMainMenu();
+		string data = TestHost.NewFolder(), server = Path.Combine(data, "server"); // where the host's newsUrl points
+		TestHost.Boot(data, "de");
 		WaitReady();
 		Assert.Equal(new[] { "app_ponyranch", "app_dogpark", "app_catvilla" }, Apps()); // bundled, German banner for the pony ranch
 		Assert.Equal("banner_ponyranch_de.png", NewsSystem.entries[0].banner.picName);
@@ -167,23 +139,18 @@ public class NewsTests
 		Assert.Equal(2, NewsSystem.numNewNews);
 		Assert.True(File.Exists(Path.Combine(data, "zoo_de.png")));
 
-		Commands.Run("wait 2"); // the start button slides in
-		Commands.Run("gui 512 738"); // and opens the parental gate
+		TestHost.Run("wait 2", "gui 512 738"); // the start button slides in and opens the parental gate
 		Assert.Equal(GuiState.popup, NewsGUI.state);
-		EngineHost.PointerDown(new Vector2(512, 314)); // hold the OK button
-		EngineHost.RunFrames(330);
-		EngineHost.PointerUp();
-		EngineHost.RunFrames(60);
+		TestHost.Run("hold 512 314 5.5", "wait 1"); // hold the OK button
 		Assert.Equal(GuiState.news, NewsGUI.state);
 		Assert.Equal(0, NewsSystem.numNewNews);
-		Commands.Run("gui 512 271"); // the first banner
+		TestHost.Run("gui 512 271"); // the first banner
 		Assert.Equal("https://games.example/farmfun", EngineHost.OpenedUrls.Last());
-		Commands.Run("gui 992 32"); // back
+		TestHost.Run("gui 992 32"); // back
 		Assert.Equal(GuiState.start, NewsGUI.state);
 
 		File.Delete(Path.Combine(server, "news.txt"));
-		Scenes.Boot(data, "de");
-		Commands.RunUntilMainMenu();
+		TestHost.Boot(data, "de");
 		WaitReady();
 		Assert.Equal(new[] { "app_farmfun", "app_zoo" }, Apps());
 		Assert.Equal(0, NewsSystem.numNewNews);

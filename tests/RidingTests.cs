@@ -1,41 +1,17 @@
-using System;
-using System.IO;
 using System.Linq;
+using Host;
 using UnityEngine;
 using Xunit;
-using Host;
+using static TestHost;
 
 public class RidingTests
 {
-	internal static void Run(params string[] lines) { foreach (string l in lines) Commands.Run(l); }
-
-	internal static PopupType OpenPopup()
-	{
-		Popup popup = Game.GetMenuController().GetPopup();
-		return popup != null ? popup.type : PopupType.None;
-	}
-
-	/// <summary>Boots the program as the host does and starts a new game on the farm.</summary>
-	internal static void NewGame()
-	{
-		Scenes.Boot(Path.Combine(Path.GetTempPath(), "ride-" + Guid.NewGuid().ToString("N")));
-		Commands.RunUntilMainMenu();
-		Run("click PlayButton", "click Slot1Button", "wait 3", "click ContinueButton");
-	}
-
-	/// <summary>Taps a building on the farm, which enters its level.</summary>
-	internal static void Tap(string building)
-	{
-		Vector3 p = Camera.main.WorldToScreenPoint(EngineHost.SceneObjects.First(g => g.name == building).transform.position);
-		Run("drag " + (int)p.x + " " + (int)p.y + " " + (int)p.x + " " + (int)p.y, "wait 4");
-	}
-
 	/// <summary>New game, into the riding hall, past its first-visit text to the challenge overview.</summary>
-	internal static void ToOverview()
+	static void ToOverview()
 	{
 		NewGame();
 		Tap("RidingHallBuilding");
-		Run("click ContinueButton", "wait 1");
+		Run("wait 4", "click ContinueButton", "wait 1");
 	}
 
 	static RidingChallengeInfo Info(int id) { return Game.GetSaveData().GetChallengeInfoForCurrentHorse(id); }
@@ -45,7 +21,7 @@ public class RidingTests
 	static RidingHorse StartFirst()
 	{
 		Run("click 0ChallengeSlot(Clone)", "wait 1");
-		if (OpenPopup() == PopupType.InfoText) Run("click ContinueButton", "frames 2");
+		if (Commands.OpenPopup() == PopupType.InfoText) Run("click ContinueButton", "frames 2");
 		return UnityEngine.Object.FindObjectOfType<RidingHorse>();
 	}
 
@@ -65,7 +41,7 @@ public class RidingTests
 		Run("wait 1.5");
 		Put(horse, 45);
 		Run("wait 2");
-		Assert.Equal(PopupType.ChallengeResults, OpenPopup());
+		Assert.Equal(PopupType.ChallengeResults, Commands.OpenPopup());
 		Run("click ContinueButton", "wait 1");
 	}
 
@@ -84,7 +60,7 @@ public class RidingTests
 		Assert.Equal(40, HorseManager.GetHorse().energy);
 		Run("key UpArrow", "wait 7.5", "key Space", "wait 8");	// trot, jump at the third gate
 
-		Assert.Equal(PopupType.ChallengeResults, OpenPopup());
+		Assert.Equal(PopupType.ChallengeResults, Commands.OpenPopup());
 		RidingChallengeInfo info = Info(0);
 		Assert.Equal(1, info.numPlayed);
 		Assert.Equal(new[] { 4, 0 }, new[] { info.best.gatesCompleted, info.best.gatesFailed });
@@ -96,7 +72,7 @@ public class RidingTests
 		Assert.True(result.medal.gameObject.activeInHierarchy);
 
 		Run("click ContinueButton", "wait 1");
-		Assert.Equal(PopupType.ChallengeOverview, OpenPopup());
+		Assert.Equal(PopupType.ChallengeOverview, Commands.OpenPopup());
 		Assert.Null(UnityEngine.Object.FindObjectOfType<RidingHorse>());
 		Assert.Equal(ButtonState.Idle, UnityEngine.Object.FindObjectsOfType<ChallengeSlot>().Single(s => s.index == 1).GetComponent<UIButton>().GetState());
 	}
@@ -172,11 +148,11 @@ public class RidingTests
 		ToOverview();
 		HorseManager.GetHorse().energy = 9;	// the challenge costs 10
 		Run("click 0ChallengeSlot(Clone)", "wait 1");
-		Assert.Equal(PopupType.Notify, OpenPopup());
+		Assert.Equal(PopupType.Notify, Commands.OpenPopup());
 		Assert.Equal(LocaManager.GetString("LESS_ENERGY"), Game.GetMenuController().GetPopup().GetComponentInChildren<UITextField>().text);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<RidingHorse>());
 		Run("click ContinueButton", "wait 1");
-		Assert.Equal(PopupType.ChallengeOverview, OpenPopup());
+		Assert.Equal(PopupType.ChallengeOverview, Commands.OpenPopup());
 		Assert.True(UnityEngine.Object.FindObjectsOfType<ChallengeSlot>().Single(s => s.index == 0).energyBad.gameObject.activeInHierarchy);
 	}
 
@@ -188,6 +164,7 @@ public class RidingTests
 		NewGame();
 		UnityEngine.Object.FindObjectOfType<Game>().OnProductPurchasedWithCoins("Outdoor", false);	// test-only grant
 		Tap("OutdoorBuilding");
+		Run("wait 4");
 		Assert.Equal("_lvl_outdoor_selection", Application.loadedLevelName);
 		UIButton button = EngineHost.SceneObjects.First(g => g.name == icon).GetComponent<UIButton>();
 		Assert.Equal(!owned, button.textureIdle == button.textureDisabled);
@@ -232,6 +209,7 @@ public class RidingTests
 		Assert.True(hud.xpIcon.enabled && hud.moneyIcon.enabled);
 
 		Tap("RidingHallBuilding");
+		Run("wait 4");
 		Assert.True(hud.hackCloseButton.gameObject.activeInHierarchy);
 		Assert.False(hud.roundButtons.gameObject.activeInHierarchy || hud.backToFarmButton.gameObject.activeInHierarchy);
 		Assert.False(hud.energyBar.gameObject.activeInHierarchy);	// the hall hides the bars ...

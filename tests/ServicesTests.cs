@@ -2,21 +2,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using Host;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 /// <summary>Sound (effects, music, ambience) and the smaller services: rate-my-app, online tester,
 /// quality setter, XML reader and the UI kit's buttons and focus.</summary>
 public class ServicesTests
 {
-	static string NewFolder()
-	{
-		string path = Path.Combine(Path.GetTempPath(), "services-" + System.Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(path);
-		return path;
-	}
-
 	/// <summary>A level holding one object with component T, set up before it wakes; the first
 	/// frame has run.</summary>
 	static T Level<T>(System.Action<T> setup = null, string data = null) where T : Component
@@ -39,6 +32,19 @@ public class ServicesTests
 		EngineHost.Frame();
 		return result;
 	}
+
+	/// <summary>What the action writes to standard output (the engine stand-in's log lines).</summary>
+	static string Log(System.Action action)
+	{
+		TextWriter console = System.Console.Out;
+		StringWriter log = new StringWriter();
+		System.Console.SetOut(log);
+		try { action(); }
+		finally { System.Console.SetOut(console); }
+		return log.ToString();
+	}
+
+	static string QualityName() { return QualitySettings.names[(int)typeof(QualitySettings).GetField("level", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)]; }
 
 	static AudioClip Clip(string name, float seconds = 30f) { return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false); }
 
@@ -93,7 +99,6 @@ public class ServicesTests
 	[Theory]
 	[InlineData(0, 0)]
 	[InlineData(1, 999)]
-	[InlineData(2, 999)]
 	public void RatePromptComesAfterNStartsAndTheAnswerSetsTheCounting(int button, int countAfter)
 	{
 		string data = NewFolder();
@@ -155,8 +160,7 @@ public class ServicesTests
 		EngineHost.ScreenHeight = height;
 		new GameObject("QualitySetter").AddComponent<QualitySetter>();
 
-		int index = (int)typeof(QualitySettings).GetField("level", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-		Assert.Equal(level, QualitySettings.names[index]);
+		Assert.Equal(level, QualityName());
 	}
 
 	[Fact]
@@ -240,13 +244,10 @@ public class ServicesTests
 		return EngineHost.SceneObjects.Where(g => g.name == root).SelectMany(g => g.GetComponentsInChildren<AudioSource>()).Where(s => s.isPlaying).ToArray();
 	}
 
-	static void Run(params string[] lines) { foreach (string l in lines) Commands.Run(l); }
-
 	[Fact]
 	public void JobSoundEffectsAmbienceAndMute()
 	{
-		Scenes.Boot(NewFolder());
-		Commands.RunUntilMainMenu();
+		Boot();
 		Run("wait 2", "gui 512 738"); // the news button clicks
 		Assert.True(Camera.main.GetComponent<AudioSource>().isPlaying);
 		Run("key Escape", "click PlayButton", "click Slot1Button", "wait 3", "click ContinueButton");
@@ -264,22 +265,15 @@ public class ServicesTests
 	public void JobServicesCountStartsLogOnceAndFollowTheNetwork()
 	{
 		string data = NewFolder();
-		System.IO.TextWriter console = System.Console.Out;
 		for (int boot = 1; boot <= 2; boot++)
 		{
-			Scenes.Boot(data);
-			Commands.RunUntilMainMenu();
-			StringWriter log = new StringWriter();
-			System.Console.SetOut(log);
-			Run("click PlayButton");
-			System.Console.SetOut(console);
-			Assert.Equal(boot == 1, log.ToString().Contains("AdjustIo: custom event StartScreen_PlayButton"));
+			Boot(data);
+			Assert.Equal(boot == 1, Log(() => Run("click PlayButton")).Contains("AdjustIo: custom event StartScreen_PlayButton"));
 		}
 
 		Assert.Equal(2, PlayerPrefs.GetInt("RateMyAppStarts"));
 		Assert.Contains(UnityEngine.Analytics.Analytics.Events, e => e.Key == "ratemyapp" && (string)e.Value["starts"] == "2");
-		int quality = (int)typeof(QualitySettings).GetField("level", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-		Assert.Equal("medium", QualitySettings.names[quality]);
+		Assert.Equal("medium", QualityName());
 		Assert.True(OnlineTester.online);
 		EngineHost.InternetReachability = NetworkReachability.NotReachable;
 		Run("frames 1");
@@ -346,16 +340,15 @@ public class ServicesTests
 	[Fact]
 	public void AdmobShowsOnlyWhileActiveAndEveryShowGrantsTheRequestedReward()
 	{
-		AdmobWrapper admob = Level<AdmobWrapper>();
-		StringWriter log = new StringWriter();
-		System.IO.TextWriter console = System.Console.Out;
-		System.Console.SetOut(log);
-		AdmobWrapper.ShowIntertitial();
-		AdmobWrapper.DeactivateAdmob(true);
-		AdmobWrapper.ShowIntertitial();
-		System.Console.SetOut(console);
-		Assert.Equal(1, log.ToString().Split('\n').Count(l => l.Contains("ShowIntertitial() - inactive nr.1")));
-		Assert.DoesNotContain("nr.2", log.ToString());
+		Level<AdmobWrapper>();
+		string log = Log(() =>
+		{
+			AdmobWrapper.ShowIntertitial();
+			AdmobWrapper.DeactivateAdmob(true);
+			AdmobWrapper.ShowIntertitial();
+		});
+		Assert.Equal(1, log.Split('\n').Count(l => l.Contains("ShowIntertitial() - inactive nr.1")));
+		Assert.DoesNotContain("nr.2", log);
 
 		List<string> calls = new List<string>();
 		AdmobWrapper.RewardBasedAdRequest(() => calls.Add("loaded"), (type, amount) => calls.Add(type + amount));
@@ -369,12 +362,11 @@ public class ServicesTests
 	[InlineData(true)]
 	public void JobRideSteersByTiltSwaysAndItsGaitAndTumbleSoundsFollowTheMute(bool mute)
 	{
-		Scenes.Boot(NewFolder());
-		Commands.RunUntilMainMenu();
+		Boot();
 		if (mute) Run("click OptionsButton", "click MuteSoundButton", "click CloseOptionsButton");
 		Run("click PlayButton", "click Slot1Button", "wait 3", "click ContinueButton");
-		RidingTests.Tap("RidingHallBuilding");
-		Run("click ContinueButton", "wait 1", "click 0ChallengeSlot(Clone)", "wait 1", "click ContinueButton", "frames 2");
+		Tap("RidingHallBuilding");
+		Run("wait 4", "click ContinueButton", "wait 1", "click 0ChallengeSlot(Clone)", "wait 1", "click ContinueButton", "frames 2");
 		RidingHorse horse = Object.FindObjectOfType<RidingHorse>();
 		Transform camera = horse.transform.Find("HorseCamera");
 

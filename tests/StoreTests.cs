@@ -1,38 +1,13 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using Store;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static TestHost;
 
 public class StoreTests
 {
-	/// <summary>Boots the program as the start program does, up to the main menu; setup runs on
-	/// the fresh data folder before the first frame.</summary>
-	internal static string Boot(Action setup = null, string dataPath = null)
-	{
-		// Game keeps the unlocked in-apps in statics that outlive a boot.
-		((List<InAppType>)typeof(Game).GetField("availableItems", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-		typeof(Game).GetField("m_IsPremiumVersion", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "store-" + Guid.NewGuid().ToString("N"));
-		Host.Scenes.Boot(dataPath);
-		setup?.Invoke();
-		Host.Commands.RunUntilMainMenu();
-		return dataPath;
-	}
-
-	internal static void Run(params string[] lines) { foreach (string line in lines) Host.Commands.Run(line); }
-
-	/// <summary>A new game on slot 1, at the farm with the welcome message closed.</summary>
-	internal static void NewGame(int money)
-	{
-		Run("click PlayButton", "wait 1", "click Slot1Button", "wait 3", "click ContinueButton");
-		Game.GetSaveData().SetMoney(money);
-	}
-
 	static string[] ListedEntries()
 	{
 		return EngineHost.SceneObjects.Where(g => g.activeSelf).Select(g => g.GetComponent<IngameStoreEntry>()).Where(e => e != null && e.id != null).Select(e => e.id).ToArray();
@@ -41,8 +16,8 @@ public class StoreTests
 	[Fact]
 	public void StoreJobFromTheStartProgram()
 	{
-		string data = Boot();
-		NewGame(100);
+		string data = NewGame();
+		Game.GetSaveData().SetMoney(100);
 		// Tap the stable on the farm, close its welcome, open the store from the stable.
 		Run("drag 180 383 180 383", "wait 4", "click ContinueButton", "wait 1", "click StableStoreButton", "wait 2");
 		Assert.Equal(IngameStoreUI.StoreState.store, IngameStoreUI.state);
@@ -74,7 +49,7 @@ public class StoreTests
 		Assert.False(Game.storeVisible);
 
 		// Restart: the purchases are kept and reported to the game again.
-		Boot(null, data);
+		Boot(data);
 		Assert.True(IngameStore.IsPurchased("Pony"));
 		Assert.True(Game.IsProductAvailable(InAppType.Appaloosa));
 		Assert.False(Game.IsProductAvailable(InAppType.ShireHorse));
@@ -139,7 +114,7 @@ public class StoreTests
 	[InlineData(IngameStore.savekey, "Mustang;1;", InAppType.Mustang)]
 	public void SavedStateIsLoadedAndReportedToTheGame(string key, string data, InAppType type)
 	{
-		Boot(() => PlayerPrefs.SetString(key, data));
+		Boot(setup: () => PlayerPrefs.SetString(key, data));
 		Assert.True(IngameStore.IsPurchased(type.ToString()));
 		Assert.True(Game.IsProductAvailable(type));
 		Assert.False(IngameStore.IsPurchased("Pony"));

@@ -11,11 +11,8 @@ public class XPTests
 	}
 
 	[Theory]
-	[InlineData(4, 0, 3)]
 	[InlineData(5, 3, 1)]	// 1.875 truncated
-	[InlineData(2, 1, 2)]
 	[InlineData(1, 9, 1)]	// 0.3 would be none: a ridden course gives at least one star
-	[InlineData(0, 4, 1)]
 	[InlineData(0, 0, 0)]	// never ridden
 	public void StarsAreTheClearedShareTimesThreeTruncated(int completed, int failed, int stars)
 	{

@@ -55,14 +55,11 @@ public class PurchasableListElement : ScrollableListElement
 
         for (Transform t = transform.parent; t != null; t = t.parent)
         {
-            foreach (MonoBehaviour behaviour in t.GetComponents<MonoBehaviour>())
+            IPurchasableListPopup popup = t.GetComponent<IPurchasableListPopup>();
+            if (popup != null)
             {
-                IPurchasableListPopup popup = behaviour as IPurchasableListPopup;
-                if (popup != null)
-                {
-                    popup.OnElementClicked(type, item, this);
-                    return;
-                }
+                popup.OnElementClicked(type, item, this);
+                return;
             }
         }
     }

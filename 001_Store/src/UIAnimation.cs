@@ -8,7 +8,7 @@ using UnityEngine;
 [RequireComponent(typeof(UIElement))]
 public class UIAnimation : MonoBehaviour
 {
-    public Vector2 hiddenOffset = new Vector2(0f, -768f);
+    private Vector2 hiddenOffset = new Vector2(0f, -768f);
     public float moveTimeSeconds = 0.3f;
 
     private UIElement uiElement;

@@ -33,7 +33,7 @@ public class UIElement : MonoBehaviour
     /// <summary>
     /// The rect the element covers on screen in GUI coordinates (origin top-left), placed the way
     /// UITexture places its texture. Its size is that of the UIButton's idle texture, else of the
-    /// UITexture's or the GUITexture's texture; without one the rect is empty.
+    /// UITexture's scaled texture; without one the rect is empty.
     /// </summary>
     public Rect GetScreenRect()
     {
@@ -70,17 +70,15 @@ public class UIElement : MonoBehaviour
     private Vector2 GetSize()
     {
         UIButton button = GetComponent<UIButton>();
-        Texture tex = (button != null) ? button.textureIdle : null;
+        if (button != null && button.textureIdle != null)
+        {
+            return new Vector2(button.textureIdle.width, button.textureIdle.height);
+        }
         UITexture uiTexture = GetComponent<UITexture>();
-        if (tex == null && uiTexture != null && uiTexture.texture != null)
+        if (uiTexture != null && uiTexture.texture != null)
         {
             return new Vector2(uiTexture.texture.width * uiTexture.scale.x, uiTexture.texture.height * uiTexture.scale.y);
         }
-        GUITexture guiTexture = GetComponent<GUITexture>();
-        if (tex == null && guiTexture != null)
-        {
-            tex = guiTexture.texture;
-        }
-        return (tex != null) ? new Vector2(tex.width, tex.height) : Vector2.zero;
+        return Vector2.zero;
     }
 }

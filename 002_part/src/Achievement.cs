@@ -15,7 +15,5 @@ public abstract class Achievement : MonoBehaviour {
 
 	public abstract bool IsFulfilled();
 
-	public virtual string GetDescription() {
-		return LocaManager.GetString(descriptionLocaId);
-	}
+	public abstract string GetDescription();
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 public class AniOverlay : MonoBehaviour {
 	public Vector2 startScale = Vector2.one;
 	public Vector2 endScale = Vector2.one;
-	public float duration = 0.5f;
+	private float duration = 0.5f;
 
 	private UITexture tex;
 	private float time = -1;
@@ -28,7 +28,7 @@ public class AniOverlay : MonoBehaviour {
 			return;
 		}
 		time += Time.deltaTime;
-		float t = (duration > 0) ? Mathf.Clamp01(time / duration) : 1;
+		float t = Mathf.Clamp01(time / duration);
 		tex.scale = Vector2.Lerp(startScale, endScale, t);
 		if(t >= 1) {
 			time = -1;

@@ -26,8 +26,8 @@ public class AnimationSet {
 /// <summary>
 /// Plays queued animation sets on the Animation of this object, one clip after the other. When the
 /// queue runs dry the last clip starts over, so e.g. "idle" loops; a clip already playing goes on
-/// from its current time. A set name that matches no set
-/// but a clip of the Animation plays that clip alone.
+/// from its current time. A set name that matches no set but a clip of the Animation plays that
+/// clip alone.
 /// </summary>
 public class AnimationQueue : MonoBehaviour {
 	public AnimationSet[] animationSets = new AnimationSet[0];

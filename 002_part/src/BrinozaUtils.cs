@@ -3,16 +3,15 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Small helpers shared by both parts: hierarchy walks, debug strings, time format and the finger
-/// position of the current frame.
+/// Small helpers shared by both parts: hierarchy walks, debug strings, time format and where the
+/// current touch started.
 /// </summary>
 public static class BrinozaUtils {
 
 	/// <summary>
-	/// Pointer position of this frame and where the current touch started (screen pixels, origin
-	/// bottom-left); Game.Update refreshes them every frame.
+	/// Where the current touch started (screen pixels, origin bottom-left); set by UpdateFingerPos,
+	/// which Game.Update calls every frame.
 	/// </summary>
-	public static Vector2 fingerPos;
 	public static Vector2 fingerDownPos;
 
 	/// <summary>
@@ -90,9 +89,8 @@ public static class BrinozaUtils {
 	/// Reads the first finger through the mouse emulation (the engine reports touch 0 as mouse 0).
 	/// </summary>
 	public static void UpdateFingerPos() {
-		fingerPos = Input.mousePosition;
 		if(Input.GetMouseButtonDown(0)) {
-			fingerDownPos = fingerPos;
+			fingerDownPos = Input.mousePosition;
 		}
 	}
 

@@ -7,8 +7,8 @@ using UnityEngine;
 /// marked fade are reached by fading to black (nextTarget waits meanwhile), cutting and fading in.
 /// </summary>
 public class CameraControl : MonoBehaviour {
-	public float moveTime = 1.0f;
-	public float fadeTime = 0.5f;
+	private float moveTime = 1.0f;
+	private float fadeTime = 0.5f;
 
 	[HideInInspector] public CameraTarget currentTarget;
 	[HideInInspector] public CameraTarget nextTarget;

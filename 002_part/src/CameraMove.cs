@@ -7,7 +7,6 @@ using UnityEngine;
 /// </summary>
 public class CameraMove : MonoBehaviour {
 	public BoxCollider cameraArea;
-	public float dragSpeed = 1.0f;
 
 	private CameraControl cc;
 	private bool dragging = false;
@@ -75,14 +74,14 @@ public class CameraMove : MonoBehaviour {
 
 	/// <summary>
 	/// The ground follows the finger: a drag over the full screen height moves the view by the
-	/// area's longer side times dragSpeed, along the camera's right and flattened forward axes.
+	/// area's longer side, along the camera's right and flattened forward axes.
 	/// </summary>
 	private void Move(Vector2 _delta) {
 		if(!CanMove()) {
 			return;
 		}
 		Vector3 size = cameraArea.bounds.size;
-		float unitsPerPixel = dragSpeed * Mathf.Max(size.x, size.z) / Screen.height;
+		float unitsPerPixel = Mathf.Max(size.x, size.z) / Screen.height;
 		Vector3 right = transform.right;
 		Vector3 forward = transform.forward;
 		right.y = 0;

@@ -6,7 +6,7 @@ using UnityEngine;
 /// OnUserClick message to the object tapped, unless a popup is open or the store holds the focus.
 /// </summary>
 public class ClickRayCast : MonoBehaviour {
-	public float maxTapDistance = 10f;
+	private float maxTapDistance = 10f;
 
 	private static RaycastHit hitInfo;
 

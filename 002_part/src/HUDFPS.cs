@@ -4,7 +4,7 @@ using UnityEngine;
 /// Frames-per-second label in the top-left corner, averaged over updateInterval seconds.
 /// </summary>
 public class HUDFPS : MonoBehaviour {
-	public float updateInterval = 0.5f;
+	private float updateInterval = 0.5f;
 
 	private float timeLeft;
 	private float accum;

@@ -23,7 +23,4 @@ public class Horse {
 		get { return m_Energy; }
 		set { m_Energy = Mathf.Min(value, MAX_ENERGY); }
 	}
-
-	public Horse() {
-	}
 }

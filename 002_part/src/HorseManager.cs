@@ -62,6 +62,14 @@ public static class HorseManager {
 	}
 
 	/// <summary>
+	/// The owned horse of this type, or null.
+	/// </summary>
+	public static Horse GetHorse(HorseType _type) {
+		int slot = GetSlot(_type);
+		return (slot != -1) ? Game.GetSaveData().horses[slot] : null;
+	}
+
+	/// <summary>
 	/// The active horse, or null without a save or horses.
 	/// </summary>
 	public static Horse GetHorse() {

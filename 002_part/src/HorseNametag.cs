@@ -26,7 +26,7 @@ public class HorseNametag : MonoBehaviour {
 	/// </summary>
 	public void SetHorseNum(HorseType _type) {
 		horseType = _type;
-		Horse horse = GetHorse();
+		Horse horse = HorseManager.GetHorse(horseType);
 		SetHorseName(horse != null ? horse.name : string.Empty);
 	}
 
@@ -35,20 +35,10 @@ public class HorseNametag : MonoBehaviour {
 			return;
 		}
 		shownName = input.text;
-		Horse horse = GetHorse();
+		Horse horse = HorseManager.GetHorse(horseType);
 		if(horse != null) {
 			horse.name = shownName;
 			Game.Save();
 		}
-	}
-
-	private Horse GetHorse() {
-		SaveData save = Game.GetSaveData();
-		for(int i = 0; save != null && save.horses != null && i < save.horses.Length; i++) {
-			if(save.horses[i].horseType == horseType) {
-				return save.horses[i];
-			}
-		}
-		return null;
 	}
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 /// it also brings up the main menu.
 /// </summary>
 public class Level : MonoBehaviour {
-	public float fadeTime = 1.0f;
+	private float fadeTime = 1.0f;
 
 	[HideInInspector]
 	public bool fadeFromBlackComplete = false;
@@ -38,7 +38,7 @@ public class Level : MonoBehaviour {
 		float start = Time.realtimeSinceStartup;
 		float t = 0;
 		while(t < 1) {
-			t = (fadeTime > 0) ? (Time.realtimeSinceStartup - start) / fadeTime : 1;
+			t = (Time.realtimeSinceStartup - start) / fadeTime;
 			SetFadeAlpha(1 - Mathf.Clamp01(t));
 			yield return null;
 		}

@@ -8,7 +8,7 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static string persistentDataPath { get { System.IO.Directory.CreateDirectory(EngineHost.DataPath); return EngineHost.DataPath; } }
         public static string dataPath => persistentDataPath;
-        public static string version => EngineHost.Version;
+        public static string version => "1.0";
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability => EngineHost.InternetReachability;
         public static int loadedLevel => EngineHost.loadedLevel;

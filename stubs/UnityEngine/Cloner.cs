@@ -14,15 +14,7 @@ namespace UnityEngine
         internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (!original) throw new System.ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                var copy = (Object)System.Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, new Dictionary<object, object>());
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-
+            GameObject source = original as GameObject ?? ((Component)original).gameObject;   // the game copies only scene objects
             var map = new Dictionary<object, object>();
             var created = new List<GameObject>();
             GameObject root = CopyObject(source, map, created);

@@ -13,12 +13,9 @@ namespace UnityEngine
     }
 
     // Base of yield objects that hold a coroutine while keepWaiting is true (WWW derives from it).
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
     }
 
     // A finished background operation (assets unload at once here).

@@ -14,15 +14,14 @@ namespace UnityEngine
         public static void SetQualityLevel(int index) => level = Mathf.Clamp(index, 0, names.Length - 1);
     }
 
-    public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
+    public enum AndroidActivityIndicatorStyle { Large }
 
+    // The activity indicator is not drawn.
     public static class Handheld
     {
-        internal static bool indicatorShown;
-        internal static AndroidActivityIndicatorStyle indicatorStyle = AndroidActivityIndicatorStyle.DontShow;
-        public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) => indicatorStyle = style;
-        public static void StartActivityIndicator() => indicatorShown = indicatorStyle != AndroidActivityIndicatorStyle.DontShow;
-        public static void StopActivityIndicator() => indicatorShown = false;
+        public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
+        public static void StartActivityIndicator() { }
+        public static void StopActivityIndicator() { }
     }
 
     public sealed class LightmapData

@@ -19,12 +19,10 @@ namespace UnityEngine
 
         internal static int loadedLevel;
         internal static string loadedLevelName = "";
-        internal static System.Action ResetHooks;
 
         public static string DataPath { get => dataPath; set { dataPath = value; PlayerPrefs.Unload(); } }
         public static List<string> OpenedUrls { get; } = new List<string>();
         public static bool QuitRequested { get; set; }
-        public static string Version { get; set; } = "1.0";
         public static NetworkReachability InternetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int ScreenWidth { get; set; } = 1024;
         public static int ScreenHeight { get; set; } = 768;
@@ -36,11 +34,12 @@ namespace UnityEngine
             foreach (var go in scene) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             scene.Clear(); loading.Clear(); destroyQueue.Clear(); levels.Clear(); resources.Clear();
             prefabDepth = loadDepth = 0; pendingLevel = null; loadedLevel = 0; loadedLevelName = "";
-            OpenedUrls.Clear(); QuitRequested = false; Version = "1.0";
+            OpenedUrls.Clear(); QuitRequested = false;
             InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             ScreenWidth = 1024; ScreenHeight = 768; Acceleration = new Vector3(0f, 0f, -1f);
-            Time.Reset(); Input.Reset(); PlayerPrefs.Unload();
-            ResetHooks?.Invoke();
+            Time.Reset(); Input.Reset(); PlayerPrefs.Unload(); GUI.Reset();
+            // the outside libraries' stand-ins: a fresh device, no recorded analytics, no billing session, no gesture subscribers
+            AndroidDevice.Reset(); Analytics.Analytics.Events.Clear(); Purchasing.UnityPurchasing.ResetState(); FingerGestures.ResetState();
         }
 
         public static void RegisterLevel(int buildIndex, string name, System.Action build) => levels[buildIndex] = (name, build);

@@ -11,7 +11,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool isTemplate, held, dontDestroy;
         bool m_active = true;
-        Transform m_transform;
+        readonly Transform m_transform;
 
         public GameObject(string name) : this(name, new System.Type[0]) { }
         public GameObject(string name, params System.Type[] types)
@@ -28,7 +28,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string t) => tag == t;
 
         public bool activeSelf => m_active;
         public bool activeInHierarchy => m_active && (m_transform.parent == null || m_transform.parent.gameObject.activeInHierarchy);
@@ -47,22 +46,11 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
-            if (type == typeof(RectTransform)) return ToRectTransform();
             var c = (Component)System.Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
             if (Live && activeInHierarchy) EngineHost.Wake(c);
             return c;
-        }
-
-        RectTransform ToRectTransform()
-        {
-            if (m_transform is RectTransform r) return r;
-            var rt = new RectTransform { gameObject = this };
-            rt.TakeOver(m_transform);
-            components[components.IndexOf(m_transform)] = rt;
-            m_transform = rt;
-            return rt;
         }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));

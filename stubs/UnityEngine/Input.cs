@@ -17,7 +17,7 @@ namespace UnityEngine
     {
         static readonly List<KeyCode> queuedKeys = new List<KeyCode>();
         static readonly Queue<(TouchPhase phase, Vector2? pos)> queuedPointer = new Queue<(TouchPhase, Vector2?)>();
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>();
         static Touch[] current = new Touch[0];
         static Vector2 pointer;
         static bool pointerDown;
@@ -25,12 +25,10 @@ namespace UnityEngine
         public static Vector3 acceleration => EngineHost.Acceleration;
         public static Vector3 mousePosition => pointer;
         public static int touchCount => current.Length;
-        public static Touch[] touches => (Touch[])current.Clone();
         public static Touch GetTouch(int index) => current[index];
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetMouseButtonDown(int button) => button == 0 && current.Length > 0 && current[0].phase == TouchPhase.Began;
         public static bool GetMouseButton(int button) => button == 0 && current.Length > 0 && current[0].phase != TouchPhase.Ended;
         public static bool GetMouseButtonUp(int button) => button == 0 && current.Length > 0 && current[0].phase == TouchPhase.Ended;
@@ -50,9 +48,8 @@ namespace UnityEngine
         // Moves the queued input into this frame's state: keys pressed last time are released now, one pointer event per frame.
         internal static void NextFrame()
         {
-            up.Clear(); up.UnionWith(held);
             down.Clear(); held.Clear();
-            down.UnionWith(queuedKeys); held.UnionWith(queuedKeys); up.ExceptWith(held);
+            down.UnionWith(queuedKeys); held.UnionWith(queuedKeys);
             queuedKeys.Clear();
 
             Vector2 last = pointer;
@@ -74,7 +71,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            queuedKeys.Clear(); queuedPointer.Clear(); down.Clear(); held.Clear(); up.Clear();
+            queuedKeys.Clear(); queuedPointer.Clear(); down.Clear(); held.Clear();
             current = new Touch[0]; pointer = Vector2.zero; pointerDown = false;
         }
     }

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        static readonly string[] textExtensions = { ".txt", ".xml", ".bytes", ".json", ".csv", ".html", ".htm", ".yaml" };
+        static readonly string[] textExtensions = { ".txt", ".xml" };
 
         // A registered asset, else a TextAsset from <app>/Resources/<path>.<text extension>.
         public static Object Load(string path)
@@ -27,10 +27,6 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-
-        // Scene objects of the type, inactive ones included, and registered assets.
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object =>
-            EngineHost.SceneObjects.SelectMany(g => g.components.Where(c => !c.destroyed).Prepend<Object>(g)).Concat(EngineHost.resources.Values).OfType<T>().Distinct().ToArray();
 
         static TextAsset MakeText(string file) => new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
 

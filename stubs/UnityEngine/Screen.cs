@@ -1,8 +1,8 @@
 // Stand-in for the game engine: screen size (set through EngineHost) and orientation.
 namespace UnityEngine
 {
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+    public enum ScreenOrientation { LandscapeLeft, AutoRotation }
+    public enum DeviceOrientation { Unknown }
 
     public static class Screen
     {

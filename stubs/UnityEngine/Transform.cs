@@ -1,29 +1,17 @@
 // Stand-in for the game engine: position, rotation and scale in a parent/child hierarchy.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum Space { World, Self }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform m_parent;
         public Vector3 localPosition { get; set; } = Vector3.zero;
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
-
-        // Keeps the hierarchy and local values of the transform it replaces (used when a RectTransform takes its place).
-        internal void TakeOver(Transform old)
-        {
-            localPosition = old.localPosition; localRotation = old.localRotation; localScale = old.localScale;
-            m_parent = old.m_parent;
-            if (m_parent != null) m_parent.children[m_parent.children.IndexOf(old)] = this;
-            children.AddRange(old.children);
-            foreach (var c in children) c.m_parent = this;
-            old.children.Clear();
-        }
 
         public Transform parent { get => m_parent; set => SetParent(value, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -47,7 +35,6 @@ namespace UnityEngine
         public Transform root { get { var t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
         public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
 
         // A child by name, or a path of names separated by '/'; inactive children included.
@@ -81,7 +68,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
         public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);

@@ -1,4 +1,4 @@
-// Stand-in for the game engine: axis-aligned box, ray, ray hit, layer names.
+// Stand-in for the game engine: axis-aligned box, ray, layer names.
 namespace UnityEngine
 {
     public struct Bounds
@@ -24,13 +24,6 @@ namespace UnityEngine
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; m_dir = direction.normalized; }
         public Vector3 direction { get => m_dir; set => m_dir = value.normalized; }
         public Vector3 GetPoint(float distance) => origin + m_dir * distance;
-    }
-
-    public partial struct RaycastHit
-    {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
     }
 
     // Layers: the engine's built-in ones, then the project's own layers (its settings are not part of the sources),

@@ -11,8 +11,8 @@ namespace UnityEngine
 	{
 		public const string StoragePermission = "android.permission.WRITE_EXTERNAL_STORAGE";
 		public static string Locale = "en_US";
-		public static int VersionCode = 1;
-		public static string PackageName = "com.example.game";
+		public const int VersionCode = 1;
+		public const string PackageName = "com.example.game";
 		public static bool StoragePermissionGranted;
 		/// <summary>Button the user presses in the rate dialog: 0 remind later, 1 rate now, 2 never.</summary>
 		public static int RateDialogButton;
@@ -28,7 +28,7 @@ namespace UnityEngine
 		/// <summary>A fresh device with the default settings.</summary>
 		public static void Reset()
 		{
-			Locale = "en_US"; VersionCode = 1; PackageName = "com.example.game";
+			Locale = "en_US";
 			StoragePermissionGranted = false; RateDialogButton = 0; LastDialog = null; SettingsOpened = 0;
 		}
 
@@ -116,7 +116,7 @@ namespace UnityEngine
 		public AndroidJavaClass(string className) { AndroidDevice.CheckClass(className); this.className = className; }
 	}
 
-	public struct jvalue { public IntPtr l; }
+	public struct jvalue { }
 
 	public static class AndroidJNIHelper
 	{

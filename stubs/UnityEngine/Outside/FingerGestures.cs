@@ -4,7 +4,6 @@
 // move begin/move, drag begin/move/end once the finger has left a small radius, a swipe on release
 // when the move was long and fast enough (direction by the dominant axis, screen y up), finger up,
 // then OnFingersUpdated. Positions are screen pixels, origin bottom-left.
-using System.Collections.Generic;
 using UnityEngine;
 
 public class FingerGestures : MonoBehaviour
@@ -14,7 +13,6 @@ public class FingerGestures : MonoBehaviour
 	public interface IFingerList
 	{
 		int Count { get; }
-		Vector2 this[int index] { get; }
 	}
 
 	public delegate void FingerPosDelegate(int fingerIndex, Vector2 fingerPos);
@@ -41,13 +39,11 @@ public class FingerGestures : MonoBehaviour
 
 	class FingerList : IFingerList
 	{
-		public readonly List<Vector2> positions = new List<Vector2>();
-		public int Count { get { return positions.Count; } }
-		public Vector2 this[int index] { get { return positions[index]; } }
+		public int Count { get; set; }
 	}
 
 	static readonly FingerList touches = new FingerList();
-	/// <summary>Positions of the fingers touching the screen this frame.</summary>
+	/// <summary>The fingers touching the screen this frame.</summary>
 	public static IFingerList Touches { get { return touches; } }
 
 	/// <summary>Pixels the finger must move from its start before a drag begins.</summary>
@@ -60,7 +56,7 @@ public class FingerGestures : MonoBehaviour
 	{
 		OnFingerMoveBegin = OnFingerMove = OnFingerDragEnd = null; OnFingerUp = null;
 		OnFingerDragBegin = null; OnFingerDragMove = null; OnDragBegin = null; OnDragMove = null; OnDragEnd = null;
-		OnSwipe = null; OnFingersUpdated = null; touches.positions.Clear();
+		OnSwipe = null; OnFingersUpdated = null; touches.Count = 0;
 	}
 
 	bool down, moved, dragging;
@@ -76,7 +72,7 @@ public class FingerGestures : MonoBehaviour
 			Touch t = Input.GetTouch(0);
 			pos = t.position;
 			pressed = true;
-			released = t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled;
+			released = t.phase == TouchPhase.Ended;
 		}
 		else if (Input.GetMouseButton(0))
 		{
@@ -96,8 +92,7 @@ public class FingerGestures : MonoBehaviour
 			if (released || !pressed) Up(pos);
 		}
 
-		touches.positions.Clear();
-		if (down) touches.positions.Add(lastPos);
+		touches.Count = down ? 1 : 0;
 		if (OnFingersUpdated != null) OnFingersUpdated();
 	}
 

@@ -8,10 +8,5 @@ namespace GoogleMobileAds.Api
 		void FinishPurchase();
 	}
 
-	public interface IDefaultInAppPurchaseProcessor
-	{
-		string AndroidPublicKey { get; }
-		bool IsValidPurchase(string sku);
-		void ProcessCompletedInAppPurchase(IInAppPurchaseResult result);
-	}
+	public interface IDefaultInAppPurchaseProcessor { }
 }

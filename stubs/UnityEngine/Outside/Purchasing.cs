@@ -12,9 +12,9 @@ namespace UnityEngine.Purchasing.Extension
 
 namespace UnityEngine.Purchasing
 {
-	public enum FakeStoreUIMode { Default, StandardUser, DeveloperUser }
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum PurchaseProcessingResult { Complete, Pending }
+	public enum FakeStoreUIMode { Default }
+	public enum ProductType { NonConsumable }
+	public enum PurchaseProcessingResult { Complete }
 	public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable }
 	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
 
@@ -30,7 +30,6 @@ namespace UnityEngine.Purchasing
 	public interface IStoreListener
 	{
 		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-		void OnInitializeFailed(InitializationFailureReason error);
 		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 		void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
 	}
@@ -54,8 +53,7 @@ namespace UnityEngine.Purchasing
 	{
 		class GooglePlayConfiguration : IGooglePlayConfiguration
 		{
-			public string publicKey;
-			public void SetPublicKey(string key) { publicKey = key; }
+			public void SetPublicKey(string key) { }   // no receipt is verified here
 		}
 
 		readonly GooglePlayConfiguration googlePlay = new GooglePlayConfiguration();
@@ -73,7 +71,7 @@ namespace UnityEngine.Purchasing
 		{
 			string storeId = id;
 			foreach (var p in storeIDs) if (p.Key == "GooglePlay") storeId = p.Value;
-			products.Add(new ProductDefinition(id, storeId, type));
+			products.Add(new ProductDefinition(id, storeId));
 			return this;
 		}
 	}
@@ -82,8 +80,7 @@ namespace UnityEngine.Purchasing
 	{
 		public string id { get; private set; }
 		public string storeSpecificId { get; private set; }
-		public ProductType type { get; private set; }
-		public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
+		public ProductDefinition(string id, string storeSpecificId) { this.id = id; this.storeSpecificId = storeSpecificId; }
 	}
 
 	public class ProductMetadata
@@ -133,7 +130,7 @@ namespace UnityEngine.Purchasing
 			{
 				Product p = products.Find(productId);
 				PurchaseFailureReason reason = PurchaseFailureReason.PurchasingUnavailable;
-				if (p == null) { p = new Product(new ProductDefinition(productId, productId, ProductType.NonConsumable), false); reason = PurchaseFailureReason.ProductUnavailable; }
+				if (p == null) { p = new Product(new ProductDefinition(productId, productId), false); reason = PurchaseFailureReason.ProductUnavailable; }
 				Later(() => listener.OnPurchaseFailed(p, reason));
 			}
 		}

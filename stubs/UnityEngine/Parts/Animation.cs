@@ -1,12 +1,10 @@
 // Stand-in for the game engine: legacy Animation component with named states, and the Animator's parameters.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
     public class AnimationClip : Object
     {
@@ -20,16 +18,14 @@ namespace UnityEngine
     {
         internal float targetWeight, fadeSpeed, w;
         internal bool stopWhenFaded;
-        internal AnimationState(AnimationClip clip, string name) { this.clip = clip; this.name = name; wrapMode = clip.wrapMode; }
+        internal AnimationState(AnimationClip clip, string name) { this.clip = clip; this.name = name; }
 
         public AnimationClip clip { get; private set; }
         public string name { get; set; }
         public bool enabled;
         public float time, speed = 1f;
-        public WrapMode wrapMode;
         public float weight { get => w; set { w = targetWeight = value; fadeSpeed = 0f; } }
         public float length => clip.length;
-        public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
 
         internal void Stop() { enabled = false; time = 0f; weight = 0f; }
         internal void Start() { if (!enabled) { enabled = true; time = 0f; weight = 0f; } }
@@ -42,15 +38,13 @@ namespace UnityEngine
         }
     }
 
-    public class Animation : Behaviour, IEnumerable
+    public class Animation : Behaviour
     {
         public AnimationClip clip;
-        public bool playAutomatically = true;
-        public WrapMode wrapMode;
         List<AnimationClip> clips = new List<AnimationClip>();
         List<string> clipNames = new List<string>();
         // Play state: not copied by Object.Instantiate, so a copy starts with fresh states as in the engine.
-        class Runtime { internal readonly List<AnimationState> states = new List<AnimationState>(); internal readonly List<string> queued = new List<string>(); internal bool ticked; }
+        class Runtime { internal readonly List<AnimationState> states = new List<AnimationState>(); internal bool ticked; }
         Runtime rt = new Runtime();
 
         // One state per clip, in the order added; the default clip is always among them.
@@ -65,8 +59,6 @@ namespace UnityEngine
         }
 
         public AnimationState this[string name] => States.Find(s => s.name == name);
-        public IEnumerator GetEnumerator() => States.GetEnumerator();
-        public int GetClipCount() => States.Count;
         public AnimationClip GetClip(string name) => this[name]?.clip;
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -105,20 +97,11 @@ namespace UnityEngine
             s.Start(); s.FadeTo(targetWeight, fadeLength, false);
         }
 
-        public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
-        {
-            var s = this[animation];
-            if (s == null) return null;
-            if (queue == QueueMode.PlayNow || !isPlaying) Play(animation, mode); else rt.queued.Add(animation);
-            return s;
-        }
-
-        public void Stop() { foreach (var s in States) s.Stop(); rt.queued.Clear(); }
         public void Stop(string name) => this[name]?.Stop();
 
         internal override void EngineTick(float deltaTime)
         {
-            if (!rt.ticked) { rt.ticked = true; if (playAutomatically && !isPlaying) Play(); }
+            if (!rt.ticked) { rt.ticked = true; if (!isPlaying) Play(); }   // plays automatically
             foreach (var s in States.ToArray())
             {
                 if (!s.enabled) continue;
@@ -128,11 +111,8 @@ namespace UnityEngine
                     if (s.w == s.targetWeight) { s.fadeSpeed = 0f; if (s.stopWhenFaded && s.w <= 0f) { s.Stop(); continue; } }
                 }
                 s.time += deltaTime * s.speed;
-                WrapMode wm = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
-                if (wm == WrapMode.ClampForever) s.time = Mathf.Clamp(s.time, 0f, s.length);
-                else if ((wm == WrapMode.Once || wm == WrapMode.Default) && (s.speed > 0f && s.time >= s.length || s.speed < 0f && s.time <= 0f)) s.Stop();
+                if (s.clip.wrapMode != WrapMode.Loop && (s.speed > 0f && s.time >= s.length || s.speed < 0f && s.time <= 0f)) s.Stop();
             }
-            if (rt.queued.Count > 0 && !isPlaying) { string next = rt.queued[0]; rt.queued.RemoveAt(0); Play(next); }
         }
     }
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft }
 
     [System.Serializable]
     public class RectOffset
@@ -11,16 +11,6 @@ namespace UnityEngine
         public int left, right, top, bottom;
         public RectOffset() { }
         public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-        public int horizontal => left + right;
-        public int vertical => top + bottom;
-    }
-
-    [System.Serializable]
-    public class GUIContent
-    {
-        public string text = "";
-        public GUIContent() { }
-        public GUIContent(string text) { this.text = text; }
     }
 
     [System.Serializable]
@@ -34,40 +24,13 @@ namespace UnityEngine
     public class GUIStyle
     {
         public Font font;
-        public int fontSize;
         public TextAnchor alignment;
         public bool wordWrap;
         public float fixedWidth, fixedHeight;
         public GUIStyleState normal = new GUIStyleState();
-        public RectOffset margin = new RectOffset(), padding = new RectOffset();
+        public RectOffset margin = new RectOffset();
 
         public static GUIStyle none => new GUIStyle();
-
-        // Fixed-width text metric: a glyph is half the font size wide, a line one font size high.
-        internal static Vector2 TextSize(string text, float size)
-        {
-            string[] lines = (text ?? "").Split('\n');
-            int longest = 0;
-            foreach (string l in lines) longest = Mathf.Max(longest, l.Length);
-            return new Vector2(longest * size * 0.5f, lines.Length * size);
-        }
-        float Size => fontSize > 0 ? fontSize : font != null ? font.fontSize : 16f;
-
-        public Vector2 CalcSize(GUIContent content)
-        {
-            Vector2 s = TextSize(content.text, Size);
-            return new Vector2(fixedWidth > 0f ? fixedWidth : s.x + padding.horizontal, fixedHeight > 0f ? fixedHeight : s.y + padding.vertical);
-        }
-
-        public float CalcHeight(GUIContent content, float width)
-        {
-            if (fixedHeight > 0f) return fixedHeight;
-            float inner = Mathf.Max(1f, width - padding.horizontal);
-            int lines = 0;
-            foreach (string l in (content.text ?? "").Split('\n'))
-                lines += wordWrap ? Mathf.Max(1, Mathf.CeilToInt(TextSize(l, Size).x / inner)) : 1;
-            return lines * Size + padding.vertical;
-        }
     }
 
     public static class GUI
@@ -75,7 +38,6 @@ namespace UnityEngine
         public static Matrix4x4 matrix = Matrix4x4.identity;
         public static Color color = Color.white;
         public static int depth;
-        public static bool enabled = true;
 
         enum Pass { Paint, Probe, Click }
         static Pass pass;
@@ -83,7 +45,7 @@ namespace UnityEngine
         static int controlIndex, chosen = -1, chosenDepth;
         static readonly Stack<(Vector2 offset, bool hit)> groups = new Stack<(Vector2, bool)>();
 
-        static GUI() { EngineHost.ResetHooks += () => { click = null; chosen = -1; Run(Pass.Paint, () => { }); }; }
+        internal static void Reset() { click = null; chosen = -1; Run(Pass.Paint, () => { }); }
 
         internal static void QueueClick(Vector2 guiPos) => click = guiPos;
 
@@ -104,7 +66,7 @@ namespace UnityEngine
         static void Run(Pass p, System.Action callAll)
         {
             pass = p; controlIndex = 0; groups.Clear();
-            matrix = Matrix4x4.identity; color = Color.white; depth = 0; enabled = true;
+            matrix = Matrix4x4.identity; color = Color.white; depth = 0;
             try { callAll(); } finally { pass = Pass.Paint; }
         }
 
@@ -120,7 +82,7 @@ namespace UnityEngine
         {
             if (pass == Pass.Paint) return false;
             int index = controlIndex++;
-            if (!enabled || groups.Count > 0 && !groups.Peek().hit || !rect.Contains(LocalClick())) return false;
+            if (groups.Count > 0 && !groups.Peek().hit || !rect.Contains(LocalClick())) return false;
             if (pass == Pass.Click) return index == chosen;
             if (chosen < 0 || depth < chosenDepth) { chosen = index; chosenDepth = depth; }
             return false;
@@ -164,10 +126,15 @@ namespace UnityEngine
         Material mat;
         public Material material { get => mat ?? font?.material; set => mat = value; }
 
-        // Screen rectangle (origin bottom left) of the text anchored at its upper left corner.
+        // Screen rectangle (origin bottom left) of the text anchored at its upper left corner, with a fixed-width
+        // metric: a glyph is half the font size wide, a line one font size high.
         public Rect GetScreenRect()
         {
-            Vector2 size = GUIStyle.TextSize(text, font != null ? font.fontSize : 16f);
+            string[] lines = (text ?? "").Split('\n');
+            int longest = 0;
+            foreach (string l in lines) longest = Mathf.Max(longest, l.Length);
+            float fontSize = font != null ? font.fontSize : 16f;
+            Vector2 size = new Vector2(longest * fontSize * 0.5f, lines.Length * fontSize);
             float x = transform.position.x * Screen.width + pixelOffset.x, top = transform.position.y * Screen.height + pixelOffset.y;
             return new Rect(x, top - size.y, size.x, size.y);
         }

@@ -1,8 +1,11 @@
 // Stand-in for the game engine: colliders, ray casts and the character controller.
 namespace UnityEngine
 {
-    public partial struct RaycastHit
+    public struct RaycastHit
     {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
         public Collider collider { get; set; }
         // As in the engine: the transform of the body the hit collider belongs to, else the collider's.
         public Transform transform => collider == null ? null : collider.attachedRigidbody != null ? collider.attachedRigidbody.transform : collider.transform;
@@ -15,9 +18,7 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-        public abstract Bounds bounds { get; }
         public Rigidbody attachedRigidbody { get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; } }
-        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
 
         // A ray starting inside the collider does not hit it, as in the engine.
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -36,7 +37,7 @@ namespace UnityEngine
         public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
 
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {
@@ -46,6 +47,7 @@ namespace UnityEngine
                 return b;
             }
         }
+        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
 
         // Slab test in the box's own space; the local ray parameter equals the world distance.
         internal override bool RaycastShape(Ray ray, out float distance, out Vector3 normal)
@@ -70,23 +72,15 @@ namespace UnityEngine
         }
     }
 
-    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
-
-    // The controller is a point at transform.position + center that slides along the
+    // The controller is a point at transform.position that slides along the
     // non-trigger colliders outside its own hierarchy.
     public class CharacterController : Collider
     {
-        public Vector3 center = Vector3.zero;
-        public float height = 2f, radius = 0.5f, skinWidth = 0.08f;
-        public bool isGrounded { get; private set; }
-        public Vector3 velocity { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
-        public override Bounds bounds => new Bounds(transform.TransformPoint(center), new Vector3(radius * 2f, height, radius * 2f));
+        public float skinWidth = 0.08f;
 
-        public CollisionFlags Move(Vector3 motion)
+        public void Move(Vector3 motion)
         {
-            Vector3 start = transform.position + center, pos = start;
-            var flags = CollisionFlags.None;
+            Vector3 pos = transform.position;
             for (int i = 0; i < 3 && motion.sqrMagnitude > 1e-12f; i++)
             {
                 float len = motion.magnitude; Vector3 dir = motion / len;
@@ -94,14 +88,9 @@ namespace UnityEngine
                 { pos += motion; break; }
                 float moved = Mathf.Max(0f, hit.distance - skinWidth);
                 pos += dir * moved;
-                flags |= hit.normal.y > 0.7f ? CollisionFlags.Below : hit.normal.y < -0.7f ? CollisionFlags.Above : CollisionFlags.Sides;
                 motion = Vector3.ProjectOnPlane(dir * (len - moved), hit.normal);
             }
-            collisionFlags = flags;
-            isGrounded = (flags & CollisionFlags.Below) != 0;
-            velocity = Time.deltaTime > 0f ? (pos - start) / Time.deltaTime : Vector3.zero;
-            transform.position = pos - center;
-            return flags;
+            transform.position = pos;
         }
     }
 

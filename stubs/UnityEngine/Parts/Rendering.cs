@@ -100,7 +100,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public bool useLightProbes;
     }
 
@@ -116,12 +115,9 @@ namespace UnityEngine
         public void RequestCharactersInTexture(string characters) { }   // glyphs are not rendered
     }
 
+    // Nothing is drawn, so a sprite keeps no image.
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-            new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 }

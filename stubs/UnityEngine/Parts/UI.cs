@@ -5,25 +5,13 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     // Listeners added at run time: a copy made by Object.Instantiate starts without them, as in the engine.
-    public abstract class UnityEventBase<TAction> where TAction : System.Delegate
+    public class UnityEvent
     {
-        protected readonly List<TAction> listeners = new List<TAction>();
-        public void AddListener(TAction call) => listeners.Add(call);
-        public void RemoveListener(TAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
-    }
-
-    public class UnityEvent : UnityEventBase<UnityAction>
-    {
+        readonly List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) => listeners.Add(call);
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
-    }
-
-    public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
-    {
-        public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
     }
 }
 
@@ -39,14 +27,10 @@ namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour { }
 
+    // Nothing is drawn, so the selection has no visible effect.
     public class EventSystem : UIBehaviour
     {
-        static EventSystem() { EngineHost.ResetHooks += () => current = null; }
-        public static EventSystem current { get; set; }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-        protected virtual void OnEnable() { current = this; }
-        protected virtual void OnDisable() { if (current == this) current = null; }
+        public void SetSelectedGameObject(GameObject selected) { }
     }
 }
 
@@ -54,7 +38,6 @@ namespace UnityEngine.UI
 {
     public class Graphic : UIBehaviour
     {
-        public Color color = Color.white;
         public RectTransform rectTransform => GetComponent<RectTransform>();
     }
 
@@ -69,13 +52,11 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        float fill = 1f;
-        public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
     }
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite, pressedSprite, disabledSprite;
+        public Sprite highlightedSprite, pressedSprite;
     }
 
     public class Selectable : UIBehaviour
@@ -95,9 +76,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class SubmitEvent : Events.UnityEvent<string> { }
         public string text = "";
-        public SubmitEvent onEndEdit = new SubmitEvent();
     }
 
     public class ScrollRect : UIBehaviour

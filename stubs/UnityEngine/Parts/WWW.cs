@@ -10,8 +10,6 @@ namespace UnityEngine
         byte[] data;
         string err;
 
-        public string url { get; }
-        public bool isDone => done;
         public override bool keepWaiting => !done;
         public string error => done ? err : null;
         public byte[] bytes => done ? data ?? new byte[0] : new byte[0];
@@ -19,12 +17,11 @@ namespace UnityEngine
 
         public Texture2D texture
         {
-            get { var t = new Texture2D(2, 2); LoadImageIntoTexture(t); return t; }
+            get { var t = new Texture2D(2, 2); if (done) t.LoadImage(bytes); return t; }
         }
 
         public WWW(string url)
         {
-            this.url = url;
             if (url.StartsWith("file://"))
             {
                 try { data = System.IO.File.ReadAllBytes(System.Uri.UnescapeDataString(url.Substring(7))); }
@@ -52,7 +49,5 @@ namespace UnityEngine
             catch (System.Exception e) { err = e.Message; }
             done = true;
         }
-
-        public void LoadImageIntoTexture(Texture2D tex) { if (done) tex.LoadImage(bytes); }
     }
 }

@@ -1,13 +1,8 @@
-// Stand-in for the Adjust SDK: one event passed to IAdjust.trackEvent, named by its token.
+// Stand-in for the Adjust SDK: one event passed to IAdjust.trackEvent. Nothing implements IAdjust
+// or builds an event, so it carries no data.
 namespace com.adjust.sdk
 {
     public class AdjustEvent
     {
-        public string eventToken;
-
-        public AdjustEvent(string eventToken)
-        {
-            this.eventToken = eventToken;
-        }
     }
 }
