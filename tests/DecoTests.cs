@@ -74,6 +74,20 @@ public class DecoTests
 	static bool Active(string name) { return Find<Transform>(name).gameObject.activeSelf; }
 
 	[Fact]
+	public void AnInAppDecoRowIsNotBoughtWithHorseshoes()
+	{
+		NewGame();
+		Game.GetSaveData().SetMoney(90);
+		Run("click ShopButton", "wait 1", "click DecoTab0", "frames 1", "click 1DecoElement(Clone)", "click 1DecoElement(Clone)");
+		DecoItem western = DecoManager.decoItems.Where(d => d.tab == DecoTab.SaddleCloth).Last();
+		Assert.Equal(DecoItem.DecoType.UnlockByDecoWesternInapp, western.decoType);
+		Assert.False(DecoManager.OwnsDeco(western));
+		Assert.Empty(Game.GetSaveData().purchasedDecoIds);
+		Assert.False(Game.GetSaveData().hasPurchasedDecoItem);
+		Assert.Equal(90, Game.GetSaveData().GetMoney());
+	}
+
+	[Fact]
 	public void SaddleHouseJobFromTheStartProgram()
 	{
 		NewGame();

@@ -57,6 +57,17 @@ public class FarmAndStableTests
 	}
 
 	[Fact]
+	public void QuickBuyOnTheFarmEntersTheTappedHouseAndGrantsTheHorse()
+	{
+		NewGame();
+		Game.GetSaveData().SetMoney(100);
+		Tap("RideSelectionBuilding");
+		Run("wait 2", "click TabHorses", "click BuyCoinsButton", "wait 2");
+		Assert.Equal("_lvl_rideselection", Application.loadedLevelName);
+		Assert.True(HorseManager.HasHorse(HorseType.PremiumPony));
+	}
+
+	[Fact]
 	public void StableJobSelectsAHorseOffersAnotherAndLeaves()
 	{
 		NewGame();
@@ -121,14 +132,14 @@ public class FarmAndStableTests
 		Assert.Equal(LocaManager.GetString("SADDLEHOUSE_SHOP_MSG"), InfoText());
 		MenuController.ClosePopup();
 
-		// A one-horse save gets the second horse; a horse bought elsewhere is added here.
+		// A one-horse save gets the second horse; a horse bought on the farm is added at once.
 		save.horses = save.horses.Take(1).ToArray();
-		UnityPurchasing.DeliverPurchaseForTest("Pony");
 		farm.CheckMessagePopups();
 		Assert.Equal(LocaManager.GetString("FREE_HORSE_ENABLED"), InfoText());
 		Assert.True(HorseManager.HasHorse(HorseType.BigWhiteHorse));
-		Assert.True(HorseManager.HasHorse(HorseType.PremiumPony));
 		MenuController.ClosePopup();
+		UnityPurchasing.DeliverPurchaseForTest("Pony");
+		Assert.True(HorseManager.HasHorse(HorseType.PremiumPony));
 
 		farm.CheckMessagePopups();
 		Assert.Null(CurrentPopup());

@@ -60,6 +60,23 @@ public class MenuAndSaveTests
 		Assert.True(EngineHost.QuitRequested);
 	}
 
+	[Fact]
+	public void StoreOverTheMainMenuAfterHomeHasNoCoinsAndBackClosesItBeforeQuitting()
+	{
+		NewGame();
+		Run("click HomeButton", "wait 1", "click StoreStartButton", "wait 1");
+		Assert.True(Game.storeVisible);
+		Assert.Equal(0, Store.IngameStore.coins);
+		Store.IngameStore.SetCoinsCallback(50);
+		Assert.Null(Game.GetSaveData());
+
+		Run("key Escape", "wait 2");
+		Assert.Equal(Store.IngameStoreUI.StoreState.start, Store.IngameStoreUI.state);
+		Assert.False(EngineHost.QuitRequested);
+		Run("key Escape");
+		Assert.True(EngineHost.QuitRequested);
+	}
+
 	[Theory]
 	[InlineData(1)]
 	[InlineData(2)]

@@ -197,6 +197,12 @@ public class RidingTests
 		Assert.False(hud.backToFarmButton.gameObject.activeInHierarchy || hud.hackCloseButton.gameObject.activeInHierarchy);
 		Assert.False(hud.rewardedVideoButton.gameObject.activeInHierarchy);	// the ad wrapper reports none
 		Assert.Equal(0.5f, hud.energyBar.fill);
+		HorseManager.GetHorse().energy -= 10;
+		Run("frames 1");
+		Assert.False(hud.energyBarAni.GetComponent<UITexture>().enabled);
+		HorseManager.GetHorse().energy += 10;
+		Run("frames 1");
+		Assert.True(hud.energyBarAni.GetComponent<UITexture>().enabled);	// a gain flashes the bar
 
 		Game.GetSaveData().AddXp(120);	// level 3 (90 to 160 XP) and a coin for it
 		Run("wait 0.3");

@@ -255,7 +255,9 @@ public class ServicesTests
 		Run("drag 300 400 900 400", "wait 2"); // the camera moves over the stable's sound area
 		Assert.Equal("StableAtmo", Playing("Atmo").Single().clip.name);
 
-		Run("click HomeButton", "wait 1", "click OptionsButton", "click MuteSoundButton", "click CloseOptionsButton", "wait 2", "gui 512 738");
+		Run("click OptionsButton", "click MuteSoundButton", "click CloseOptionsButton");
+		Assert.Empty(Playing("Atmo"));
+		Run("click HomeButton", "wait 3", "gui 512 738");
 		Assert.False(Camera.main.GetComponent<AudioSource>().isPlaying);
 		Run("key Escape", "click PlayButton", "click Slot1Button", "wait 3");
 		Assert.Empty(Playing("Atmo"));

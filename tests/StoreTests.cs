@@ -53,6 +53,8 @@ public class StoreTests
 		Assert.True(IngameStore.IsPurchased("Pony"));
 		Assert.True(Game.IsProductAvailable(InAppType.Appaloosa));
 		Assert.False(Game.IsProductAvailable(InAppType.ShireHorse));
+		Run("click PlayButton", "frames 3", "click Slot1Button", "frames 3");
+		Assert.Equal(30, Game.GetSaveData().GetMoney());
 	}
 
 	[Fact]

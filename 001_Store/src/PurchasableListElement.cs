@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// One row of a purchasable list: shows the item's price, whether it is owned (selected) or new,
 /// and tells the IPurchasableListPopup above it when a row the player can buy is clicked. A row
-/// is buyable when not owned, available and affordable; otherwise its button is disabled.
+/// is buyable when not owned, available, affordable and not owned through an in-app pack;
+/// otherwise its button is disabled.
 /// </summary>
 [RequireComponent(typeof(UIElement))]
 public class PurchasableListElement : ScrollableListElement
@@ -24,7 +25,7 @@ public class PurchasableListElement : ScrollableListElement
         item = _item;
         owned = _owned;
         isNew = _isNew;
-        buyable = !_owned && _isAvailable && _item.price <= _money;
+        buyable = !_owned && _isAvailable && _item.price <= _money && !(_item is DecoItem && DecoManager.IsDecoInAppPurchase((DecoItem)_item));
 
         UIButton.SetButtonListener(gameObject, button.name, gameObject, "OnClicked");
         Populate();

@@ -380,6 +380,11 @@ public class Game : MonoBehaviour
 			(level as Stable).FinalizeQuickBuy(_productId);
 			noBackAfterBuy = true;
 		}
+		else if (level is HouseSelection)
+		{
+			(level as HouseSelection).FinalizeQuickBuy(_productId);
+			noBackAfterBuy = true;
+		}
 	}
 
 	public void OnProductPurchasedWithCoins(string _productId, bool _logFlurry)
@@ -413,16 +418,31 @@ public class Game : MonoBehaviour
 			(level as Stable).FinalizeQuickBuy(_productId);
 			noBackAfterBuy = true;
 		}
+		else if (level is HouseSelection)
+		{
+			(level as HouseSelection).FinalizeQuickBuy(_productId);
+			noBackAfterBuy = true;
+		}
 	}
 
 	public int OnStoreGetCoins()
 	{
-		return GetSaveData().GetMoney();
+		SaveData data = GetSaveData();
+		return data != null ? data.GetMoney() : 0;
 	}
 
 	public void OnStoreSetCoins(int _new)
 	{
-		GetSaveData().SetMoney(_new);
+		SaveData data = GetSaveData();
+		if (data == null)
+		{
+			return;
+		}
+		data.SetMoney(_new);
+		if (GetMenuController().isIngame)
+		{
+			Save();
+		}
 	}
 
 	void OnStoreVisible(bool _visible)
@@ -719,6 +739,7 @@ public class Game : MonoBehaviour
 		PlayerPrefs.SetInt(PLAYER_PREF_SOUND_MUTED, i);
 
 		SoundPlayer.Instance.Mute(_muted);
+		AtmoSoundPlayer.SetEnabled(!_muted);
 
 		SoundOptions.m_IsSoundMuted = _muted;
 	}

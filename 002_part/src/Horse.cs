@@ -17,10 +17,16 @@ public class Horse {
 
 	/// <summary>
 	/// Never above MAX_ENERGY, so rewards that overshoot land exactly on the maximum; it is not
-	/// kept from going below zero.
+	/// kept from going below zero. A gain raises the HUD's energy effect.
 	/// </summary>
 	public float energy {
 		get { return m_Energy; }
-		set { m_Energy = Mathf.Min(value, MAX_ENERGY); }
+		set {
+			float old = m_Energy;
+			m_Energy = Mathf.Min(value, MAX_ENERGY);
+			if (m_Energy > old) {
+				Game.pendingEnergyParticle = true;
+			}
+		}
 	}
 }

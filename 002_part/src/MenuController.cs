@@ -359,7 +359,7 @@ public class MenuController : MonoBehaviour {
 						if(CrossPromoWrapper.isCrossPromoOpen()) {
 							Debug.Log("Crosspromo should close");
 						}
-						else if(!CrossPromoWrapper.isButtonVisible()) {
+						else if(Game.storeVisible) {
 							Store.IngameStoreUI.Close();
 						} else {
 							Debug.Log("quit app by back button");
