@@ -38,8 +38,6 @@ namespace Host
 
 			GameObject game = Obj("Game");
 			LocaManager loca = Add<LocaManager>(game);
-			loca.locale = "en";
-			loca.editorLocale = "en";
 			loca.supportedLocales = new[] { "en", "de" };
 			FontManager fonts = Add<FontManager>(game);
 			fonts.fontStd = new Font("Std");
@@ -78,7 +76,7 @@ namespace Host
 			{
 				id = c.id, skuGoogle = c.id.ToLowerInvariant(), title = c.id, description = c.id, coins = c.coins, category = c.tab,
 				displayPriority = i, icon = BlankSprite(), screenshot = BlankSprite(),
-				type = c.id == "DiscountBundle" || c.id == "StarterPack" ? IapType.bundle : IapType.standard, hideIfContentBought = true, includedInFullVersion = true,
+				type = c.id == "DiscountBundle" || c.id == "StarterPack" ? IapType.bundle : IapType.standard,
 				bundleContent = c.id == "DiscountBundle" ? new[] { "Pony", "Appaloosa", "ShireHorse" } : c.id == "StarterPack" ? new[] { "Freeride", "Outdoor" } : new string[0],
 				specialOfferTimes = c.id == "StarterPack" ? new[] { new SpecialOfferTime { hoursStart = 0, hoursEnd = 72 } } : new SpecialOfferTime[0],
 			}).ToArray();
@@ -95,8 +93,6 @@ namespace Host
 			AnimatorStates(go, "store", panel.gameObject);
 			ui.btnClose = StoreButton("StoreCloseButton", panel, ui).gameObject;
 			ui.btnRestore = StoreButton("StoreRestoreButton", panel, ui).gameObject;
-			ui.header = UiObj("Header", panel);
-			ui.background = UiObj("Background", panel);
 			ui.scroll = UiObj("Scroll", panel);
 			ui.panel = UiObj("Panel", ui.scroll.transform).GetComponent<RectTransform>();
 			Add<GridLayoutGroup>(ui.panel.gameObject);
@@ -113,9 +109,7 @@ namespace Host
 			sel.textStandard = Label("Title", sel.transform);
 			sel.textWithCountdown = Label("TitleWithCountdown", sel.transform);
 			sel.btnBuy = StoreBuyButton("BuyButton", sel.transform, ui, false);
-			sel.textBtnBuy = sel.btnBuy.text;
 			sel.btnBuyCoins = StoreBuyButton("BuyCoinsButton", sel.transform, ui, true);
-			sel.textBtnBuyCoins = sel.btnBuyCoins.text;
 			ui.selection = sel;
 
 			string[] tabs = { "TabHorses", "TabDeco", "TabRides" };
@@ -125,7 +119,6 @@ namespace Host
 				Add<StoreTabCategory>(tab.gameObject).m_Category = i;
 				if (i == 0) ui.m_TabStart = tab.gameObject;
 			}
-			ui.m_TabTextFields = new Text[0];
 		}
 
 		/// <summary>A store button: onClick hands the button itself to IngameStoreUI.</summary>
@@ -198,9 +191,9 @@ namespace Host
 			parental.stylePopupClose = Style(64, 64);
 			parental.stylePopupCounter = Style(60, 60, 60);
 			parental.stylePopupOk = Style(200, 80, 180);
-			Add<NewsWrapper>(go).font = new Font("News");
+			Add<NewsWrapper>(go);
 			CrossPromoWrapper promo = Add<CrossPromoWrapper>(go);
-			promo.configs = new[] { new CrossPromoWrapper.PlatformConfig { id = "google", platform = CrossPromo.PlatformID.google, appID = "app_horseworld", parental = true } };
+			promo.configs = new[] { new CrossPromoWrapper.PlatformConfig { platform = CrossPromo.PlatformID.google, appID = "app_horseworld", parental = true } };
 			promo.font = new Font("Promo");
 			promo.fontCounter = new Font("PromoCounter");
 			Object.DontDestroyOnLoad(go);
@@ -242,7 +235,6 @@ namespace Host
 			hud.rewardedVideoButton = Btn("RewardedVideo", ui, 10, 560, go, "OnUpdateMenu");
 			Add<RewardedVideo>(hud.rewardedVideoButton.gameObject);
 			hud.discountButton = Btn("DiscountButton", ui, 10, 490, go, "OnUpdateMenu");
-			hud.txtDiscount = Txt("DiscountText", hud.discountButton.transform, 0, -30);
 			hud.energyBar = Bar("EnergyBar", ui, 60, 730);
 			hud.energyBarAni = Add<AniOverlay>(Pic("EnergyBarAni", hud.energyBar.transform, 0, 0, Tex(200, 20), 16).gameObject);
 			hud.xpBar = Bar("XpBar", ui, 60, 700);
@@ -298,7 +290,7 @@ namespace Host
 			groom.minigameTypes = new[] { MinigameType.Groom };
 			groom.playCount = 3;
 			Add<RideCountAchievement>("Ride10", go.transform).rideCount = 10;
-			Add<RideStarsAchievement>("Stars3", go.transform).numStars = 3;
+			Add<RideStarsAchievement>("Stars3", go.transform);
 			Add<RideCorrectGatesAchievement>("CorrectGates", go.transform).numGates = 20;
 			CompleteChallengeGroupAchievement outdoor = Add<CompleteChallengeGroupAchievement>("OutdoorComplete", go.transform);
 			outdoor.challengeGroup = ChallengeGroup.Outdoor;

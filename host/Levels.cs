@@ -111,7 +111,6 @@ namespace Host
 			// The overview looks at the boxes from the aisle; the current horse's box is in the middle.
 			stable.startCamera = Target("StartCamera", root.transform, new Vector3(4, 1.5f, 0), new Vector3(0, -90, 0));
 			Target("storeCamera", root.transform, new Vector3(4, 5, 25), new Vector3(30, -90, 0));
-			stable.showProgressBars = true;
 			using (EngineHost.PrefabScope())
 			{
 				GameObject popup = PopupObj(PopupType.MinigameSelection);

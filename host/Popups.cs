@@ -109,7 +109,7 @@ namespace Host
 			{
 				int n = i + 1;
 				float y = 520 - 110 * i;
-				SaveGameSlot slot = list.slots[i] = new SaveGameSlot { fileName = "savegame" + n + ".xml", locaId = "SAVESLOT_" + n, name = string.Empty };
+				SaveGameSlot slot = list.slots[i] = new SaveGameSlot { fileName = "savegame" + n + ".xml", locaId = "SAVESLOT_" + n };
 				slot.button = Btn("Slot" + n + "Button", panel, 400, y, go, "OnSlotSelected", 0, 110);
 				Txt("Caption", slot.button.transform, 0, 0, "", 111);
 				slot.deleteButton = Btn("Slot" + n + "DeleteButton", panel, 540, y, go, "OnDeleteSavegame", 0, 110);

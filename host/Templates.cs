@@ -93,8 +93,8 @@ namespace Host
 		{
 			return new MinigameVariation
 			{
-				name = type.ToString(), minigameType = type, parentType = parent, requiredXP = requiredXP, rewardXP = 10, rewardEnergy = 10,
-				cooldownSeconds = 60, brushImage = brush, showInfoTextPopup = true, infoImage = Tex(256, 256), moveSensX = 1, moveSensY = 1,
+				minigameType = type, parentType = parent, requiredXP = requiredXP, rewardXP = 10, rewardEnergy = 10,
+				cooldownSeconds = 60, brushImage = brush, infoImage = Tex(256, 256),
 				maxStroke = 1.5f, cameraName = "cam_body", hitboxNames = new[] { "hitboxes" }, staticModelName = staticModel,
 				staticAni = new AnimationClip("fill", 1), horseAnimSetName = animSet, followUp = followUp != MinigameType.NONE,
 				followUpType = followUp, sound = Sound(type + "Sound", 1), stopSoundOnFingerHalt = true, scratchFeetHack = feet,

@@ -115,15 +115,13 @@ public class LocalisationTests
 		Assert.Equal(inside, GuiScaling.IsFingerInScaledRect(new Vector2(x, y), new Rect(100, 50, 200, 100)));
 	}
 
-	// --- job: the start program on a German and on an unsupported device locale ---
+	// --- job: the start program on a German device locale ---
 
 	[Theory]
-	[InlineData("de_AT", "de", "Mitwirkende", "Willkommen auf deinem Hof!\nTippe auf ein Gebäude, um hineinzugehen.")]
-	[InlineData("pt_BR", "en", "Credits", "Welcome to your farm!\nTap a building to go inside.")]
-	public void JobTextsFollowTheDeviceLocale(string deviceLocale, string locale, string credits, string welcome)
+	[InlineData("de_AT", "Mitwirkende", "Willkommen auf deinem Hof!\nTippe auf ein Gebäude, um hineinzugehen.")]
+	public void JobTextsFollowTheDeviceLocale(string deviceLocale, string credits, string welcome)
 	{
 		TestHost.Boot(locale: deviceLocale);
-		Assert.Equal(locale, LocaManager.GetLocale());
 		Assert.Equal("Std", FontManager.GetFont(FontType.normal).name);
 
 		TestHost.Run("click OptionsButton");

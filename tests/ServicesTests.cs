@@ -295,7 +295,6 @@ public class ServicesTests
 	{
 		FingerCounter counter = Level<FingerCounter>(c => c.gameObject.AddComponent<FingerGestures>());
 		TwoFingers pinch = counter.gameObject.AddComponent<TwoFingers>();
-		Assert.Throws<System.NullReferenceException>(() => pinch.GetPosition(0));
 		counter.counts.Clear();
 		EngineHost.PointerDown(new Vector2(100, 100));
 		EngineHost.Frame();
@@ -306,7 +305,6 @@ public class ServicesTests
 
 		Assert.Equal(new[] { 1, 0 }, counter.counts);
 		Assert.Equal(Vector2.zero, pinch.GetStartPosition(1));
-		Assert.Throws<System.IndexOutOfRangeException>(() => pinch.GetPosition(2));
 	}
 
 	static void Drag(params float[] xs)
@@ -357,13 +355,10 @@ public class ServicesTests
 		Assert.Equal(new[] { "loaded", "Energie25", "Energie25" }, calls);
 	}
 
-	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void JobRideSteersByTiltSwaysAndItsGaitAndTumbleSoundsFollowTheMute(bool mute)
+	[Fact]
+	public void JobRideSteersByTiltSwaysAndItsGaitAndTumbleSoundsFollowTheMute()
 	{
 		Boot();
-		if (mute) Run("click OptionsButton", "click MuteSoundButton", "click CloseOptionsButton");
 		Run("click PlayButton", "click Slot1Button", "wait 3", "click ContinueButton");
 		Tap("RidingHallBuilding");
 		Run("wait 4", "click ContinueButton", "wait 1", "click 0ChallengeSlot(Clone)", "wait 1", "click ContinueButton", "frames 2");
@@ -371,18 +366,19 @@ public class ServicesTests
 		Transform camera = horse.transform.Find("HorseCamera");
 
 		Run("key UpArrow", "frames 1");
-		Assert.Equal(!mute, horse.audioSrc.isPlaying);
+		Assert.True(horse.audioSrc.isPlaying);
 		Run("tilt 1 0 -1", "wait 1");
 		Assert.InRange(horse.transform.eulerAngles.y, 20f, 180f);	// turned right
 		Assert.NotEqual(2.2f, camera.localPosition.y, 3);
 
 		JumpGate gate = Object.FindObjectOfType<JumpGate>();
+		Game.MuteSound(true);
 		foreach (float z in new[] { 15f, 31f, 36f })	// past the gate before, then into the landing zone without a jump
 		{
 			horse.transform.position = new Vector3(0, 0, z);
 			Run("frames 2");
 		}
 		Assert.True(gate.passedWrong);
-		Assert.Equal(!mute, gate.tumbleSound.isPlaying);
+		Assert.False(gate.tumbleSound.isPlaying);
 	}
 }

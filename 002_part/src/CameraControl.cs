@@ -3,12 +3,11 @@ using UnityEngine;
 /// <summary>
 /// Moves the main camera to its current CameraTarget over moveTime seconds and then keeps it there,
 /// following the target when it moves. moveTarget is the free overview spot that CameraMove drags
-/// around; tempTarget holds the camera's own pose so a new move can start from where it is. Targets
-/// marked fade are reached by fading to black (nextTarget waits meanwhile), cutting and fading in.
+/// around; tempTarget holds the camera's own pose so a new move can start from where it is. Nothing
+/// fades the camera here: nextTarget stays null and SkipFade does nothing (the back key asks for both).
 /// </summary>
 public class CameraControl : MonoBehaviour {
 	private float moveTime = 1.0f;
-	private float fadeTime = 0.5f;
 
 	[HideInInspector] public CameraTarget currentTarget;
 	[HideInInspector] public CameraTarget nextTarget;
@@ -21,7 +20,6 @@ public class CameraControl : MonoBehaviour {
 	private Quaternion startRot;
 	private float startOverview = 1;
 	private float progress = 1;
-	private float fadeAlpha = 0;
 	private Vector3 homePos;
 	private Quaternion homeRot;
 
@@ -58,10 +56,6 @@ public class CameraControl : MonoBehaviour {
 			Debug.LogError("camera target has no CameraTarget: " + _target);
 			return;
 		}
-		if(target.fade) {
-			nextTarget = target;
-			return;
-		}
 		startOverview = GetOverviewFactor();
 		startPos = transform.position;
 		startRot = transform.rotation;
@@ -71,7 +65,6 @@ public class CameraControl : MonoBehaviour {
 
 	public void InstantlySetTarget(CameraTarget _target) {
 		currentTarget = _target;
-		nextTarget = null;
 		progress = 1;
 		Apply();
 	}
@@ -80,7 +73,7 @@ public class CameraControl : MonoBehaviour {
 	/// True once the camera has arrived at this target and stays with it.
 	/// </summary>
 	public bool IsAtTarget(CameraTarget _target) {
-		return _target != null && _target == currentTarget && progress >= 1 && nextTarget == null;
+		return _target != null && _target == currentTarget && progress >= 1;
 	}
 
 	/// <summary>
@@ -113,24 +106,9 @@ public class CameraControl : MonoBehaviour {
 	}
 
 	public void SkipFade() {
-		if(nextTarget != null) {
-			InstantlySetTarget(nextTarget);
-		}
-		fadeAlpha = 0;
-		SetFade(0);
 	}
 
 	protected void LateUpdate() {
-		if(nextTarget != null) {
-			fadeAlpha = Mathf.Min(1, fadeAlpha + Time.deltaTime / fadeTime);
-			if(fadeAlpha >= 1) {
-				InstantlySetTarget(nextTarget);
-			}
-			SetFade(fadeAlpha);
-		} else if(fadeAlpha > 0) {
-			fadeAlpha = Mathf.Max(0, fadeAlpha - Time.deltaTime / fadeTime);
-			SetFade(fadeAlpha);
-		}
 		if(progress < 1) {
 			progress = Mathf.Min(1, progress + Time.deltaTime / moveTime);
 		}
@@ -144,11 +122,5 @@ public class CameraControl : MonoBehaviour {
 		float t = Mathf.SmoothStep(0, 1, progress);
 		transform.position = Vector3.Lerp(startPos, currentTarget.transform.position, t);
 		transform.rotation = Quaternion.Slerp(startRot, currentTarget.transform.rotation, t);
-	}
-
-	private void SetFade(float _alpha) {
-		if(Game.level != null) {
-			Game.level.SetFadeAlpha(_alpha);
-		}
 	}
 }

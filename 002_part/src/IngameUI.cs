@@ -100,7 +100,6 @@ public class IngameUI : MonoBehaviour {
 		}
 		else{
 			backToFarmButton.gameObject.SetActive(inside.showBackToFarmButton);
-			rewardedVideoButton.gameObject.SetActive(m_ShowRewardedVideoButton);
 			BrinozaUtils.SetActiveRecursively(roundButtons.gameObject, inside.showMainMenuButton);
 
 			bool showStats = inside.showProgressBars;

@@ -87,32 +87,21 @@ namespace UnityEngine
         }
     }
 
-    // uGUI rectangle: anchors in the parent's rectangle (the screen at the top), pivot, size and the edge offsets derived from them.
+    // uGUI rectangle: size and the edge offsets derived from it (anchors and pivot at the centre).
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Vector2 offsetMin
         {
-            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
-            set { Vector2 d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); }
+            get => anchoredPosition - sizeDelta * 0.5f;
+            set { Vector2 d = value - offsetMin; sizeDelta -= d; anchoredPosition += d * 0.5f; }
         }
         public Vector2 offsetMax
         {
-            get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
-            set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
+            get => anchoredPosition + sizeDelta * 0.5f;
+            set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += d * 0.5f; }
         }
-        public Rect rect
-        {
-            get
-            {
-                Vector2 parentSize = parent is RectTransform p ? p.rect.size : new Vector2(Screen.width, Screen.height);
-                Vector2 size = Vector2.Scale(parentSize, anchorMax - anchorMin) + sizeDelta;
-                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
-            }
-        }
+        public Rect rect => new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y);
     }
 }

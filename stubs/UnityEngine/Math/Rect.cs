@@ -12,7 +12,6 @@ namespace UnityEngine
         public float width { get => m_w; set => m_w = value; }
         public float height { get => m_h; set => m_h = value; }
         public Vector2 position { get => new Vector2(m_x, m_y); set { m_x = value.x; m_y = value.y; } }
-        public Vector2 size { get => new Vector2(m_w, m_h); set { m_w = value.x; m_h = value.y; } }
         public Vector2 center { get => new Vector2(m_x + m_w / 2f, m_y + m_h / 2f); set { m_x = value.x - m_w / 2f; m_y = value.y - m_h / 2f; } }
         public float xMin { get => m_x; set { float xm = xMax; m_x = value; m_w = xm - m_x; } }
         public float yMin { get => m_y; set { float ym = yMax; m_y = value; m_h = ym - m_y; } }

@@ -46,12 +46,6 @@ public class FingerGestures : MonoBehaviour
 	/// <summary>The fingers touching the screen this frame.</summary>
 	public static IFingerList Touches { get { return touches; } }
 
-	/// <summary>Pixels the finger must move from its start before a drag begins.</summary>
-	public float dragThreshold = 8f;
-	/// <summary>Minimum length (pixels) and speed (pixels/second) of a swipe.</summary>
-	public float minSwipeDistance = 50f;
-	public float minSwipeVelocity = 200f;
-
 	internal static void ResetState()
 	{
 		OnFingerMoveBegin = OnFingerMove = OnFingerDragEnd = null; OnFingerUp = null;
@@ -105,7 +99,7 @@ public class FingerGestures : MonoBehaviour
 			if (OnFingerMoveBegin != null) OnFingerMoveBegin(0, pos);
 		}
 		if (OnFingerMove != null) OnFingerMove(0, pos);
-		if (!dragging && (pos - startPos).magnitude > dragThreshold)
+		if (!dragging && (pos - startPos).magnitude > 8f)	// pixels before a drag begins
 		{
 			// The first drag move carries everything moved since the finger went down.
 			dragging = true;
@@ -132,7 +126,7 @@ public class FingerGestures : MonoBehaviour
 		}
 		Vector2 move = pos - startPos;
 		float velocity = move.magnitude / Mathf.Max(held, Time.deltaTime, 0.001f);
-		if (move.magnitude >= minSwipeDistance && velocity >= minSwipeVelocity && OnSwipe != null)
+		if (move.magnitude >= 50f && velocity >= 200f && OnSwipe != null)	// swipe: pixels, pixels/second
 		{
 			SwipeDirection dir = Mathf.Abs(move.x) >= Mathf.Abs(move.y)
 				? (move.x > 0 ? SwipeDirection.Right : SwipeDirection.Left)

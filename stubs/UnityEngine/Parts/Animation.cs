@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public float length { get; private set; }
         public WrapMode wrapMode;
-        public AnimationClip() { }
         public AnimationClip(string name, float length) { this.name = name; this.length = length; }
     }
 

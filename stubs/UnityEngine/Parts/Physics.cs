@@ -76,7 +76,7 @@ namespace UnityEngine
     // non-trigger colliders outside its own hierarchy.
     public class CharacterController : Collider
     {
-        public float skinWidth = 0.08f;
+        const float skinWidth = 0.08f;
 
         public void Move(Vector3 motion)
         {

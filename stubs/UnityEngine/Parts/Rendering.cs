@@ -110,7 +110,6 @@ namespace UnityEngine
         public Material material = new Material();
         public int fontSize = 16;
         public bool dynamic = true;
-        public Font() { }
         public Font(string name) { this.name = name; material.name = name; }
         public void RequestCharactersInTexture(string characters) { }   // glyphs are not rendered
     }
