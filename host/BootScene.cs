@@ -196,6 +196,7 @@ namespace Host
 			promo.configs = new[] { new CrossPromoWrapper.PlatformConfig { platform = CrossPromo.PlatformID.google, appID = "app_horseworld", parental = true } };
 			promo.font = new Font("Promo");
 			promo.fontCounter = new Font("PromoCounter");
+			promo.urlFacebookBrowser = "http://www.publisher.example/facebook/";
 			Object.DontDestroyOnLoad(go);
 		}
 

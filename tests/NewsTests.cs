@@ -116,13 +116,23 @@ public class NewsTests
 		Assert.Contains("en|app_b|https://games.example/b|1|0\n", saved);
 	}
 
+	[Fact]
+	public void TheFacebookStartButtonOpensItsLinkOnceTheGateIsPassed()
+	{
+		TestHost.Boot();
+		TestHost.Run("wait 2", "gui 990 30", "hold 512 314 5.5", "wait 1");
+		Assert.Equal("http://www.publisher.example/facebook/", EngineHost.OpenedUrls.Last());
+		Assert.Equal(GuiState.start, NewsGUI.state);
+		Assert.Equal(3, NewsSystem.numNewNews);
+	}
+
 	// --- job: feed from this machine, overlay behind the parental gate, restart with the saved copy ---
 
 	[Fact]
 	public void JobFeedOverlayAndSavedCopy()
 	{
 		string data = TestHost.NewFolder(), server = Path.Combine(data, "server"); // where the host's newsUrl points
-		TestHost.Boot(data, "de");
+		TestHost.Boot(data, "de_AT");
 		WaitReady();
 		Assert.Equal(new[] { "app_ponyranch", "app_dogpark", "app_catvilla" }, Apps()); // bundled, German banner for the pony ranch
 		Assert.Equal("banner_ponyranch_de.png", NewsSystem.entries[0].banner.picName);
@@ -139,7 +149,9 @@ public class NewsTests
 		Assert.Equal(2, NewsSystem.numNewNews);
 		Assert.True(File.Exists(Path.Combine(data, "zoo_de.png")));
 
-		TestHost.Run("wait 2", "gui 512 738"); // the start button slides in and opens the parental gate
+		TestHost.Run("wait 2", "gui 512 738", "key Escape", "wait 1"); // the start button opens the parental gate, cancelled
+		Assert.Equal(2, NewsSystem.numNewNews);
+		TestHost.Run("gui 512 738");
 		Assert.Equal(GuiState.popup, NewsGUI.state);
 		TestHost.Run("hold 512 314 5.5", "wait 1"); // hold the OK button
 		Assert.Equal(GuiState.news, NewsGUI.state);

@@ -248,18 +248,18 @@ public class ServicesTests
 	public void JobSoundEffectsAmbienceAndMute()
 	{
 		Boot();
-		Run("wait 2", "gui 512 738"); // the news button clicks
+		Run("wait 2", "gui 512 738", "hold 512 314 5.5", "gui 992 32"); // the news back button clicks
 		Assert.True(Camera.main.GetComponent<AudioSource>().isPlaying);
-		Run("key Escape", "click PlayButton", "click Slot1Button", "wait 3", "click ContinueButton");
+		Run("wait 1", "click PlayButton", "click Slot1Button", "wait 3", "click ContinueButton");
 		Assert.Equal("FarmAtmo", Playing("Atmo").Single().clip.name);
 		Run("drag 300 400 900 400", "wait 2"); // the camera moves over the stable's sound area
 		Assert.Equal("StableAtmo", Playing("Atmo").Single().clip.name);
 
 		Run("click OptionsButton", "click MuteSoundButton", "click CloseOptionsButton");
 		Assert.Empty(Playing("Atmo"));
-		Run("click HomeButton", "wait 3", "gui 512 738");
+		Run("click HomeButton", "wait 3", "gui 512 738", "hold 512 314 5.5", "gui 992 32");
 		Assert.False(Camera.main.GetComponent<AudioSource>().isPlaying);
-		Run("key Escape", "click PlayButton", "click Slot1Button", "wait 3");
+		Run("wait 1", "click PlayButton", "click Slot1Button", "wait 3");
 		Assert.Empty(Playing("Atmo"));
 	}
 
@@ -361,7 +361,7 @@ public class ServicesTests
 	public void JobRideSteersByTiltSwaysAndItsGaitAndTumbleSoundsFollowTheMute()
 	{
 		Boot();
-		Run("click PlayButton", "click Slot1Button", "wait 3", "click ContinueButton");
+		Run("wait 1", "click PlayButton", "click Slot1Button", "wait 3", "click ContinueButton");
 		Tap("RidingHallBuilding");
 		Run("wait 4", "click ContinueButton", "wait 1", "click 0ChallengeSlot(Clone)", "wait 1", "click ContinueButton", "frames 2");
 		RidingHorse horse = Object.FindObjectOfType<RidingHorse>();

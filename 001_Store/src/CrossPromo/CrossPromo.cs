@@ -15,6 +15,8 @@ namespace CrossPromo
         private static Options options;
         private static bool hasFocus;
         private static bool setUp;
+        private static bool gatePending;
+        private static ClickTarget lastClick;
         private static LockFocus previousLock;
         private static OnButtonClick previousClick;
 
@@ -99,7 +101,8 @@ namespace CrossPromo
         {
             if (options.parentalMode)
             {
-                NewsSystem.Activate(true);
+                // The pressed target opens once the gate is passed (OnLock).
+                gatePending = true;
                 NewsGUI.SetState(GuiState.popup);
             }
             else
@@ -121,6 +124,22 @@ namespace CrossPromo
                 previousLock(_lock);
             }
 
+            // The gate leaves its popup for the news when passed, for the start button when
+            // cancelled. Passed, the pressed target opens; one that is not the news gives the
+            // screen back.
+            if (gatePending && NewsGUI.state != GuiState.popup)
+            {
+                gatePending = false;
+                if (NewsGUI.state == GuiState.news)
+                {
+                    NewsGUI.OnGetFocus();
+                    if (lastClick != ClickTarget.news)
+                    {
+                        NewsGUI.SetState(GuiState.start);
+                    }
+                }
+            }
+
             if (_lock == false && hasFocus)
             {
                 hasFocus = false;
@@ -133,6 +152,7 @@ namespace CrossPromo
 
         private static void OnClick(ClickTarget _target)
         {
+            lastClick = _target;
             if (previousClick != null)
             {
                 previousClick(_target);

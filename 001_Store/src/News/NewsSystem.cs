@@ -117,6 +117,8 @@ namespace News
 			{
 				systemLangid = "ja";
 			}
+			// The device gives the locale with its country (de_AT); its language part is compared.
+			systemLangid = systemLangid.Split('_')[0];
 			
 			bool supported = false;
 			foreach (string langid in supportedLocales)
