@@ -34,12 +34,13 @@ namespace Host
 					case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); Frames(1); break;
 					case "drag": Drag(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4]))); break;
 					case "tilt": EngineHost.Acceleration = new Vector3(F(a[1]), F(a[2]), F(a[3])); Frames(1); break;
+					case "net": EngineHost.InternetReachability = a[1] == "on" ? NetworkReachability.ReachableViaLocalAreaNetwork : a[1] == "off" ? NetworkReachability.NotReachable : throw new ArgumentException(); Frames(1); break;
 					case "hold": EngineHost.PointerDown(new Vector2(F(a[1]), F(a[2]))); Frames(Mathf.CeilToInt(F(a[3]) / FrameTime)); EngineHost.PointerUp(); Frames(1); break;
 					case "frames": Frames(int.Parse(a[1])); break;
 					case "wait": Frames(Mathf.CeilToInt(F(a[1]) / FrameTime)); break;
 					case "state": State(); break;
 					case "texts": foreach (string t in Texts()) Console.WriteLine(t); break;
-					default: Console.WriteLine("unknown command: " + a[0] + " (click, gui, key, drag, hold, tilt, frames, wait, state, texts, quit)"); break;
+					default: Console.WriteLine("unknown command: " + a[0] + " (click, gui, key, drag, hold, tilt, net, frames, wait, state, texts, quit)"); break;
 				}
 			}
 			catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)

@@ -13,12 +13,16 @@ namespace Host
 		const int BootLevel = 1, MainMenuLevel = 2;
 
 		/// <summary>Resets the engine stand-in, registers the levels and resources and starts the
-		/// preload level; frames are up to the caller.</summary>
-		public static void Boot(string dataPath, string locale = null)
+		/// preload level; frames are up to the caller. rateAnswer is the rate dialog button the
+		/// device's user presses.</summary>
+		public static void Boot(string dataPath, string locale = null, int width = 1024, int height = 768, int rateAnswer = 0)
 		{
 			EngineHost.Reset();
 			AndroidDevice.Reset();
 			if (locale != null) AndroidDevice.Locale = locale;
+			AndroidDevice.RateDialogButton = rateAnswer;
+			EngineHost.ScreenWidth = width;
+			EngineHost.ScreenHeight = height;
 			Directory.CreateDirectory(dataPath);
 			EngineHost.DataPath = Path.GetFullPath(dataPath);
 

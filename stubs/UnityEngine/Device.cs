@@ -11,7 +11,11 @@ namespace UnityEngine
         // The game's quality levels, which QualitySetter picks by name.
         public static string[] names => new[] { "low", "medium", "high" };
         internal static int level = 2;
-        public static void SetQualityLevel(int index) => level = Mathf.Clamp(index, 0, names.Length - 1);
+        public static void SetQualityLevel(int index)
+        {
+            level = Mathf.Clamp(index, 0, names.Length - 1);
+            System.Console.WriteLine("[Quality] " + names[level]);
+        }
     }
 
     public enum AndroidActivityIndicatorStyle { Large }

@@ -1,6 +1,7 @@
 // Stand-in for the analytics service (UnityEngine.Analytics): custom events are recorded in
-// Analytics.Events (in the order sent) instead of being uploaded.
+// Analytics.Events (in the order sent) and printed instead of being uploaded.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Analytics
 {
@@ -20,6 +21,7 @@ namespace UnityEngine.Analytics
 			if (string.IsNullOrEmpty(customEventName)) return AnalyticsResult.InvalidData;
 			var data = eventData == null ? new Dictionary<string, object>() : new Dictionary<string, object>(eventData);
 			Events.Add(new KeyValuePair<string, Dictionary<string, object>>(customEventName, data));
+			System.Console.WriteLine("[Analytics] " + customEventName + string.Concat(data.Select(d => " " + d.Key + "=" + d.Value)));
 			return AnalyticsResult.Ok;
 		}
 	}

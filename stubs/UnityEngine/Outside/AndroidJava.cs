@@ -65,6 +65,8 @@ namespace UnityEngine
 				case RateDialog + ".ShowRateDialog":
 					var m = (object[])self.value;
 					ShowDialog((string)m[1], (string)m[2], (string)m[0], "OnRateMyAppButtonResult", RateDialogButton.ToString());
+					// "Rate now" opens the store page the plug-in was given.
+					if (RateDialogButton == 1) Application.OpenURL((string)m[6]);
 					return null;
 			}
 			throw new AndroidJavaException("device stand-in does not answer " + self.className + "." + member);

@@ -1,4 +1,5 @@
-// Stand-in for the game engine: audio clips and sources (silent; playback time runs with the frames).
+// Stand-in for the game engine: audio clips and sources (silent: each clip start prints a line;
+// playback time runs with the frames).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -22,9 +23,13 @@ namespace UnityEngine
         public float volume { get => vol; set => vol = Mathf.Clamp01(value); }
         public bool isPlaying => playing || oneShots.Count > 0;
 
-        public void Play() { if (clip != null) { playing = true; time = 0f; } }
+        public void Play() { if (clip != null) { playing = true; time = 0f; Started("Play", clip, vol); } }
         public void Stop() { playing = false; time = 0f; oneShots.Clear(); }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (clip != null) oneShots.Add(clip.length); }
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (clip != null) { oneShots.Add(clip.length); Started("PlayOneShot", clip, vol * volumeScale); } }
+
+        // "[Audio] call object: clip volume v", the line that stands for the sound heard.
+        void Started(string call, AudioClip c, float volume) =>
+            System.Console.WriteLine("[Audio] " + call + " " + gameObject.name + ": " + c.name + " volume " + volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
         {
@@ -32,8 +37,8 @@ namespace UnityEngine
             var go = new GameObject("One shot audio");
             go.transform.position = position;
             var s = go.AddComponent<AudioSource>();
-            s.clip = clip; s.volume = volume; s.destroyWhenDone = true;
-            s.Play();
+            s.clip = clip; s.volume = volume; s.destroyWhenDone = true; s.playing = true;
+            s.Started("PlayClipAtPoint", clip, s.volume);
         }
 
         internal override void EngineTick(float deltaTime)
