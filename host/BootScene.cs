@@ -10,7 +10,8 @@ namespace Host
 {
 	public static partial class Scenes
 	{
-		// Store catalogue: id, in-app granted, coin price (0: real money only), tab (0 horses, 1 deco, 2 rides).
+		// Store catalogue: id, in-app granted, coin price (0: real money only), tab (0 horses, 1 deco, 2 rides);
+		// title and description are the loca ids IAP_<ID> and IAPD_<ID>.
 		static readonly (string id, InAppType type, int coins, int tab)[] Catalogue =
 		{
 			("Pony", InAppType.Pony, 30, 0), ("Appaloosa", InAppType.Appaloosa, 40, 0), ("ShireHorse", InAppType.ShireHorse, 40, 0),
@@ -76,7 +77,7 @@ namespace Host
 			store.discountDays = 3;
 			store.items = Catalogue.Select((c, i) => new IapItem
 			{
-				id = c.id, skuGoogle = c.id.ToLowerInvariant(), title = c.id, description = c.id, coins = c.coins, category = c.tab,
+				id = c.id, skuGoogle = c.id.ToLowerInvariant(), locaIdTitle = "IAP_" + c.id.ToUpperInvariant(), locaIdDescription = "IAPD_" + c.id.ToUpperInvariant(), coins = c.coins, category = c.tab,
 				displayPriority = i, icon = BlankSprite(), screenshot = BlankSprite(),
 				type = c.id == "DiscountBundle" || c.id == "StarterPack" ? IapType.bundle : IapType.standard, hideIfContentBought = true, includedInFullVersion = true,
 				bundleContent = c.id == "DiscountBundle" ? new[] { "Pony", "Appaloosa", "ShireHorse" } : c.id == "StarterPack" ? new[] { "Freeride", "Outdoor" } : new string[0],
