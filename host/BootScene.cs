@@ -303,7 +303,7 @@ namespace Host
 			Add<RideCorrectGatesAchievement>("CorrectGates", go.transform).numGates = 20;
 			CompleteChallengeGroupAchievement outdoor = Add<CompleteChallengeGroupAchievement>("OutdoorComplete", go.transform);
 			outdoor.challengeGroup = ChallengeGroup.Outdoor;
-			outdoor.numStars = 1;
+			outdoor.numStars = 3;
 			outdoor.challengeCount = 2;
 			Add<CollectMoneyAchievement>("CollectMoney", go.transform).numCollected = 5;
 			BuyPimpItemAchievement lamp = Add<BuyPimpItemAchievement>("BuyLamp", go.transform);
