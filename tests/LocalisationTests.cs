@@ -117,17 +117,16 @@ public class LocalisationTests
 
 	// --- job: the start program on a German device locale ---
 
-	[Theory]
-	[InlineData("de_AT", "Mitwirkende", "Willkommen auf deinem Hof!\nTippe auf ein Gebäude, um hineinzugehen.")]
-	public void JobTextsFollowTheDeviceLocale(string deviceLocale, string credits, string welcome)
+	[Fact]
+	public void JobTextsFollowTheDeviceLocale()
 	{
-		TestHost.Boot(locale: deviceLocale);
+		TestHost.Boot(locale: "de_AT");
 		Assert.Equal("Std", FontManager.GetFont(FontType.normal).name);
 
 		TestHost.Run("click OptionsButton");
-		Assert.Contains("Text: " + credits, Commands.Texts());
+		Assert.Contains("Text: Mitwirkende", Commands.Texts());
 		TestHost.Run("click CloseOptionsButton", "click PlayButton", "click Slot1Button", "wait 3");
 		Assert.Equal(PopupType.InfoText, Game.GetMenuController().GetPopup().type);
-		Assert.Contains("Text: " + welcome, Commands.Texts());
+		Assert.Contains("Text: Willkommen auf deinem Hof!\nTippe auf ein Gebäude, um hineinzugehen.", Commands.Texts());
 	}
 }

@@ -25,7 +25,7 @@ public class PurchasableListElement : ScrollableListElement
         item = _item;
         owned = _owned;
         isNew = _isNew;
-        buyable = !_owned && _isAvailable && _item.price <= _money && !(_item is DecoItem && DecoManager.IsDecoInAppPurchase((DecoItem)_item));
+        buyable = !_owned && _isAvailable && _item.price <= _money && !(_item is DecoItem deco && DecoManager.IsDecoInAppPurchase(deco));
 
         UIButton.SetButtonListener(gameObject, button.name, gameObject, "OnClicked");
         Populate();
