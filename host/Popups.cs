@@ -56,12 +56,12 @@ namespace Host
 				Btn("CloseButton", achievements.transform, 890, 10, menu, "OnClosePopup", 0, 110);
 				Register(achievements);
 
-				// The shop popup is the horseshoe shop of decorations, one tab per deco tab.
+				// The shop popup is the horseshoe shop of decorations, one tab per deco tab and the All tab.
 				GameObject shop = PopupObj(PopupType.Shop, true);
 				DecorationPopup decos = Add<DecorationPopup>(shop);
 				List(decos, shop, true);
 				decos.prefab = DecoElementPrefab();
-				for (int tab = 0; tab < 5; tab++) Btn("DecoTab" + tab, shop.transform, 40 + 130 * tab, 700, shop, "OnClickedTab", tab, 110);
+				for (int tab = 0; tab <= (int)DecoTab.All; tab++) Btn("DecoTab" + tab, shop.transform, 40 + 130 * tab, 700, shop, "OnClickedTab", tab, 110);
 				Btn("CloseButton", shop.transform, 890, 10, menu, "OnClosePopup", 0, 110);
 				Register(shop);
 

@@ -55,8 +55,8 @@ public class DecoTests
 	}
 
 	[Theory]
-	[InlineData(20, "6", true)]
-	[InlineData(26, "0", false)]
+	[InlineData(20, "5", true)]
+	[InlineData(25, "0", false)]
 	public void NewItemCountIsTheIdsAboveTheHighestKnownLessDefaults(int known, string text, bool shown)
 	{
 		Boot();
@@ -88,6 +88,19 @@ public class DecoTests
 	}
 
 	[Fact]
+	public void ATabWithoutAnEquippedItemOpensOnItsOwnFirstItem()
+	{
+		NewGame();
+		HorseManager.GetHorse().equippedItems[(int)DecoTab.Fun] = 0;
+		Game.LoadLevel("_lvl_saddlehouse");
+		// The saddle house opens on the Fun tab at its first item (the owned default); next goes
+		// to the second, which is for sale.
+		Run("wait 2", "click button_nextItem");
+		Assert.True(Active("button_equip"));
+		Assert.Equal(0, HorseManager.GetHorse().equippedItems[(int)DecoTab.Fun]);
+	}
+
+	[Fact]
 	public void SaddleHouseJobFromTheStartProgram()
 	{
 		NewGame();
@@ -101,6 +114,8 @@ public class DecoTests
 		Assert.True(DecoManager.OwnsDeco(saddle));
 		int money = 90 - saddle.price;
 		Assert.Equal(money, Game.GetSaveData().GetMoney());
+		Run("click DecoTab5", "frames 1");	// All
+		Assert.Equal(DecoManager.decoItems.Length, EngineHost.SceneObjects.Count(g => g.GetComponent<PurchasableListElement>() != null));
 		Run("click CloseButton", "wait 1");
 		Assert.False(Counter().txt.enabled);
 

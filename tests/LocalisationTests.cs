@@ -68,6 +68,7 @@ public class LocalisationTests
 		Assert.True(editor.Set("Menu.PLAY", "Jouer"));
 		Assert.True(editor.Set("Menu.GONE", "x"));
 		Assert.True(editor.Set("Menu.GONE", ""));
+		Assert.False(editor.Set("NOGROUP", "x"));
 		string text = editor.SaveToText();
 		string file = Path.Combine(EngineHost.DataPath, "loca_fr.xml");
 		Directory.CreateDirectory(EngineHost.DataPath);

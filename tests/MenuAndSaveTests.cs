@@ -154,6 +154,19 @@ public class MenuAndSaveTests
 		Assert.Equal(new[] { false, false, true }, loaded.unlockedChallenges);
 	}
 
+	public class Unwritable : ISaveGame { public System.IDisposable part; }
+
+	[Fact]
+	public void AFailedSaveKeepsTheOldFile()
+	{
+		EngineHost.Reset();
+		EngineHost.DataPath = NewFolder();
+		SaveGameManager.WriteSaveGame(new SaveData { name = "Anna" }, "slot.xml");
+		SaveGameManager.WriteSaveGame(new Unwritable(), "slot.xml");
+
+		Assert.Equal("Anna", ((SaveData)SaveGameManager.LoadSaveGame("slot.xml", typeof(SaveData))).name);
+	}
+
 	[Theory]
 	[InlineData("<SaveData><m_xp>12")]
 	[InlineData(null)]
@@ -199,13 +212,25 @@ public class MenuAndSaveTests
 		SaveGameHelper.CreateNewSaveGame(new SaveGameSlot { fileName = "savegame1.xml", locaId = "SAVESLOT_1" });
 		SaveData save = Game.GetSaveData();
 		Assert.Null(save.GetChallengeInfoArrayForCurrentHorse());
+		RidingChallengeInfo info = save.GetChallengeInfoForCurrentHorse(7);	// no horse yet: the save's list
 
 		HorseManager.AddHorse(HorseType.BigBrownHorse);
-		RidingChallengeInfo info = save.GetChallengeInfoForCurrentHorse(7);
 
 		Assert.Equal(7, info.id);
 		Assert.Same(info, save.GetChallengeInfoForCurrentHorse(7));
 		Assert.Same(info, save.riding.Single());
+	}
+
+	[Fact]
+	public void APopupClosesAfterItsAnimationWhileTheGameIsPaused()
+	{
+		Boot();
+		Run("click PlayButton", "click Slot1Button", "wait 3");
+		Assert.Equal(PopupType.InfoText, CurrentPopup().type);
+		Time.timeScale = 0;	// as a popup that pauses on open leaves it
+		Game.GetMenuController().OnClosePopup(null);
+		Run("wait 1");
+		Assert.Null(CurrentPopup());
 	}
 
 	// --- jobs ---

@@ -117,6 +117,39 @@ public class NewsTests
 	}
 
 	[Fact]
+	public void ALocalizedEntryKeepsItsSeenStateWhenTheFeedAlsoHasItInEnglish()
+	{
+		Run("de",
+			Feed("010000", "20240701", "en|app_a|https://games.example/a|1\nde|app_a|https://games.example/a_de|1\n", Banner("20240601", "de", "app_a", "a_de.png")),
+			Feed("010000", "20240601|de", "de|app_a|https://games.example/a_de|1|1\n", "20240601|de|app_a|a_de.png|0|0\n"));
+
+		Assert.Equal(new[] { "app_a" }, Apps());
+		Assert.Equal(0, NewsSystem.numNewNews);
+	}
+
+	[Fact]
+	public void ABannerLineWithoutFlagsIsRead()
+	{
+		Run("en", Feed("010000", "20250101", "en|app_a|https://games.example/a|1\n", "20250101|en|app_a|a.png|0\n"));
+
+		Assert.Equal(new[] { "app_a" }, Apps());
+	}
+
+	[Fact]
+	public void AServerBannerSavedBeforeItsImageLoadedIsFetchedAfterARestart()
+	{
+		string feed = Feed("010000", "20250101", "en|app_a|https://games.example/a|1\n", Banner("20250101", "en", "app_a", "a.png"));
+		string saved = File.ReadAllText(Path.Combine(Run("en", feed), "news.sv"), Encoding.Unicode);	// the overlay stayed closed
+
+		string data = Run("en", feed, saved);
+		File.WriteAllBytes(Path.Combine(data, "server", "a.png"), new Texture2D(768, 256).EncodeToPNG());
+		NewsSystem.Activate(false);
+		EngineHost.Frame();
+		WaitReady();
+		Assert.NotNull(NewsSystem.entries.Single().banner.texture.texture);
+	}
+
+	[Fact]
 	public void TheFacebookStartButtonOpensItsLinkOnceTheGateIsPassed()
 	{
 		TestHost.Boot();

@@ -143,6 +143,48 @@ public class RidingTests
 	}
 
 	[Fact]
+	public void TheLapClockRunsInGameTimeAndAPauseLeavesTheTurnBlendValid()
+	{
+		ToOverview();
+		RidingHorse horse = StartFirst();
+		Run("key UpArrow", "frames 1");
+		Time.timeScale = 0.5f;
+		Run("wait 2");
+		Assert.StartsWith("00:01.0", horse.timeText.text);
+
+		Time.timeScale = 0;
+		Run("frames 2");
+		Time.timeScale = 1;
+		Run("frames 2");
+		Assert.False(float.IsNaN(horse.GetComponentInChildren<Animation>()[horse.runMode.animLeft].weight));
+	}
+
+	[Fact]
+	public void ACourseWithOneCoinSpotKeepsItsCoin()
+	{
+		ToOverview();
+		GateChallenge prefab = RidingHall.GetChallenge(0);
+		prefab.coins = prefab.coins.Take(1).ToArray();
+		StartFirst();
+		Assert.Equal(1, UnityEngine.Object.FindObjectOfType<GateChallenge>().coins.Single().childCount);
+	}
+
+	[Fact]
+	public void BackOverTheShowjumpingBannerEndsTheRide()
+	{
+		NewGame();
+		Game.GetSaveData().UnlockChallenge(1);
+		Tap("RidingHallBuilding");
+		Run("wait 4", "click ContinueButton", "wait 1", "click 1ChallengeSlot(Clone)", "wait 1");
+		if (Commands.OpenPopup() == PopupType.InfoText) Run("click ContinueButton", "frames 2");
+		Run("key Escape", "frames 1");
+		Assert.Equal(PopupType.BannerShowjumping, Commands.OpenPopup());
+		Run("key Escape", "frames 2");
+		Assert.Null(UnityEngine.Object.FindObjectOfType<RidingHorse>());
+		Assert.Equal(PopupType.ChallengeOverview, Commands.OpenPopup());
+	}
+
+	[Fact]
 	public void AChallengeWithoutEnoughEnergyIsNotStarted()
 	{
 		ToOverview();

@@ -124,19 +124,35 @@ public class ServicesTests
 		Assert.Equal(1, PlayerPrefs.GetInt("RateMyAppStarts"));
 	}
 
+	/// <summary>Registers with the online tester from its Awake, after a callback that removes
+	/// itself when called.</summary>
+	class OnlineListener : MonoBehaviour
+	{
+		internal readonly List<bool> calls = new List<bool>();
+
+		void Awake()
+		{
+			OnlineStateChangeDelegate once = null;
+			once = online => OnlineTester.RemoveCallback(once);
+			OnlineTester.AddCallback(once);
+			OnlineTester.AddCallback(calls.Add);
+		}
+	}
+
 	[Fact]
 	public void OnlineCallbacksAndConditionalObjectsFollowReachabilityChangesOnly()
 	{
 		GameObject shown = null;
+		OnlineListener listener = null;
 		Level<OnlineTester>(t =>
 		{
 			shown = new GameObject("OnlineOnly");
 			ConditionalActive conditional = t.gameObject.AddComponent<ConditionalActive>();
 			conditional.type = ConditionalActiveType.online;
 			conditional.objects = new[] { shown };
+			listener = t.gameObject.AddComponent<OnlineListener>();
 		});
-		List<bool> calls = new List<bool>();
-		OnlineTester.AddCallback(online => calls.Add(online));
+		List<bool> calls = listener.calls;
 
 		EngineHost.RunFrames(3);
 		Assert.True(shown.activeSelf);
@@ -351,8 +367,8 @@ public class ServicesTests
 		Assert.DoesNotContain("nr.2", log);
 
 		List<string> calls = new List<string>();
-		AdmobWrapper.RewardBasedAdRequest(() => calls.Add("loaded"), (type, amount) => calls.Add(type + amount));
-		AdmobWrapper.ShowAdd();
+		// The loaded handler shows the ad at once, as usual.
+		AdmobWrapper.RewardBasedAdRequest(() => { calls.Add("loaded"); AdmobWrapper.ShowAdd(); }, (type, amount) => calls.Add(type + amount));
 		AdmobWrapper.ShowAdd();
 		Assert.Equal(new[] { "loaded", "Energie25", "Energie25" }, calls);
 	}

@@ -44,6 +44,12 @@ public class StoreTests
 		Assert.False(IngameStore.IsPurchased("ShireHorse"));
 		Assert.Equal(30, Game.GetSaveData().GetMoney());
 
+		// Reopened while closing: still visible once the close delay has passed.
+		Run("click StoreCloseButton", "frames 2");
+		IngameStoreUI.Show();
+		Run("wait 2");
+		Assert.True(Game.storeVisible);
+
 		Run("click StoreCloseButton", "wait 2");
 		Assert.Equal(IngameStoreUI.StoreState.off, IngameStoreUI.state);
 		Assert.False(Game.storeVisible);

@@ -12,7 +12,8 @@ public class XPTests
 
 	[Theory]
 	[InlineData(5, 3, 1)]	// 1.875 truncated
-	[InlineData(1, 9, 1)]	// 0.3 would be none: a ridden course gives at least one star
+	[InlineData(1, 9, 1)]	// 0.3 would be none: a course with a cleared gate gives at least one star
+	[InlineData(0, 4, 0)]	// every gate failed
 	[InlineData(0, 0, 0)]	// never ridden
 	public void StarsAreTheClearedShareTimesThreeTruncated(int completed, int failed, int stars)
 	{

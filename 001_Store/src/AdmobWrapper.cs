@@ -91,13 +91,13 @@ public class AdmobWrapper : MonoBehaviour
     private static Action m_RewardBasedAdLoadedHandler;
 
     /// <summary>
-    /// The loaded handler runs before the reward handler is stored, so showing from inside it uses
-    /// the previous request's handler.
+    /// The reward handler is stored before the loaded handler runs, so showing from inside it
+    /// rewards this request.
     /// </summary>
     public static void RewardBasedAdRequest(Action _loadedHandler, Action<string, double> _rewardHandler)
     {
-        _loadedHandler();
         m_RewardBasedAdRewardHandler = _rewardHandler;
+        _loadedHandler();
     }
 
     /// <summary>

@@ -94,6 +94,7 @@ public class AtmoSoundPlayer : MonoBehaviour
 			
 			activeAtmo = -1;
 			currAtmoArea = -1;
+			fadeTimeLeft = 0.0f;
 		}
 	}
 	

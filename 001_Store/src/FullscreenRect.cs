@@ -30,6 +30,11 @@ public class FullscreenRect : MonoBehaviour {
 		}
 	}
 	
+	protected void OnDestroy()
+	{
+		Destroy(tex);
+	}
+	
 	public void ApplyColor()
 	{
 		currentColor = color;

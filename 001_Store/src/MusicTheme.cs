@@ -65,9 +65,9 @@ public class MusicTheme : MonoBehaviour
 	
 	protected void Update()
 	{
-		// Scaling by timeScale makes the fade pause while the game is paused. The clamp keeps
+		// deltaTime is scaled, so the fade pauses while the game is paused. The clamp keeps
 		// fadeCurrent between 0 and 1.3 seconds.
-		fadeCurrent += Time.deltaTime * Time.timeScale * fadeDirection;
+		fadeCurrent += Time.deltaTime * fadeDirection;
 		
 		fadeCurrent = Mathf.Clamp( fadeCurrent, 0.0f, fadeTime );
 		

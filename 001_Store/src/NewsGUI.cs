@@ -195,7 +195,7 @@ public class NewsGUI : FingerHelper
 			
 			// Movement under one unit ends the fling; after release the damping decays to zero at
 			// dampingFactor per second.
-			if(Mathf.Abs(delta / GuiScaling.factor) < 1f) {
+			if(Mathf.Abs(delta) < 1f) {
 				delta = 0f;
 			} else if(!scrollingActive) {
 				damping = Mathf.Clamp01(damping - Time.deltaTime * dampingFactor);

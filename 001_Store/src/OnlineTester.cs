@@ -7,7 +7,8 @@ public class OnlineTester : MonoBehaviour
 
 	public bool editorOnline;
 
-	private List<OnlineStateChangeDelegate> callbacks;
+	// Made with the object, so callbacks can be added before Start.
+	private List<OnlineStateChangeDelegate> callbacks = new List<OnlineStateChangeDelegate>();
 	
 	void Awake()
 	{
@@ -16,7 +17,6 @@ public class OnlineTester : MonoBehaviour
 
 	void Start()
 	{
-		callbacks = new List<OnlineStateChangeDelegate>();
 		// False at start: the first state is recorded without callbacks, which also suits an empty
 		// list.
 		CheckOnline(false);
@@ -50,11 +50,11 @@ public class OnlineTester : MonoBehaviour
 			Debug.Log(online ? "OnlineTester: now online" : "OnlineTester: now offline");
 			if (_callbacks)
 			{
-				// A callback that adds or removes a delegate during this loop changes Count while
-				// iterating.
-				for (int i = 0; i < callbacks.Count; i++)
+				// A copy is walked, so a callback that adds or removes a delegate skips no other.
+				OnlineStateChangeDelegate[] current = callbacks.ToArray();
+				for (int i = 0; i < current.Length; i++)
 				{
-					callbacks[i].Invoke(online);
+					current[i].Invoke(online);
 				}
 			}
 		}

@@ -8,30 +8,24 @@ public class SaveGameManager
 {
 	public static void WriteSaveGame( ISaveGame _data, string _fileName )
 	{
-		// The old file is deleted first. FileMode.Create then writes a fresh file, so a failed
-		// write leaves no old save behind.
+		// The new save is written to a temporary file first; the old file is replaced by it only
+		// once it is complete, so a failed write keeps the old save.
 		string path = GetPath( _fileName );
-		
-		try
-		{
-			FileWrapper.Delete( path );
-		}
-		catch ( System.IO.IOException e )
-		{
-			Debug.LogError("error deleting savegame file: " + e );
-		}
+		string tempPath = path + ".tmp";
 		
 		FileStream stream = null;
 		
 		try
 		{
-			stream = new FileStream( path, FileMode.Create );
+			stream = new FileStream( tempPath, FileMode.Create );
 		}
 		catch ( System.Exception e ) 
 		{
 			Debug.LogWarning("count not create savegame filestream: " + path + "  exception: " + e );
+			return;
 		}
 		
+		bool written = false;
 		try
 		{						
 			XmlSerializer serializer = new XmlSerializer( _data.GetType() );
@@ -49,6 +43,7 @@ public class SaveGameManager
 			{
 				serializer.Serialize( xmlWriter, _data );
 			}
+			written = true;
 		}
 		catch ( System.Exception e )
 		{
@@ -62,6 +57,21 @@ public class SaveGameManager
 		catch ( System.Exception e ) 
 		{
 			Debug.LogWarning("could not close filestream: " + path + "  exception: " + e );
+		}
+		
+		if ( !written )
+		{
+			return;
+		}
+		
+		try
+		{
+			FileWrapper.Delete( path );
+			File.Move( tempPath, path );
+		}
+		catch ( System.IO.IOException e )
+		{
+			Debug.LogError("error replacing savegame file: " + e );
 		}
 	}
 

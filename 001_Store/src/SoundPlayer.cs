@@ -97,6 +97,11 @@ public class SoundPlayer : MonoBehaviour
 		{
 			return;
 		}
+		if ( clips == null )
+		{
+			Debug.LogWarning("SoundPlayer not initialized when play " + sound.ToString() );
+			return;
+		}
 	    	int soundIndex = (int)sound;
 		Play( clips[soundIndex], position );
 	}

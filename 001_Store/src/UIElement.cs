@@ -53,7 +53,7 @@ public class UIElement : MonoBehaviour
 
         if (alignY == UIAlignY.Top)
         {
-            rect.y = -offset.y * uiScale - size.y * uiScale;
+            rect.y = -offset.y * uiScale;
         }
         else if (alignY == UIAlignY.Bottom)
         {

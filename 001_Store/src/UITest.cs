@@ -24,7 +24,7 @@ public class UITest : MonoBehaviour
     public Rect dimension = new Rect(0f, 0f, 200f, 100f);
     public float scaling = 1f;
 
-    private static GUIStyle guiStyle = GUIStyle.none;
+    private static GUIStyle guiStyle = new GUIStyle();
 
     protected void Awake()
     {

@@ -78,15 +78,15 @@ public class UITextLine : MonoBehaviour, IUIUpdate
 
     private void UpdateText()
     {
+        if (guitxt == null)
+        {
+            return;
+        }
+
         // Hides only when both are exactly empty strings; null does not count as empty here.
         if ((labelLocaId == string.Empty) && (text == string.Empty))
         {
             guitxt.enabled = false;
-            return;
-        }
-
-        if (guitxt == null)
-        {
             return;
         }
 

@@ -59,13 +59,13 @@ public class UITexture : MonoBehaviour
 
         if (uiElement.alignY == UIAlignY.Top)
         {
+            // The texture's top edge sits on the screen's top edge, moved by the offset.
             rect.y = 0f;
             rect.y -= uiElement.offset.y * uiScale;
-            // Edge pinning uses texture height times UI scale, ignoring the scale field.
-            rect.y -= texture.height * uiScale;
         }
         else if (uiElement.alignY == UIAlignY.Bottom)
         {
+            // Edge pinning uses texture height times UI scale, ignoring the scale field.
             rect.y = (float)Screen.height;
             rect.y += uiElement.offset.y * uiScale;
             rect.y -= texture.height * uiScale;
@@ -74,7 +74,7 @@ public class UITexture : MonoBehaviour
         {
             // With no vertical alignment, y is flipped from bottom-up layout coordinates to
             // top-down GUI ones.
-            rect.y = Screen.height - rect.y - (texture.height * uiScale);
+            rect.y = Screen.height - rect.y - rect.height;
         }
 
         if (uiElement.floorPixelInset == true)

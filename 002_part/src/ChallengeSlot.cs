@@ -38,13 +38,15 @@ public class ChallengeSlot : ScrollableListElement
         UIButton button = GetComponent<UIButton>();
         button.SetState(isLocked ? ButtonState.Disabled : ButtonState.Idle);
         // A locked slot shows only its number and overview image; the root is reactivated after
-        // the recursive hide so the slot stays in the list.
-        if (isLocked && this.gameObject.activeInHierarchy)
+        // the recursive hide so the slot stays in the list, and an inactive slot stays inactive.
+        if (isLocked)
         {
+            bool wasShown = this.gameObject.activeInHierarchy;
             BrinozaUtils.SetActiveRecursively(gameObject, false);
             gameObject.SetActive(true);
             numberText.gameObject.SetActive(true);
             overview.gameObject.SetActive(true);
+            gameObject.SetActive(wasShown);
             return;
         }
 

@@ -31,8 +31,8 @@ public class DecoReadCounter : ReadCounter {
 		//dont count the default cloth etc
 		maxId -= defaultItemCount;
 		// Counts ids above the highest one seen, after discounting default items. For example, max
-		// 30 with 5 defaults and 20 known gives 6.
-		int count = maxId - maxIdFound + 1;
+		// 30 with 5 defaults and 20 known gives 5.
+		int count = maxId - maxIdFound;
 		Debug.Log("deco read counter count: "+count);
 		return count;
 	}

@@ -35,7 +35,7 @@ public class DecorationPopup : AdScrollableList, IPurchasableListPopup {
 		// Iterates backwards, so newer children are listed first.
 		for(int i=decoItems.Length-1; i>=0; i--) {
 			DecoItem deco = decoItems[i];
-			if (deco.tab != tab) {
+			if (tab != DecoTab.All && deco.tab != tab) {
 				continue;
 			}
 			bool isAvailable = true;

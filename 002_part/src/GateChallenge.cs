@@ -116,8 +116,8 @@ public class GateChallenge : MonoBehaviour
         }
         List<Transform> keptCoins = new List<Transform>();
         // Picks without repeats by drawing from a shrinking index list: with 5 spawn points and 2
-        // coins, 2 distinct indexes remain chosen.
-        for (int i = 0; i < numCoins; i++)
+        // coins, 2 distinct indexes remain chosen; with fewer points than coins all are kept.
+        for (int i = 0; i < numCoins && idList.Count > 0; i++)
         {
             int listIdx = Random.Range(0, idList.Count);
             int coinIdx = idList[listIdx];
@@ -233,9 +233,8 @@ public class GateChallenge : MonoBehaviour
             {
                 if (hasStartedRiding)
                 {
-                    // deltaTime already includes timeScale, so the product is scaled twice; at
-                    // timeScale 0.5 the clock runs at a quarter speed.
-                    lapTime += Time.deltaTime * Time.timeScale;
+                    // deltaTime already includes timeScale, so the clock follows game time.
+                    lapTime += Time.deltaTime;
 
                     horse.timeText.SetText(BrinozaUtils.GetFormattedTime(lapTime));
                     if (penaltyTime > 0)

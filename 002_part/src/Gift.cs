@@ -26,9 +26,8 @@ public class Gift : MonoBehaviour, IFocusHandler {
 			camMove = (CameraMove)FindObjectOfType(typeof(CameraMove));
 		}
 
-		// Clearing on every Start means the list ends up holding only the last gift started, so
-		// UpdateGifts and SetGiftsEnabled only reach that one.
-		gifts.Clear();
+		// Gifts of an earlier scene are gone; every gift of this one stays in the list.
+		gifts.RemoveAll(gift => gift == null);
 		gifts.Add(this);
 
 		p = GetComponentInChildren<ParticleSystem>();

@@ -27,10 +27,9 @@ public class JumpGate : Gate
         {
             if (horse.IsJumping() == false)
             {
-                if (IsInLandingZone())
+                if (IsInLandingZone() && passedWrong == false)
                 {
-                    // Not latched, so this runs every frame the horse stands in the zone without
-                    // jumping, replaying the drop animation each time.
+                    // Latched by passedWrong, so the drop animation plays once.
                     Debug.LogError("passed without jumping: " + this.name);
                     passedWrong = true;
                     PlayDropAni();

@@ -471,7 +471,11 @@ public class MenuController : MonoBehaviour {
 	IEnumerator OnClosePopupDelayed(EventInfo _info) {
 		float fadeTime = GetLongestAnimationTime(popup.gameObject);
 		PlayAnimation(popup.gameObject, false);
-		yield return new WaitForSeconds(fadeTime);
+		// Real time, as the animations run, so a popup that paused the game still closes.
+		float start = Time.realtimeSinceStartup;
+		while(Time.realtimeSinceStartup - start < fadeTime) {
+			yield return null;
+		}
 		ClosePopup();
 
 		// In the menu, the main menu popup always comes back after any other popup closes.

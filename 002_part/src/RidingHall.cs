@@ -137,10 +137,11 @@ public class RidingHall : HouseInside
         else
         {
             // Showing the banner returns early, so the challenge stays alive until back is pressed
-            // again.
-            if (ShouldBannerAppear())
+            // again; back over the banner ends it.
+            MenuController menuController = Game.GetMenuController();
+            Popup shown = menuController.GetPopup();
+            if (ShouldBannerAppear() && (shown == null || shown.type != PopupType.BannerShowjumping))
             {
-                MenuController menuController = Game.GetMenuController();
                 menuController.ShowPopup(PopupType.BannerShowjumping);
                 return;
             }

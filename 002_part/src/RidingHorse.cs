@@ -273,9 +273,9 @@ public class RidingHorse : MonoBehaviour
         target.transform.rotation = Quaternion.Lerp(controllerAngles, horseAngles, steerSmooth);
 
         // Offset as a 0..1 share of the cap for each side: right turns weight the right clip, left
-        // the left.
-        float normalisedDelta = Mathf.Clamp01(offset / maxDeltaAmount);
-        float normalisedDeltaInv = Mathf.Clamp01(-offset / maxDeltaAmount);
+        // the left. A paused game (cap 0) turns neither.
+        float normalisedDelta = (maxDeltaAmount > 0f) ? Mathf.Clamp01(offset / maxDeltaAmount) : 0f;
+        float normalisedDeltaInv = (maxDeltaAmount > 0f) ? Mathf.Clamp01(-offset / maxDeltaAmount) : 0f;
 
         // anim blending
         float leftW = anim[currentRunMode.animLeft].weight;

@@ -192,9 +192,9 @@ public class SaddleHouse : HouseInside
 	{
 		SetTabSelected(activeTab, false);
 		activeTab = _tab;
-		// Starts on the equipped item of the tab, or index 0 when the tab has none; ChangeIndex(0)
-		// then refreshes the view without moving.
-		activeItem = Mathf.Max(0, equippedIndices[activeTab]);
+		// Starts on the equipped item of the tab, or the tab's first item when it has none;
+		// ChangeIndex(0) then refreshes the view without moving.
+		activeItem = (equippedIndices[activeTab] >= 0) ? equippedIndices[activeTab] : GetSmallestIndex((DecoTab)activeTab);
 		ChangeIndex(0);
 		CameraControl.GetInstance().UseTempTargetNow();
 		CameraControl.GetInstance().SetTarget(cameraTargets[activeTab].gameObject);

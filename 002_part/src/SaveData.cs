@@ -165,7 +165,8 @@ public class SaveData : ISaveGame {
 
     public RidingChallengeInfo GetChallengeInfoForCurrentHorse(int _challengeId) {
 
-		RidingChallengeInfo[] ridingList = GetChallengeInfoArrayForCurrentHorse();
+		// Without a current horse the save's riding list is used.
+		RidingChallengeInfo[] ridingList = GetChallengeInfoArrayForCurrentHorse() ?? riding;
         for(int i=0;i<ridingList.Length; i++) {
             if(ridingList[i].id == _challengeId) {
                 return ridingList[i];   
@@ -192,8 +193,7 @@ public class SaveData : ISaveGame {
 
     public RidingChallengeInfo[] GetChallengeInfoArrayForCurrentHorse() {
 		Horse horse = HorseManager.GetHorse();
-		// Returns null when there is no current horse, so GetChallengeInfoForCurrentHorse would
-		// then fail on .Length.
+		// Returns null when there is no current horse.
 		if(horse == null)
 		{
 			return null;

@@ -529,8 +529,11 @@ public class Stable : HouseInside
 		if(strokeGame != null)
 		{
 			MinigameType followUpMinigameType = strokeGame.currentVariation.followUpType;
-			// The follow-up type and flag are read before the stroke game object is destroyed,
-			// because the variation belongs to that object.
+			// The follow-up type and flag are read and the cooldown started before the stroke game
+			// object is destroyed, because the variation belongs to that object.
+			if (!followUp && !_goBack) {
+				strokeGame.StartCooldown();
+			}
 			DestroyImmediate(strokeGame.gameObject, true);
 			
 			if(followUp)
@@ -540,9 +543,6 @@ public class Stable : HouseInside
 			else
             {
                 SetCollidersEnabled(true);
-            	if (!_goBack) {
-					strokeGame.StartCooldown();
-				}
             }
             
             strokeGame = null;

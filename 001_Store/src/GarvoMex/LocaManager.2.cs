@@ -260,7 +260,7 @@ namespace GarvoMex
 				{
 					// group doesnt exist
 
-					if (splitted[1].Length > 0 && value != null && value.Length > 0)
+					if (splitted.Length > 1 && splitted[1].Length > 0 && value != null && value.Length > 0)
 					{
 						group = new LocaGroup(splitted[0]);
 						group.Set(splitted[1], value);

@@ -298,13 +298,15 @@ namespace News
 					switch (banner.texture.source)
 					{
 					case BannerSource.resource:
-						// Server and saved banners both map to 1 and are loaded from the local PNG
-						// next time.
 						file.Write("0\n");
 						break;
+					// A saved banner is loaded from the local PNG next time; a server banner whose
+					// image was not downloaded yet stays a server banner (2).
 					case BannerSource.saved:
-					case BannerSource.server:
 						file.Write("1\n");
+						break;
+					case BannerSource.server:
+						file.Write("2\n");
 						break;
 					}
 				}
@@ -349,8 +351,9 @@ namespace News
 		{
 			Debug.Log("NewsSystem: LoadImages start");
 			
-			// Images load one after another; bannerLoaded is set only after all of them.
-			foreach (BannerTexture entry in bannerTextures)
+			// Images load one after another; bannerLoaded is set only after all of them. A copy is
+			// walked, since a reload finishing meanwhile changes the list.
+			foreach (BannerTexture entry in bannerTextures.ToArray())
 			{
 				yield return instance.StartCoroutine(LoadImage(entry));
 			}
@@ -605,9 +608,9 @@ namespace News
 
 			lines = subsection[1].Split('\n');
 			List<NewsEntry> entriesNew = new List<NewsEntry>();
-			// First pass takes English entries, second the system language. Localized ones come
-			// later, so UpdateEntryList lets them overwrite the English entry of the same app. A
-			// priority of 0 or less hides an entry.
+			// First pass takes English entries, second the system language. A localized one
+			// replaces the English entry of the same app in the new list, so UpdateEntryList
+			// updates the live entry in place. A priority of 0 or less hides an entry.
 			foreach (string line in lines)
 			{
 				if (string.IsNullOrEmpty(line) == true || line[0] == '/')
@@ -650,11 +653,11 @@ namespace News
 					}
 					if (strings[0].CompareTo(systemLangid) == 0)
 					{
-						foreach (NewsEntry check in entries)
+						foreach (NewsEntry check in entriesNew)
 						{
 							if (strings[1].CompareTo(check.appid) == 0)
 							{
-								entries.Remove(check);
+								entriesNew.Remove(check);
 								break;
 							}
 						}
@@ -705,7 +708,8 @@ namespace News
 				BannerSource source = _source;
 				// More than six fields: 5 to 10 are show flags for ios, amazon, samsung, google,
 				// windows and windowsPhone, and the source stays that of the feed. Six fields: the
-				// last is the source flag written by SaveNews.
+				// last is the source flag written by SaveNews. Five fields: no flags, the source
+				// stays that of the feed.
 				if (strings.Length > 6)
 				{
 					if (mode == Mode.ios && strings[5][0] != '1')
@@ -734,15 +738,15 @@ namespace News
 						continue;
 					}
 				}
-				else if(strings[5][0] == '0')
+				else if(strings.Length == 6 && strings[5][0] == '0')
 				{
 					source = BannerSource.resource;
 				}
-				else if(strings[5][0] == '1')
+				else if(strings.Length == 6 && strings[5][0] == '1')
 				{
 					source = BannerSource.saved;
 				}
-				else if(strings[5][0] == '2')
+				else if(strings.Length == 6 && strings[5][0] == '2')
 				{
 					source = BannerSource.server;
 				}
@@ -1009,7 +1013,7 @@ namespace News
 		
 		public static void LoadSingleBanner(int _index)
 		{
-			if (banners == null || _index >= banners.Count || banners.Count < 1)
+			if (entries == null || _index >= entries.Count || entries.Count < 1)
 			{
 				return;
 			}

@@ -426,6 +426,7 @@ namespace Store
 			// hideDelay, giving the close animation time to run.
 			if(_state == StoreState.store && IngameStore.StoreVisibilityCallback!=null){
 				IngameStore.StoreVisibilityCallback.Invoke(true);
+				visible = true;
 			}else if(state == StoreState.store && IngameStore.StoreVisibilityCallback!=null)
             {
 				instance.StartCoroutine(instance.StartVisibilityCallbackTimer());
@@ -438,6 +439,11 @@ namespace Store
 		public IEnumerator StartVisibilityCallbackTimer()
         {
 			yield return new WaitForSeconds(hideDelay);
+			// Reopened meanwhile: the store is shown again and nothing is reported.
+			if (state == StoreState.store)
+			{
+				yield break;
+			}
 			Debug.Log("StartVisibilityCallbackTimer done");
 			IngameStore.StoreVisibilityCallback.Invoke(false);
 			visible = false;
