@@ -66,10 +66,10 @@ public class SaddleHouse : HouseInside
 		// and that tab stays at -1.
 		for (int j = 0; j < horse.equippedItems.Length; j++)
 		{
-			int num = horse.equippedItems[j];
+			int itemId = horse.equippedItems[j];
 			for (int k = 0; k < decoItems.Length; k++)
 			{
-				if (decoItems[k].id == num && (int)decoItems[k].tab == j)
+				if (decoItems[k].id == itemId && (int)decoItems[k].tab == j)
 				{
 					equippedIndices[(int)decoItems[k].tab] = k;
 					break;
@@ -86,9 +86,9 @@ public class SaddleHouse : HouseInside
 		pimpModel.transform.localPosition = Vector3.zero;
 		horseAnim.transform.position = pimpModel.transform.position;
 		SetTabsButtonState();
-		// Opens on tab 3; SetTab also sets the item, arrows and camera, so it must run after
+		// Opens on the Fun tab; SetTab also sets the item, arrows and camera, so it must run after
 		// pimpModel and horseAnim exist.
-		SetTab(3);
+		SetTab((int)DecoTab.Fun);
 		UpdateItems(pimpModel.transform, false, horseAnim);
 		ShowEquipButton();
 		m_StoreOpen = false;
@@ -129,9 +129,8 @@ public class SaddleHouse : HouseInside
 	{
 		// Tab buttons are found by their listener's callback name and tab number, so renaming
 		// OnSelectType breaks the lookup.
-		EventListener[] componentsInChildren = p.GetComponentsInChildren<EventListener>();
-		EventListener[] array = componentsInChildren;
-		foreach (EventListener eventListener in array)
+		EventListener[] listeners = p.GetComponentsInChildren<EventListener>();
+		foreach (EventListener eventListener in listeners)
 		{
 			if (eventListener.userData.intData == _tab && eventListener.callback == "OnSelectType")
 			{
@@ -144,8 +143,8 @@ public class SaddleHouse : HouseInside
 
 	private void SetTabsButtonState()
 	{
-		int num = 5;
-		for (int i = 0; i < num; i++)
+		int numTabs = 5;
+		for (int i = 0; i < numTabs; i++)
 		{
 			UIButton tabButton = GetTabButton(i);
 			tabButton.SetState(ButtonState.Idle);
@@ -170,17 +169,17 @@ public class SaddleHouse : HouseInside
 		{
 			Debug.LogError("no horse prefab found!");
 		}
-		HorsePrefab horsePrefab = (HorsePrefab)UnityEngine.Object.Instantiate(currentHorseModel);
-		horsePrefab.transform.parent = horseContainer;
-		horsePrefab.transform.localPosition = Vector3.zero;
-		horseAnim = horsePrefab.horseRide.GetComponent<Animation>();
+		HorsePrefab horseInstance = (HorsePrefab)UnityEngine.Object.Instantiate(currentHorseModel);
+		horseInstance.transform.parent = horseContainer;
+		horseInstance.transform.localPosition = Vector3.zero;
+		horseAnim = horseInstance.horseRide.GetComponent<Animation>();
 		horseAnim.Play(animName);
-		for (int i = 0; i < horsePrefab.hideObjects.Length; i++)
+		for (int i = 0; i < horseInstance.hideObjects.Length; i++)
 		{
-			UnityEngine.Object.Destroy(horsePrefab.hideObjects[i].gameObject);
+			UnityEngine.Object.Destroy(horseInstance.hideObjects[i].gameObject);
 		}
-		UnityEngine.Object.Destroy(horsePrefab.horseStable.gameObject);
-		UnityEngine.Object.Destroy(horsePrefab.ghostHorse.gameObject);
+		UnityEngine.Object.Destroy(horseInstance.horseStable.gameObject);
+		UnityEngine.Object.Destroy(horseInstance.ghostHorse.gameObject);
 	}
 
 	public void OnSelectType(EventInfo _info)
@@ -210,11 +209,10 @@ public class SaddleHouse : HouseInside
 
 	private void ChangeIndex(int _offset)
 	{
-		int num = activeItem;
 		// With offset 0 the loop never runs. Otherwise it walks from the current index in the
 		// offset's direction to the next item of the active tab, e.g. from 4 with offset 1 it
 		// checks 5, 6, ... and stops at the array end.
-		for (int i = Mathf.Max(0, num + _offset); i >= 0 && i < decoItems.Length && _offset != 0; i += _offset)
+		for (int i = Mathf.Max(0, activeItem + _offset); i >= 0 && i < decoItems.Length && _offset != 0; i += _offset)
 		{
 			if ((int)decoItems[i].tab == activeTab)
 			{
@@ -228,16 +226,16 @@ public class SaddleHouse : HouseInside
 				break;
 			}
 		}
-		int num2 = activeItem;
-		Debug.Log("changed index: " + num2);
+		int newIndex = activeItem;
+		Debug.Log("changed index: " + newIndex);
 		ShowItems();
-		Debug.Log("newIndex:" + num2 + " highest:" + GetHighestIndex((DecoTab)activeTab) + " lowest:" + GetSmallestIndex((DecoTab)activeTab));
+		Debug.Log("newIndex:" + newIndex + " highest:" + GetHighestIndex((DecoTab)activeTab) + " lowest:" + GetSmallestIndex((DecoTab)activeTab));
 		// Arrows show only while items of this tab remain beyond the current index in that
 		// direction.
-		bool active = num2 < GetHighestIndex((DecoTab)activeTab);
-		bool active2 = num2 > GetSmallestIndex((DecoTab)activeTab);
-		arrowNext.gameObject.SetActive(active);
-		arrowPrev.gameObject.SetActive(active2);
+		bool hasNext = newIndex < GetHighestIndex((DecoTab)activeTab);
+		bool hasPrev = newIndex > GetSmallestIndex((DecoTab)activeTab);
+		arrowNext.gameObject.SetActive(hasNext);
+		arrowPrev.gameObject.SetActive(hasPrev);
 		ShowEquipButton();
 	}
 
@@ -252,24 +250,22 @@ public class SaddleHouse : HouseInside
 		{
 			if (i != activeTab)
 			{
-				int num = equippedIndices[i];
-				ids[i] = ((num == -1) ? (-1) : decoItems[num].id);
+				int equippedIndex = equippedIndices[i];
+				ids[i] = ((equippedIndex == -1) ? (-1) : decoItems[equippedIndex].id);
 			}
 			else
 			{
-				int num2 = activeItem;
-				ids[i] = ((num2 == -1) ? (-1) : decoItems[num2].id);
+				ids[i] = ((activeItem == -1) ? (-1) : decoItems[activeItem].id);
 			}
 		}
 		for (int j = 0; j < ids.Length; j++)
 		{
-			int num3 = ids[j];
+			int id = ids[j];
 			for (int k = 0; k < decoItems.Length; k++)
 			{
-				if (decoItems[k].id == num3)
+				if (decoItems[k].id == id)
 				{
-					string modelNameSaddleHouse = decoItems[k].modelNameSaddleHouse;
-					ShowModel(pimpModel.transform, modelNameSaddleHouse);
+					ShowModel(pimpModel.transform, decoItems[k].modelNameSaddleHouse);
 					break;
 				}
 			}
@@ -323,11 +319,11 @@ public class SaddleHouse : HouseInside
 
 	private int GetHighestIndex(DecoTab _type)
 	{
-		for (int num = decoItems.Length - 1; num >= 0; num--)
+		for (int i = decoItems.Length - 1; i >= 0; i--)
 		{
-			if (_type == decoItems[num].tab)
+			if (_type == decoItems[i].tab)
 			{
-				return num;
+				return i;
 			}
 		}
 		return -1;
@@ -353,27 +349,27 @@ public class SaddleHouse : HouseInside
 		// and saves.
 		equippedIndices[activeTab] = activeItem;
 		Horse horse = HorseManager.GetHorse();
-		int[] array = new int[equippedIndices.Length];
+		int[] itemIds = new int[equippedIndices.Length];
 		for (int i = 0; i < equippedIndices.Length; i++)
 		{
-			int num = equippedIndices[i];
-			array[i] = ((num == -1) ? (-1) : decoItems[num].id);
+			int equippedIndex = equippedIndices[i];
+			itemIds[i] = ((equippedIndex == -1) ? (-1) : decoItems[equippedIndex].id);
 		}
-		horse.equippedItems = array;
+		horse.equippedItems = itemIds;
 		Game.Save();
 	}
 
 	private int GetNumItems(int _tab)
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < decoItems.Length; i++)
 		{
 			if ((int)decoItems[i].tab == _tab)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -387,13 +383,13 @@ public class SaddleHouse : HouseInside
 		Horse horse = HorseManager.GetHorse();
 		for (int i = 0; i < horse.equippedItems.Length; i++)
 		{
-			int num = horse.equippedItems[i];
+			int itemId = horse.equippedItems[i];
 			for (int j = 0; j < decoItems.Length; j++)
 			{
-				if (decoItems[j].id == num)
+				if (decoItems[j].id == itemId)
 				{
-					string text = (!_levelIsRiding) ? decoItems[j].modelNameSaddleHouse : decoItems[j].modelNameRiding;
-					ShowModel(_model, text);
+					string modelName = (!_levelIsRiding) ? decoItems[j].modelNameSaddleHouse : decoItems[j].modelNameRiding;
+					ShowModel(_model, modelName);
 					break;
 				}
 			}
@@ -404,26 +400,26 @@ public class SaddleHouse : HouseInside
 	public static void SyncAnis(Transform _model, Animation _horseAnimation)
 	{
 		// Both Animation components must have a clip named animName, or the lookups return null.
-		AnimationState animationState = _horseAnimation[animName];
-		AnimationState animationState2 = _model.GetComponent<Animation>()[animName];
-		animationState2.time = animationState.time;
+		AnimationState horseState = _horseAnimation[animName];
+		AnimationState modelState = _model.GetComponent<Animation>()[animName];
+		modelState.time = horseState.time;
 	}
 
 	private static void ShowModel(Transform _model, string _childName)
 	{
 		Debug.Log("show model: " + _childName);
-		Transform transform = _model.Find(_childName);
-		if (transform != null)
+		Transform child = _model.Find(_childName);
+		if (child != null)
 		{
-			transform.gameObject.SetActive(true);
-			SkinnedMeshRenderer componentInChildren = transform.GetComponentInChildren<SkinnedMeshRenderer>();
-			if (componentInChildren != null)
+			child.gameObject.SetActive(true);
+			SkinnedMeshRenderer skinnedMesh = child.GetComponentInChildren<SkinnedMeshRenderer>();
+			if (skinnedMesh != null)
 			{
-				componentInChildren.useLightProbes = true;
+				skinnedMesh.useLightProbes = true;
 			}
 			else
 			{
-				Debug.LogError("horse pimp model is not skinned: " + transform);
+				Debug.LogError("horse pimp model is not skinned: " + child);
 			}
 		}
 	}
@@ -492,8 +488,7 @@ public class SaddleHouse : HouseInside
 			DecoManager.BuyDeco(deco);
 			equippedIndices[activeTab] = activeItem;
 			Save();
-			SaveData saveData = Game.GetSaveData();
-			saveData.AddMoney(-deco.price);
+			Game.GetSaveData().AddMoney(-deco.price);
 			Game.Save();
 			ShowEquipButton();
 		}
