@@ -12,32 +12,32 @@ public class MinigameInfo
 
 	public static MinigameInfo[] InitDefaultArray()
 	{
-		// One entry per minigame type; 19 must match the number of MinigameType values.
-		MinigameInfo[] array = new MinigameInfo[19];
-		for (int i = 0; i < array.Length; i++)
+		// One entry per minigame type.
+		MinigameInfo[] minigames = new MinigameInfo[(int)MinigameType.COUNT];
+		for (int i = 0; i < minigames.Length; i++)
 		{
 			MinigameInfo minigameInfo = new MinigameInfo();
 			minigameInfo.minigameType = (MinigameType)i;
-			array[i] = minigameInfo;
+			minigames[i] = minigameInfo;
 		}
-		return array;
+		return minigames;
 	}
 
 	public static MinigameInfo GetMinigameInfo(MinigameType _minigameType, Horse _horse)
 	{
 		// Older saves with fewer entries are padded with default entries, keeping played counts
 		// and cooldowns by position.
-		if (_horse.minigames.Length < 19)
+		if (_horse.minigames.Length < (int)MinigameType.COUNT)
 		{
 			Debug.LogWarning("savegame migration: updating list of minigame info");
-			MinigameInfo[] array = InitDefaultArray();
-			int num2 = Mathf.Min(_horse.minigames.Length, array.Length);
-			for (int i = 0; i < num2; i++)
+			MinigameInfo[] minigames = InitDefaultArray();
+			int numKept = Mathf.Min(_horse.minigames.Length, minigames.Length);
+			for (int i = 0; i < numKept; i++)
 			{
-				array[i].numPlayed = _horse.minigames[i].numPlayed;
-				array[i].cooldownSeconds = _horse.minigames[i].cooldownSeconds;
+				minigames[i].numPlayed = _horse.minigames[i].numPlayed;
+				minigames[i].cooldownSeconds = _horse.minigames[i].cooldownSeconds;
 			}
-			_horse.minigames = array;
+			_horse.minigames = minigames;
 		}
 		return _horse.minigames[(int)_minigameType];
 	}
@@ -47,13 +47,13 @@ public class MinigameInfo
 	/// </summary>
 	public static int GetNumPlayedAll(MinigameType _minigameType)
 	{
-		int num = 0;
+		int total = 0;
 		Horse[] horses = Game.GetSaveData().horses;
 		for (int i = 0; i < horses.Length; i++)
 		{
 			MinigameInfo minigameInfo = GetMinigameInfo(_minigameType, horses[i]);
-			num += minigameInfo.numPlayed;
+			total += minigameInfo.numPlayed;
 		}
-		return num;
+		return total;
 	}
 }
