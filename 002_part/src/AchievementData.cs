@@ -6,7 +6,7 @@ using System;
 /// </summary>
 [Serializable]
 public class BaseAchievementData {
-	public int[] strokeGameCounts = new int[19];	// plays per MinigameType index
+	public int[] strokeGameCounts = new int[(int)MinigameType.COUNT];	// plays per MinigameType index
 	public int numCorrectGates = 0;
 	public float travelledDistance = 0;
 	public float travelledDistanceFreeride = 0;

@@ -74,14 +74,12 @@ public class RidingHall : HouseInside
                 (challengeGroup == ChallengeGroup.Freeride_Mountain) ||
                 (challengeGroup == ChallengeGroup.Freeride_Desert))
             {
-                // Hard-coded slots are assumed to match the freeride groups' enum values; keep
-                // them in step if the enum changes.
-                data.hasSeenRiding[2] = true;
-                data.hasSeenRiding[4] = true;
-                data.hasSeenRiding[5] = true;
-                data.hasSeenRiding[6] = true;
-                data.hasSeenRiding[7] = true;
-                data.hasSeenRiding[8] = true;
+                data.hasSeenRiding[(int)ChallengeGroup.Freeride] = true;
+                data.hasSeenRiding[(int)ChallengeGroup.FreerideBeach] = true;
+                data.hasSeenRiding[(int)ChallengeGroup.FreerideWestern] = true;
+                data.hasSeenRiding[(int)ChallengeGroup.FreerideWinter_Large] = true;
+                data.hasSeenRiding[(int)ChallengeGroup.Freeride_Mountain] = true;
+                data.hasSeenRiding[(int)ChallengeGroup.Freeride_Desert] = true;
             }
         }
         else

@@ -14,7 +14,7 @@ public class SaveData : ISaveGame {
     public int activeHorseSlot = 0;
     public RidingChallengeInfo[] riding= new RidingChallengeInfo[0];
     public RidingChallengeInfo[] ponyRiding = new RidingChallengeInfo[0];
-    public bool[] hasSeenRiding = new bool[11];
+    public bool[] hasSeenRiding = new bool[(int)ChallengeGroup.COUNT];
     public bool[] unlockedChallenges = null;
 
     public bool hasSeenStable = false;
@@ -43,10 +43,10 @@ public class SaveData : ISaveGame {
     /// entries, and filling null fields with defaults.
     /// </summary>
     public void SavegameMigration() {
-        if (hasSeenRiding.Length != 11) {
+        if (hasSeenRiding.Length != (int)ChallengeGroup.COUNT) {
             UnityEngine.Debug.LogWarning("savegame migration: updating hasSeenRiding");
 
-            bool[] temp = new bool[11];
+            bool[] temp = new bool[(int)ChallengeGroup.COUNT];
             for (int i = 0; i < hasSeenRiding.Length; i++) {
                 temp[i] = hasSeenRiding[i];
             }
@@ -71,10 +71,10 @@ public class SaveData : ISaveGame {
             UnityEngine.Debug.Log("savegame migration: completedAchievements");
             achievementData.completedAchievements = new int[0];
         }
-        // Pads the counts to 19 entries, one per stroke game type index used by StrokeMinigame.
-        if (achievementData.strokeGameCounts  == null || achievementData.strokeGameCounts.Length < 19) {
+        // Pads the counts to one entry per stroke game type index used by StrokeMinigame.
+        if (achievementData.strokeGameCounts  == null || achievementData.strokeGameCounts.Length < (int)MinigameType.COUNT) {
             UnityEngine.Debug.Log("savegame migration: strokeGameCount");
-            int[] temp = new int[19];
+            int[] temp = new int[(int)MinigameType.COUNT];
             for (int i = 0; achievementData.strokeGameCounts != null && i < achievementData.strokeGameCounts.Length; i++) {
                 temp[i] = achievementData.strokeGameCounts[i];
             }
@@ -83,9 +83,9 @@ public class SaveData : ISaveGame {
         if (ponyAchievementData == null) {
             ponyAchievementData = new BaseAchievementData();    
         }
-        if (ponyAchievementData.strokeGameCounts  == null || ponyAchievementData.strokeGameCounts.Length < 19) {
+        if (ponyAchievementData.strokeGameCounts  == null || ponyAchievementData.strokeGameCounts.Length < (int)MinigameType.COUNT) {
             UnityEngine.Debug.Log("savegame migration: strokeGameCount pony");
-            int[] temp = new int[19];
+            int[] temp = new int[(int)MinigameType.COUNT];
             for (int i = 0; ponyAchievementData.strokeGameCounts != null && i < ponyAchievementData.strokeGameCounts.Length; i++) {
                 temp[i] = ponyAchievementData.strokeGameCounts[i];
             }
