@@ -371,8 +371,8 @@ public class GateChallenge : MonoBehaviour
         MenuController ctrl = Game.GetMenuController();
         ctrl.ShowPopup(PopupType.ChallengeResults, PopupBehavior.ReopenIfAlreadyPresent);
         Popup popup = ctrl.GetPopup();
-        ChallengeResultsPopup overviewPopup = popup.GetComponent<ChallengeResultsPopup>();
-        overviewPopup.SetChallenge(this, ChallengeOverviewPopup.lastChallengeIndex);
+        ChallengeResultsPopup resultsPopup = popup.GetComponent<ChallengeResultsPopup>();
+        resultsPopup.SetChallenge(this, ChallengeOverviewPopup.lastChallengeIndex);
     }
 
     public Gate GetCurrentGate()

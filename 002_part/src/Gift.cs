@@ -43,14 +43,14 @@ public class Gift : MonoBehaviour, IFocusHandler {
 	}
 
 	void Update() {
-		Vector3 p = Camera.main.WorldToViewportPoint(transform.position);
+		Vector3 viewportPos = Camera.main.WorldToViewportPoint(transform.position);
 		
-		p.x -= 0.5f;
-		p.y -= 0.5f;
+		viewportPos.x -= 0.5f;
+		viewportPos.y -= 0.5f;
 		
 		// Emission is strongest when the gift is at the screen center, e.g. viewport (0.5, 0.5)
 		// gives delta 1 and zoom 0 gives 20 particles/s; zooming out to 100% cuts it to a quarter.
-		float delta = 1f - Mathf.Clamp01(Mathf.Abs(p.x + p.y));
+		float delta = 1f - Mathf.Clamp01(Mathf.Abs(viewportPos.x + viewportPos.y));
 		
 		float z = 1f - camMove.GetZoomPercent() * 0.5f;
 

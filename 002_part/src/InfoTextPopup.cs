@@ -49,8 +49,8 @@ public class InfoTextPopup : MonoBehaviour
 		infoTextPopup.strokeGame.enabled = false;
 		MinigameType minigameType = infoTextPopup.strokeGame.currentVariation.minigameType;
 		// Localization key is the prefix followed by the enum name of the minigame type.
-		string text = "NPC_Minigame" + minigameType;
-		infoTextPopup.Setup(Portrait.Stable, text);
+		string locaId = "NPC_Minigame" + minigameType;
+		infoTextPopup.Setup(Portrait.Stable, locaId);
 	}
 
 	public static void ShowAchievementsIfRequired()
@@ -77,9 +77,9 @@ public class InfoTextPopup : MonoBehaviour
 		AchievementSystem instance = AchievementSystem.GetInstance();
 		if (instance.pendingIds.Count > 0)
 		{
-			int num = Game.GetSaveData().achievementData.completedAchievements.Length;
+			int numCompleted = Game.GetSaveData().achievementData.completedAchievements.Length;
 			// The first achievement ever gets tutorial text instead.
-			if (num == 0)
+			if (numCompleted == 0)
 			{
 				Debug.LogWarning("first achievement");
 				text.SetLocalizedText("ACHIEVEMENT_TUTORIAL");

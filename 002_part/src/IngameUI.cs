@@ -80,8 +80,8 @@ public class IngameUI : MonoBehaviour {
 		HouseInside inside = Game.level.GetComponent<HouseInside>();
 		// Only the riding hall and saddle house show the close button. Inside them, the
 		// back-to-farm button is also hidden further down.
-		bool showHints = inside != null && (inside is RidingHall || inside is SaddleHouse);
-		BrinozaUtils.SetActiveRecursively(hackCloseButton.gameObject, showHints);
+		bool showCloseButton = inside != null && (inside is RidingHall || inside is SaddleHouse);
+		BrinozaUtils.SetActiveRecursively(hackCloseButton.gameObject, showCloseButton);
 
 		KeepParticleAtCamera (energyParticle, energyParticlePrefab);
 		KeepParticleAtCamera (xpParticle, xpParticlePrefab);
@@ -124,7 +124,7 @@ public class IngameUI : MonoBehaviour {
 					stableStoreButton.gameObject.SetActive(true);
 				}
 			} else {
-				if(showHints){
+				if(showCloseButton){
 					backToFarmButton.gameObject.SetActive(false);
 				}
 				stableStoreButton.gameObject.SetActive(false);

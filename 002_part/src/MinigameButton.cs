@@ -18,9 +18,9 @@ public class MinigameButton : MonoBehaviour
 		Horse horse = HorseManager.GetHorse();
 		minigameInfo = MinigameInfo.GetMinigameInfo(minigameType, horse);
 		bar = GetComponentInChildren<UIProgressBar>();
-		Stable component = Game.level.GetComponent<Stable>();
-		StrokeMinigame component2 = component.strokePrefab.GetComponent<StrokeMinigame>();
-		variation = component2.GetVariation(minigameType);
+		Stable stable = Game.level.GetComponent<Stable>();
+		StrokeMinigame strokeGame = stable.strokePrefab.GetComponent<StrokeMinigame>();
+		variation = strokeGame.GetVariation(minigameType);
 	}
 
 	private void Update()

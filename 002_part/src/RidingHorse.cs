@@ -381,9 +381,9 @@ public class RidingHorse : MonoBehaviour
         anim.Stop(jumpAnimName);
         pimpAnim.Stop(jumpAnimName);
 
-        int tmp = currentRunIndex;
+        int runIndex = currentRunIndex;
         currentRunIndex = -1;
-        SetRunMode(tmp);
+        SetRunMode(runIndex);
 
         // check if we are on jumpgate
         RidingHall ridingHall = (RidingHall)FindObjectOfType(typeof(RidingHall));

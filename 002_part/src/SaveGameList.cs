@@ -46,7 +46,7 @@ public class SaveGameList : MonoBehaviour
     {
         // This counts only the slots that hold a file. With none, slot 0 gets a new game, so slots
         // must not be empty.
-        int numSlots = 0;
+        int numUsedSlots = 0;
 
         // search for empty slots in the list
         foreach(var s in slots)
@@ -55,11 +55,11 @@ public class SaveGameList : MonoBehaviour
             s.isEmpty = !SaveGameManager.DoesFileExist(s.fileName);
 
             if(!s.isEmpty)
-                numSlots++;
+                numUsedSlots++;
         }
 
         // if no slot is used yet, create a new savegame in slot number 1
-        if (numSlots == 0)
+        if (numUsedSlots == 0)
             CreateNewGame(slots[0]);
         else
             BuildList();

@@ -204,31 +204,31 @@ public class Stable : HouseInside
 			}
 		}
 		
-		HorsePrefab go = Instantiate(prefab) as HorsePrefab;
-		go.transform.parent = boxes[_slot].transform;
-		go.transform.localPosition = Vector3.zero;
-		go.transform.rotation = Quaternion.AngleAxis(180, Vector3.up);
-		go.gameObject.SetActive(true);
-		horses[_slot] = go.gameObject;
+		HorsePrefab horse = Instantiate(prefab) as HorsePrefab;
+		horse.transform.parent = boxes[_slot].transform;
+		horse.transform.localPosition = Vector3.zero;
+		horse.transform.rotation = Quaternion.AngleAxis(180, Vector3.up);
+		horse.gameObject.SetActive(true);
+		horses[_slot] = horse.gameObject;
 		
 		// tweak ani
-		AnimationQueue horseAQ = go.horseStable.GetComponent<AnimationQueue>();
+		AnimationQueue horseAQ = horse.horseStable.GetComponent<AnimationQueue>();
 		horseAQ.QueueAnimationSet("idle");
 		
-		string clipName = go.horseStable.GetComponent<Animation>().clip.name;
-		AnimationState aniState = go.horseStable.GetComponent<Animation>()[clipName];
+		string clipName = horse.horseStable.GetComponent<Animation>().clip.name;
+		AnimationState aniState = horse.horseStable.GetComponent<Animation>()[clipName];
 		// Staggers each horse's idle clip by its slot so the row does not animate in lockstep;
 		// with 11 boxes, slot 3 starts at 3/11 of the clip length.
 		aniState.time = (aniState.length * _slot) / boxes.Length;
 
 		// remove spare horse model
-		Destroy(go.horseRide.gameObject);
+		Destroy(horse.horseRide.gameObject);
 		// Each prefab carries ride, stable and ghost models. Only the stable model is kept for an
 		// owned horse, and only the ghost for an unowned one.
 		if (hasHorse)
-			Destroy(go.ghostHorse.gameObject);
+			Destroy(horse.ghostHorse.gameObject);
 		else
-			Destroy(go.horseStable.gameObject);
+			Destroy(horse.horseStable.gameObject);
 	}
 	
 	private int GetBoxForHorse(HorseType _horseType)

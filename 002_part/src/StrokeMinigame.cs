@@ -388,18 +388,18 @@ public class StrokeMinigame :MonoBehaviour, IFocusHandler {
             // axis.
             Vector2 normPos = new Vector2(_fingerPos.x / Screen.width - 0.5f, _fingerPos.y / Screen.height - 0.5f);
 
-            Transform go = fingerFollowingModel.transform;
+            Transform model = fingerFollowingModel.transform;
             // Briefly parented to the main camera to place the model one unit in front of it, then
             // handed back to this object with its world position kept.
-            go.parent = Camera.main.transform;
-            go.localPosition = Vector3.zero;
-            go.localRotation = Quaternion.identity;
+            model.parent = Camera.main.transform;
+            model.localPosition = Vector3.zero;
+            model.localRotation = Quaternion.identity;
 
-            Vector3 newPos = go.localPosition;
+            Vector3 newPos = model.localPosition;
             newPos.x += normPos.x * currentVariation.moveSensX;
             newPos.y += normPos.y * currentVariation.moveSensY;
             newPos.z += 1;
-            go.localPosition = newPos;
+            model.localPosition = newPos;
 
             fingerFollowingModel.transform.parent = this.transform;
         }
