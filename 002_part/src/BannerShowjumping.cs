@@ -20,7 +20,6 @@ public class BannerShowjumping : MonoBehaviour
         MenuController.ClosePopup();
 
         RidingHall rh = Game.level.GetComponent<RidingHall>();
-        ChallengeGroup cg = rh.challengeGroup;
         // Ends the ride whatever state the hall is in.
         rh.OnEndRiding(null); // will work with any state
     }

@@ -16,7 +16,7 @@ public class ChallengeOverviewPopup : ScrollableList
     /// </summary>
     protected override void Awake()
     {
-        ridingHall = (RidingHall)Game.level.GetComponent<RidingHall>();
+        ridingHall = Game.level.GetComponent<RidingHall>();
 
         if (lastChallengeGroup != ridingHall.challengeGroup)
         {

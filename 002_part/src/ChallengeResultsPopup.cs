@@ -43,7 +43,6 @@ public class ChallengeResultsPopup : MonoBehaviour
         }
         else
         {
-            ChallengeGroup cg = hall.challengeGroup;
             hall.OnEndRiding(null); // will work with any state
         }
     }

@@ -284,8 +284,7 @@ public class GateChallenge : MonoBehaviour
             secondGate.SetArrowsVisible(true);
         }
 
-        string text = currentGate.messageLocaId;
-        if (text == string.Empty)
+        if (currentGate.messageLocaId == string.Empty)
         {
             horse.gateMessage.SetText(string.Empty);
         }

@@ -184,8 +184,6 @@ public class SaveData : ISaveGame {
         newInfo.id = _challengeId;
         newList[newList.Length - 1] = newInfo;
 
-        Horse horse = HorseManager.GetHorse();
-        
         riding = newList;
         
         return newInfo;
