@@ -552,7 +552,7 @@ public class Game : MonoBehaviour
 		if (_show)
 		{
 			SaveData data = SaveGameHelper.GetSaveData();
-			if (data != null && data.horses != null && data.horses[data.activeHorseSlot].energy < 100)
+			if (data != null && data.horses != null && data.horses[data.activeHorseSlot].energy < Horse.MAX_ENERGY)
 			{
 				Debug.Log("Rewarded Video: Game.OnRewardedVideoLoaded");
 				IngameUI.ShowRewardedVideoButton(true);
