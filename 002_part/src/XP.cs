@@ -16,8 +16,8 @@ using UnityEngine;
 		public static int CalculateStars(RidingResult _result)
 		{
 			float gateCount = _result.gatesFailed + _result.gatesCompleted;
-			float completeCount = ((float)_result.gatesCompleted) /  gateCount;
-			int stars = Mathf.Clamp(((int)(3 * completeCount)), 0, 3);
+			float completeRatio = ((float)_result.gatesCompleted) /  gateCount;
+			int stars = Mathf.Clamp(((int)(3 * completeRatio)), 0, 3);
 			if (stars == 0 && _result.gatesCompleted > 0) {
 				//you get at least 1 star if you finish at least a single gate
 				return Mathf.Max(1, stars);
