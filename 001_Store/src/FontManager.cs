@@ -18,7 +18,7 @@ public class FontManager:MonoBehaviour
     /// <summary>
     /// Indexed by FontType cast to int; Init fills five slots, so FontType must have values 0 to 4.
     /// </summary>
-    private static Font[] fonts = new Font[5];
+    private static Font[] fonts = new Font[(int)FontType.numFonts];
 
     private static string locaChars;
     private static string[] stdLanguages = new string[]{ "en", "de", "fr", "it", "es", "pt" };
@@ -78,7 +78,7 @@ public class FontManager:MonoBehaviour
     {
         // Compared exactly against the language codes, so "de-at" gets the unicode fonts.
         string locale = LocaManager.GetLocale();
-        bool b = false;
+        bool standardLanguage = false;
         fonts[(int)FontType.universal] = instance.fontUnicode;
 		fonts[(int)FontType.counter] = instance.fontCounter;
 		fonts[(int)FontType.opensans] = instance.fontOpensans;
@@ -87,18 +87,18 @@ public class FontManager:MonoBehaviour
             if(stdLanguages[i].CompareTo(locale) == 0) {
 	    fonts[(int)FontType.normal] = instance.fontStd;
 	    fonts[(int)FontType.bold] = instance.fontStdBold;
-	    b=true;
+	    standardLanguage=true;
                 break; 
             }
         }
-        if(!b) {
+        if(!standardLanguage) {
             fonts[(int)FontType.normal] = instance.fontUnicode;
 	    fonts[(int)FontType.bold] = instance.fontUnicodeBold;	    
         }
         
         // Digits are appended so counters can render them even when the loca text holds none.
         string numbers = "0123456789";
-        for(int i=0; i<5; i++) {
+        for(int i=0; i<(int)FontType.numFonts; i++) {
 	    if(fonts[i]==null) continue;
 	    if(!fonts[i].dynamic) continue;
 	    for(int j=0; j<numbers.Length; j++) {
