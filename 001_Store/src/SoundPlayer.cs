@@ -51,7 +51,7 @@ public class SoundPlayer : MonoBehaviour
 	void Start()
 	{
 		// init clips array
-		int audioClipCount = 12;
+		int audioClipCount = (int)ESound.COUNT;
 		// The array has 12 slots indexed by ESound value, so any enum value of 12 or more throws
 		// here.
 		clips = new List<AudioClipEx>[audioClipCount];
@@ -120,17 +120,17 @@ public class SoundPlayer : MonoBehaviour
 			{
 				// hack: force real time for audio - we assume the player is 
 				// restricted by the overall FPS
-				float realTime = Time.timeScale;
+				float oldTimeScale = Time.timeScale;
 				Time.timeScale = 1.0f;
-				AudioSource aSource = (Camera.main.gameObject.GetComponent<AudioSource>() as AudioSource);
+				AudioSource aSource = Camera.main.gameObject.GetComponent<AudioSource>();
 				if( aSource == null)
 				{
 					// Sounds play from an AudioSource on the main camera, which is added on first
 					// use.
-					aSource = Camera.main.gameObject.AddComponent<AudioSource>() as AudioSource;
+					aSource = Camera.main.gameObject.AddComponent<AudioSource>();
 				}
 				aSource.PlayOneShot(clipEx.clip, clipEx.volume);
-				Time.timeScale = realTime;
+				Time.timeScale = oldTimeScale;
 			}
 		}
 		else Debug.LogError("cannot play sound (list is null or empty?)");
