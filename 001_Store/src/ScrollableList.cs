@@ -37,7 +37,7 @@ public class ScrollableList : MonoBehaviour
 
 	protected ScrollableListElement AddElement( ScrollableListElement _prefab )
 	{
-		ScrollableListElement element = Instantiate( _prefab ) as ScrollableListElement;
+		ScrollableListElement element = Instantiate( _prefab );
 		
 		element.transform.parent = container.transform;
 		

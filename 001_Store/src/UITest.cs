@@ -120,8 +120,8 @@ public class UITest : MonoBehaviour
     private float GetMinScale()
     {
         Vector2 target = UIScaleManager.GetTargetScreenSize();
-        float yscale = (float)Screen.height / target.y;
-        float xscale = (float)Screen.width / target.x;
+        float yscale = Screen.height / target.y;
+        float xscale = Screen.width / target.x;
         float scale = Mathf.Min(xscale, yscale);
         return scale;
     }

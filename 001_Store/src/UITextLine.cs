@@ -69,7 +69,7 @@ public class UITextLine : MonoBehaviour, IUIUpdate
         // one; the starting value of -1 forces the first assignment.
         if (lastFontSize != use.fontSize)
         {
-            lastFontSize = (int)use.fontSize;
+            lastFontSize = use.fontSize;
 
             guitxt.font = use;
             guitxt.material = use.material;

@@ -53,7 +53,7 @@ public class UITexture : MonoBehaviour
         }
 		else if (uiElement.alignX == UIAlignX.Right)
 		{
-            rect.x = (float)Screen.width;
+            rect.x = Screen.width;
             rect.x += uiElement.offset.x * uiScale;
 		}
 
@@ -66,7 +66,7 @@ public class UITexture : MonoBehaviour
         else if (uiElement.alignY == UIAlignY.Bottom)
         {
             // Edge pinning uses texture height times UI scale, ignoring the scale field.
-            rect.y = (float)Screen.height;
+            rect.y = Screen.height;
             rect.y += uiElement.offset.y * uiScale;
             rect.y -= texture.height * uiScale;
         }
