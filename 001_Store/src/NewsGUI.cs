@@ -158,10 +158,10 @@ public class NewsGUI : FingerHelper
 				counterBtnPos = Mathf.Clamp(counterBtnPos + btnPosSpeed * Time.deltaTime, btnFadeOutTimeMax, 1f );	
 			}
 		} else {
-			bool show = (state == GuiState.off) || state == GuiState.news;
+			bool hideButtons = (state == GuiState.off) || state == GuiState.news;
 			// Without animation the buttons are hidden (0) in off and news states and shown (1)
 			// otherwise.
-			counterBtnPos = (show) ? 0f : 1f;
+			counterBtnPos = (hideButtons) ? 0f : 1f;
 		}
 		// news fade in / fade out
 
