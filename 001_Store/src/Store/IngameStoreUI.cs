@@ -128,10 +128,10 @@ namespace Store
 
 			// Buy buttons are checked first, so a buy button is never treated as start, close or
 			// restore.
-			IngameStoreButton ub = _obj.GetComponent<IngameStoreButton>();
-			if (ub != null)
+			IngameStoreButton buyButton = _obj.GetComponent<IngameStoreButton>();
+			if (buyButton != null)
 			{	
-				IngameStore.OnBuy(ub.id, ub.coinButton);
+				IngameStore.OnBuy(buyButton.id, buyButton.coinButton);
 				return;
 			}
 
@@ -219,7 +219,7 @@ namespace Store
 				return null;
 			}
 
-			GameObject gob = (GameObject)GameObject.Instantiate(instance.entryPrefab);
+			GameObject gob = GameObject.Instantiate(instance.entryPrefab);
 			gob.SetActive (true);
 
 			gob.transform.SetParent(instance.panel, false);
@@ -340,14 +340,14 @@ namespace Store
 
             // Assumes entries are evenly spaced over the content width to scroll the wanted entry
             // into view; frac is clamped to 1.
-            float step = sr.content.offsetMax.x / (float)instance.listEntries.Count;
+            float step = sr.content.offsetMax.x / instance.listEntries.Count;
 
             
             for (int i = 0; i < instance.listEntries.Count; i++)
 			{
-                IngameStoreEntry n = instance.listEntries[i];
+                IngameStoreEntry entry = instance.listEntries[i];
 
-                if (n.id == _items[0])
+                if (entry.id == _items[0])
                 {
                     float frac = (step * i)/sr.content.offsetMax.x;
                     if (frac > 1) frac = 1;
