@@ -27,7 +27,7 @@ public class FlurryHandler: MonoBehaviour
 
     private AndroidJavaClass cls_FlurryAgent;
 
-    private Dictionary<string, int> dict = new Dictionary<string, int>();
+    private Dictionary<string, int> sessionEventCounts = new Dictionary<string, int>();
 
 	[DllImport("__Internal", EntryPoint="_Flurry_startSession")]
 	private static extern void _Flurry_startSession(string appName);
@@ -99,7 +99,7 @@ public class FlurryHandler: MonoBehaviour
 
         Dictionary<string, object> newDic = new Dictionary<string, object>();
 
-        foreach (var pair in dict)
+        foreach (var pair in sessionEventCounts)
         {
             newDic.Add(pair.Key, pair.Value.ToString());
         }
@@ -119,11 +119,11 @@ public class FlurryHandler: MonoBehaviour
     {
         if (!instance.flurryActive || !instance.sessionActive) return;
         int nr = 0;
-        if (instance.dict.TryGetValue(_name, out nr))
+        if (instance.sessionEventCounts.TryGetValue(_name, out nr))
         {
-            instance.dict.Remove(_name);
+            instance.sessionEventCounts.Remove(_name);
         }
-        instance.dict.Add(_name, _overwriteNum ? _num : nr + _num);
+        instance.sessionEventCounts.Add(_name, _overwriteNum ? _num : nr + _num);
     }
 
     public static void LogEvent(string _eventName)
@@ -141,8 +141,7 @@ public class FlurryHandler: MonoBehaviour
 
     public static void LogEvent(string _eventName, string _key, string _value)
     {
-        string ev = _eventName;
-        Analytics.CustomEvent(ev, new Dictionary<string, object>
+        Analytics.CustomEvent(_eventName, new Dictionary<string, object>
         {
             { _key, _value},
         });
