@@ -127,10 +127,10 @@ namespace GarvoMex
 			foreach (KeyValuePair<string, LocaGroup> pair in locaGroup)
 			{
 				string id = pair.Key;
-				LocaGroup locaGroup = pair.Value;
+				LocaGroup group = pair.Value;
 
 				XmlNode groupNode = xmlDoc.CreateElement(id);
-				locaGroup.Save(xmlDoc, groupNode);
+				group.Save(xmlDoc, groupNode);
 				rootNode.AppendChild(groupNode);
 			}
 
