@@ -9,7 +9,7 @@ public class ChallengeResultsPopup : MonoBehaviour
 	
 	public void SetChallenge( GateChallenge _challenge, int _index )
 	{
-		slot = (ChallengeSlot) Instantiate(slotPrefab);
+		slot = Instantiate(slotPrefab);
 		slot.transform.parent = slotContainer;
 		slot.showHighscore = false;
         slot.showStarsDelayedAndWithSound = true;

@@ -39,7 +39,7 @@ public class GateWrapper : MonoBehaviour
             return null;
         }
 
-        Gate newObject = (Gate)Instantiate(gatePrefab);
+        Gate newObject = Instantiate(gatePrefab);
         newObject.transform.parent = transform.parent;
         newObject.transform.position = transform.position;
         newObject.transform.rotation = transform.rotation;

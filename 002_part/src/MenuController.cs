@@ -505,7 +505,7 @@ public class MenuController : MonoBehaviour {
 			}
 		}
 
-		GameObject go = (GameObject)Instantiate(prefab.gameObject);
+		GameObject go = Instantiate(prefab.gameObject);
 		popup = go.GetComponent<Popup>();
 		popup.gameObject.transform.parent = uiPopups.transform;
 

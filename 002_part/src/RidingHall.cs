@@ -206,7 +206,7 @@ public class RidingHall : HouseInside
 
         // challenge
         GameObject challengePrefab = GetChallengePrefab(_index);
-        GameObject instance = Instantiate(challengePrefab) as GameObject;
+        GameObject instance = Instantiate(challengePrefab);
 
         challenge = instance.GetComponent<GateChallenge>();
         challenge.transform.parent = Game.level.transform;
@@ -215,7 +215,7 @@ public class RidingHall : HouseInside
     void CreateHorse()
     {
         // horse
-        GameObject instance = Instantiate(horsePrefab) as GameObject;
+        GameObject instance = Instantiate(horsePrefab);
         instance.transform.parent = Game.level.transform;
 
         horse = instance.GetComponentInChildren<RidingHorse>();

@@ -82,7 +82,7 @@ public class RidingHorse : MonoBehaviour
 
         // horse
         HorsePrefab horsePrefab = HorseManager.GetCurrentHorseModel();
-        prefabInstance = Instantiate(horsePrefab) as HorsePrefab;
+        prefabInstance = Instantiate(horsePrefab);
         // Spawns the chosen horse model and strips the stable and ghost variants it carries.
         GameObject instance = prefabInstance.gameObject;
         
@@ -99,7 +99,7 @@ public class RidingHorse : MonoBehaviour
         horse = instance;
 
         // add pimpitems
-        GameObject pimpObj = Instantiate(horsePrefab.pimpItemsPrefab) as GameObject;
+        GameObject pimpObj = Instantiate(horsePrefab.pimpItemsPrefab);
         pimpObj.transform.parent = transform;
         pimpObj.transform.localScale = anim.transform.localScale;
         // Saddle items are a separate animated object kept in sync with the horse each frame.

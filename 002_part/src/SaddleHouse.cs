@@ -78,7 +78,7 @@ public class SaddleHouse : HouseInside
 		}
 		CreateHorse();
 		HorsePrefab currentHorseModel = HorseManager.GetCurrentHorseModel();
-		pimpModel = (GameObject)UnityEngine.Object.Instantiate(currentHorseModel.pimpItemsPrefab);
+		pimpModel = UnityEngine.Object.Instantiate(currentHorseModel.pimpItemsPrefab);
 		pimpModel.transform.parent = horseContainer;
 		// The item rig copies the horse's scale and position so the decorations sit on the body.
 		pimpModel.transform.localScale = horseAnim.transform.localScale;
@@ -169,7 +169,7 @@ public class SaddleHouse : HouseInside
 		{
 			Debug.LogError("no horse prefab found!");
 		}
-		HorsePrefab horseInstance = (HorsePrefab)UnityEngine.Object.Instantiate(currentHorseModel);
+		HorsePrefab horseInstance = UnityEngine.Object.Instantiate(currentHorseModel);
 		horseInstance.transform.parent = horseContainer;
 		horseInstance.transform.localPosition = Vector3.zero;
 		horseAnim = horseInstance.horseRide.GetComponent<Animation>();

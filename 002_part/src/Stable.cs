@@ -106,7 +106,7 @@ public class Stable : HouseInside
 		GameObject stableParent = transform.Find("_Stable").gameObject;
 		for(int i = 0; i < boxes.Length; ++i)
 		{
-			GameObject go = Instantiate(boxPrefab) as GameObject;
+			GameObject go = Instantiate(boxPrefab);
 			boxes[i] = go;
 			go.name = "box_" + i;
 			Vector3 pos = Vector3.zero;
@@ -204,7 +204,7 @@ public class Stable : HouseInside
 			}
 		}
 		
-		HorsePrefab horse = Instantiate(prefab) as HorsePrefab;
+		HorsePrefab horse = Instantiate(prefab);
 		horse.transform.parent = boxes[_slot].transform;
 		horse.transform.localPosition = Vector3.zero;
 		horse.transform.rotation = Quaternion.AngleAxis(180, Vector3.up);
@@ -460,7 +460,7 @@ public class Stable : HouseInside
 		// Name tags are made read-only during a minigame and editable again in StopStroking.
 		ActivateNametags(false);	// disable so that name is greyed out
 
-		GameObject go = Instantiate(strokePrefab) as GameObject;
+		GameObject go = Instantiate(strokePrefab);
 		strokeGame = go.GetComponent<StrokeMinigame>();
 		strokeGame.transform.parent = currentBox.transform;
 		strokeGame.transform.localPosition = Vector3.zero;

@@ -166,7 +166,7 @@ public class StrokeMinigame :MonoBehaviour, IFocusHandler {
     }
 
     GameObject InstantiatePrefab(GameObject _prefab) {
-        GameObject go = GameObject.Instantiate(_prefab) as GameObject;
+        GameObject go = GameObject.Instantiate(_prefab);
         go.transform.parent = this.transform;
         go.transform.localScale = Vector3.one;
         go.transform.localPosition = Vector3.zero;
